@@ -1,0 +1,9 @@
+namespace Vision.Service.ESM
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class Log
+    {
+    }
+}

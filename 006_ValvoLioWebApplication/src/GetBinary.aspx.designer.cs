@@ -1,0 +1,7 @@
+namespace ValvoLio.WebApplication
+{
+    public partial class GetBinary
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Vision.Common.Storage
+{
+	[Serializable]
+	[ComVisible(true)]
+	public enum ADExchangeServerLogOnType
+	{
+		/// <summary>
+		/// Stored values, so they must keep their numbers.
+		/// </summary>
+		SA = 0,
+		User = 1,
+	}
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Lucene.Net.Index;
+using Lucene.Net.Analysis.Standard;
+using Lucene.Net.Analysis;
+using Lucene.Net.Documents;
+using System.IO;
+using Vision.Common;
+using Lucene.Net.Store;
+
+namespace Vision.Content.Indexing
+{
+    public class CompundWriter : Writer, IDisposable
+    {
+        IndexWriter _Writer = null;
+        string _IndexName = "MainIndex0";  
+        string _Index = "";
+
+        public CompundWriter(IConfiguration config)
+            : base(new Setup(config))
+        {
+            _Index = string.Format("{0}\\{1}", Setup.IndexPath, _IndexName);
+            if (System.IO.Directory.Exists(_Index))
+            {
+                // Stale lock files left behind by a writer that was not closed would block opening
+                // the index, so they are removed before the writer is created. A file that is
+                // already gone is ignored.
+                foreach (string file in System.IO.Directory.GetFiles(_Index, "*.lock"))
+                {
+
+                    try
+                    {
+                        File.Delete(file);
+                    }
+                    catch (FileNotFoundException) { }
+                    catch (DirectoryNotFoundException) { }
+                }
+            }
+
+            _Writer = GetIndexWriter(_Index, false, Setup.LuceneUseCompundFiles);
+        }
+
+        ~CompundWriter()
+        {
+            Dispose();
+        }
+
+
+        public void AddDoc(Document doc)
+        {
+            // This runs before every add. It does nothing unless a request or the schedule calls
+            // for it.
+            Optimize();
+
+            Field hier = doc.GetField("key");
+            if (hier != null)
+            {
+                Term term = new Term("key", hier.StringValue());
+                // Replaces any document with the same key value rather than adding a duplicate.
+                _Writer.UpdateDocument(term, doc);
+            }
+            else
+            {
+                _Writer.AddDocument(doc);
+            }
+        }
+
+        public void Optimize()
+        {
+
+            if (Setup.LuceneOptimizeBeforeWrite || DateTime.Now > Setup.NextIndexOptimizeDate)
+            {
+                // The flag is cleared before optimizing, so one request causes at most one
+                // optimize.
+                Setup.LuceneOptimizeBeforeWrite = false;
+
+                Console.WriteLine("Optimizing");
+                _Writer.Optimize();
+                Console.WriteLine("Optimized");
+                Setup.LastIndexOptimizeDate = DateTime.Now;
+            }
+        }
+
+        void Close()
+        {
+            lock (this)
+            {
+                if (_Writer != null)
+                {
+                    Console.WriteLine("Closing writer");
+                    try { _Writer.Close(); }
+                    catch { }
+                    _Writer = null;
+                    Console.WriteLine("Writer closed");
+
+
+                }
+                GC.Collect();
+            }
+        }
+
+        /// <summary>
+        /// Reads subindexes and merges them into the main index.
+        /// </summary>
+        public void MergeSubIndexes()
+        {
+            List<FSDirectory> subidx = new List<FSDirectory>();
+            List<string> toDelete = new List<string>();
+            toDelete.AddRange(System.IO.Directory.GetDirectories(Setup.IndexPath, "SubIndex*"));
+            foreach (string dir in toDelete)
+            {
+                var luceneIdx = FSDirectory.GetDirectory(dir, false);
+                subidx.Add(luceneIdx);
+            }
+
+            if (subidx.Count > 0)
+            {
+                _Writer.AddIndexesNoOptimize(subidx.ToArray());
+                // Sub-index folders are deleted only after the merge call returns.
+                foreach (string dir in toDelete)
+                {
+                    try { System.IO.Directory.Delete(dir, true); }
+                    catch { }
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            // Close can run more than once, because the writer is set to null after the first
+            // close.
+            GC.SuppressFinalize(this);
+            Close();            
+        }
+    }
+}
