@@ -29,7 +29,8 @@ namespace Vision.Remoting
         public Client()
         {
             var channel = new TcpChannel();
-            ChannelServices.RegisterChannel(channel, true);
+            // Mono cannot secure a TCP channel; security is asked for where the runtime gives it.
+            ChannelServices.RegisterChannel(channel, Type.GetType("Mono.Runtime") == null);
         }
 
         ~Client()
@@ -57,7 +58,7 @@ namespace Vision.Remoting
             providerServer.TypeFilterLevel = TypeFilterLevel.Full;
 
             _Channnel = new TcpChannel(properties, null, providerServer);
-            ChannelServices.RegisterChannel(_Channnel, true);
+            ChannelServices.RegisterChannel(_Channnel, Type.GetType("Mono.Runtime") == null);
         }
 
         ~Server()

@@ -65,12 +65,10 @@ namespace	Vision.Text.RTF
 	public void ControlWord(Vision.Text.RTF.Data controlWord)
 	{
 		ControlWord chars = (ControlWord)controlWord;
-		// Unicode characters are dropped here and add nothing to the output.
 		if( chars is EncodedChar )
 			_EncodedChars.Enqueue(chars);
 		else if( chars is UnicodeChar )
-		{
-		}
+			WriteChar(((UnicodeChar)chars).Char);
 		else switch( chars.CleanWord ) 
 		{
 		case	@"\\":
@@ -80,6 +78,7 @@ namespace	Vision.Text.RTF
 			WriteChar('\u00A0');
 			break;
 		case	@"\par":
+		case	@"\line":
 			WriteChar('\r');
 			WriteChar('\n');
 			break;
