@@ -18,7 +18,7 @@ namespace ValvoLio.License.Client.Properties
 		{
 			get
 			{
-				return (string)this[a.i("")];
+				return (string)this["ValvoLio_License_Client_com_valvolio_license_webservice_Service"];
 			}
 		}
 

@@ -31,7 +31,9 @@ namespace ValvoLio.License.Common{
 		KeyExpired=-6,
 		KeyOK=1,
 		KeyActivationMissing=-7,
-		WebServiceConnectionError=-8
+		WebServiceConnectionError=-8,
+		None=KeyOK,
+		kenVevNone=KeyOK
 	}
 
 
