@@ -3,6 +3,43 @@ namespace Vision.Common.Enums
     using System;
 
     /// <summary>
+    /// MAPI attachment methods (PR_ATTACH_METHOD); the short and af- names are other spellings of
+    /// the same values.
+    /// </summary>
+    public enum ATTACH : uint
+    {
+        NO_ATTACHMENT = 0,
+        ATTACH_BYVALUE = 1,
+        ATTACH_EMBEDDED_MSG = 5,
+        OLE = 6,
+        BYVALUE = ATTACH_BYVALUE,
+        afByValue = ATTACH_BYVALUE,
+        EMBEDDED_MSG = ATTACH_EMBEDDED_MSG,
+        EmbeddedMessage = ATTACH_EMBEDDED_MSG,
+        MAPI_S_EMBEDDED_MSG = ATTACH_EMBEDDED_MSG,
+        afOLE = OLE
+    }
+
+    /// <summary>
+    /// Bits of PR_ACCESS, tested one at a time.
+    /// </summary>
+    [Flags]
+    public enum ACCESS
+    {
+        MODIFY = 1,
+        READ = 2,
+        DELETE = 4
+    }
+
+    public enum BOOKMARK : uint
+    {
+        BOOKMARK_BEGINNING = 0,
+        BOOKMARK_CURRENT = 1,
+        BOOKMARK_END = 2,
+        BEGINNING = BOOKMARK_BEGINNING
+    }
+
+    /// <summary>
     /// Numbering matches the Win32 standard clipboard formats; CF_PRIVATEFIRST..CF_PRIVATELAST and
     /// CF_GDIOBJFIRST..CF_GDIOBJLAST are range bounds, not formats to request.
     /// </summary>
@@ -115,7 +152,25 @@ namespace Vision.Common.Enums
         PT_STRING8 = 30L,
         PT_SYSTIME = 0x40L,
         PT_UNICODE = 0x1fL,
-        PT_UNSPECIFIED = 0L
+        PT_UNSPECIFIED = 0L,
+        PT_SHORT = PT_I2,
+        PT_LONG = PT_I4,
+        PT_FLOAT = PT_R4,
+        SHORT = PT_I2,
+        INT = PT_I4,
+        FLOAT = PT_R4,
+        DOUBLE = PT_DOUBLE,
+        CURRENCY = PT_CURRENCY,
+        APPTIME = PT_APPTIME,
+        Error = PT_ERROR,
+        BOOLEAN = PT_BOOLEAN,
+        OBJECT = PT_OBJECT,
+        I8 = PT_I8,
+        STRING_A = PT_STRING8,
+        STRING = PT_UNICODE,
+        FILETIME = PT_SYSTIME,
+        GUID = PT_CLSID,
+        BINARY = PT_BINARY
     }
 
     /// <summary>
@@ -209,6 +264,14 @@ namespace Vision.Common.Enums
         Rtf = 3,
         Unknown = 0,
         Html = 2,
+        EDITOR_FORMAT_DONTKNOW = Unknown,
+        cfNotSet = Unknown,
+        Plain = PlainText,
+        cfText = PlainText,
+        cfHTML = Html,
+        emHTML = Html,
+        cfRTF = Rtf,
+        emRTF = Rtf,
     }
 
     public enum ENTRYIDABFLAGS
@@ -238,7 +301,14 @@ namespace Vision.Common.Enums
         FOLDER_SEARCH = 2,
         MAPI_DEFERRED_ERRORS = 8,
         MAPI_UNICODE = 0x80000000,
-        OPEN_IF_EXISTS = 1
+        OPEN_IF_EXISTS = 1,
+        Default = 0,
+        GENERIC = FOLDER_GENERIC
+    }
+
+    public enum FolderType : uint
+    {
+        Generic = 1
     }
 
     public enum FUZZYLEVEL
@@ -248,7 +318,8 @@ namespace Vision.Common.Enums
         FL_IGNORENONSPACE = 0x20000,
         FL_LOOSE = 0x40000,
         FL_PREFIX = 2,
-        FL_SUBSTRING = 1
+        FL_SUBSTRING = 1,
+        IGNORECASE = FL_IGNORECASE
     }
 
     public enum GetClipboardDataFlags
@@ -277,7 +348,8 @@ namespace Vision.Common.Enums
     {
         CONVENIENT_DEPTH = 1,
         MAPI_DEFERRED_ERRORS = 8,
-        MAPI_UNICODE = 0x80000000
+        MAPI_UNICODE = 0x80000000,
+        DEFER = MAPI_DEFERRED_ERRORS
     }
 
     public enum IMPORTANCE
@@ -285,6 +357,9 @@ namespace Vision.Common.Enums
         IMPORTANCE_HIGH = 2,
         IMPORTANCE_LOW = 0,
         IMPORTANCE_NORMAL = 1,
+        HIGH = IMPORTANCE_HIGH,
+        LOW = IMPORTANCE_LOW,
+        NORMAL = IMPORTANCE_NORMAL,
     }
 
     public enum LOGOFF : uint
@@ -329,14 +404,43 @@ namespace Vision.Common.Enums
         MAPI_DEFERRED_ERRORS = 8,
         MAPI_MODIFY = 1,
         MAPI_NO_CACHE = 0x200,
-        MAPI_UNICODE = 0x80000000
+        MAPI_UNICODE = 0x80000000,
+        MAPI_NONE = 0,
+        None = MAPI_NONE,
+        NONE = MAPI_NONE,
+        ModifyCreate = MAPI_MODIFY | MAPI_CREATE,
+        Unicode = MAPI_UNICODE,
+        MDB_NO_DIALOG = (uint)MDB.MDB_NO_DIALOG,
+        MDB_TEMPORARY = (uint)MDB.MDB_TEMPORARY,
+        AB_NO_DIALOG = 1
+    }
+
+    public enum MAPIConstants
+    {
+        MAPI_BEST_ACCESS = 0x10
     }
 
     public enum MAPIINIT
     {
         MAPI_MULTITHREAD_NOTIFICATIONS = 1,
         MAPI_NO_COINIT = 8,
-        MAPI_NT_SERVICE = 0x10000
+        MAPI_NT_SERVICE = 0x10000,
+        MULTITHREAD_NOTIFICATIONS = MAPI_MULTITHREAD_NOTIFICATIONS,
+        NO_COINIT = MAPI_NO_COINIT,
+        NT_SERVICE = MAPI_NT_SERVICE
+    }
+
+    /// <summary>
+    /// MAPILogonEx flags, the same values as the MAPI_ members of LOGON.
+    /// </summary>
+    [Flags]
+    public enum MAPILOGON : uint
+    {
+        NEW_SESSION = (uint)LOGON.MAPI_NEW_SESSION,
+        EXPLICIT_PROFILE = (uint)LOGON.MAPI_EXPLICIT_PROFILE,
+        EXTENDED = (uint)LOGON.MAPI_EXTENDED,
+        NO_MAIL = (uint)LOGON.MAPI_NO_MAIL,
+        NT_SERVICE = (uint)LOGON.MAPI_NT_SERVICE
     }
 
     public enum MDB : uint
@@ -378,11 +482,21 @@ namespace Vision.Common.Enums
         MNID_STRING = 1
     }
 
+    public enum eMNID : uint
+    {
+        MNID_STRING = (uint)MNID.MNID_STRING
+    }
+
     public enum MODRECIP : uint
     {
         MODRECIP_ADD = 2,
         MODRECIP_MODIFY = 4,
         MODRECIP_REMOVE = 8
+    }
+
+    public enum ModRecipFlag : uint
+    {
+        Add = (uint)MODRECIP.MODRECIP_ADD
     }
 
     /// <summary>
@@ -400,7 +514,8 @@ namespace Vision.Common.Enums
         MSGFLAG_RN_PENDING = 0x100,
         MSGFLAG_SUBMIT = 4,
         MSGFLAG_UNMODIFIED = 2,
-        MSGFLAG_UNSENT = 8
+        MSGFLAG_UNSENT = 8,
+        unsent = MSGFLAG_UNSENT
     }
 
     public enum OPENSTORE : uint
@@ -446,6 +561,8 @@ namespace Vision.Common.Enums
         MAPI_PROFSECT = 9,
         MAPI_SESSION = 11,
         MAPI_STATUS = 10,
-        MAPI_STORE = 1
+        MAPI_STORE = 1,
+        None = 0,
+        MAPI_FALSE = None
     }
 }

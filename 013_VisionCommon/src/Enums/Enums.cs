@@ -7,7 +7,11 @@ namespace Vision.Common.Enums {
 		MAPI_ORIG	= 0,
 		MAPI_TO		= 1,
 		MAPI_CC		= 2,
-		MAPI_BCC	= 3
+		MAPI_BCC	= 3,
+		TO			= MAPI_TO,
+		RECIPIENT_TO	= MAPI_TO,
+		RECIPIENT_CC	= MAPI_CC,
+		RECIPIENT_BCC	= MAPI_BCC
 	}
 
 	/// <summary>
@@ -23,7 +27,8 @@ namespace Vision.Common.Enums {
 		 RELOP_NE = 5          ,
 		 RELOP_RE = 6          ,
 		 BMR_EQZ  = 0          , 
-		 BMR_NEZ  = 1
+		 BMR_NEZ  = 1          ,
+		 EQ       = RELOP_EQ
 	}
 
 	/// <summary>
@@ -88,6 +93,22 @@ namespace Vision.Common.Enums {
 	/// and are warnings, so a success test must not compare against zero alone.
 	/// </summary>
 	public enum SCODE:uint{
+		S_OK							=		0x00000000,
+		Success							=		S_OK,
+		SUCCESS							=		S_OK,
+		Ok								=		S_OK,
+		NotEnoughMemory					=		MAPI_E_NOT_ENOUGH_MEMORY,
+		NoAccess						=		MAPI_E_NO_ACCESS,
+		NotFound						=		MAPI_E_NOT_FOUND,
+		MAPIE_NOT_FOUND					=		MAPI_E_NOT_FOUND,
+		Computed						=		MAPI_E_COMPUTED,
+		InvalidType						=		MAPI_E_INVALID_TYPE,
+		TooBig							=		MAPI_E_TOO_BIG,
+		PartialCompletion				=		MAPI_W_PARTIAL_COMPLETION,
+		PARTIAL_COMPLETION				=		MAPI_W_PARTIAL_COMPLETION,
+		// The MAPI name is SYNC_W_PROGRESS: a warning, returned while a synchronization step has
+		// more work to do.
+		SYNC_E_PROGRESS					=		0x00040820,
 		MAPI_E_CALL_FAILED			=			0x80000008,	
 		MAPI_E_NOT_ENOUGH_MEMORY	=			0x8007000E,	
 		MAPI_E_INVALID_PARAMETER	=			0x80070057,	
@@ -232,7 +253,9 @@ namespace Vision.Common.Enums {
 		TBL_NOWAIT			=0x1,
 		TBL_ASYNC			=0x1,
 		TBL_BATCH			=0x2,
-		TBL_NOADVANCE		=0x1		
+		TBL_NOADVANCE		=0x1,
+		NONE				=0x0,
+		NOADVANCE			=TBL_NOADVANCE
 	}
 
 	/// <summary>

@@ -11,6 +11,15 @@ namespace Vision.Common.Product
 		/// Ordinal order matters if values are stored as integers.
 		/// </summary>
 		COM,
-		DOTNET
+		DOTNET,
+		Service,
+		NONE,
+		/// <summary>
+		/// Outlook and MAPI objects are COM pointers; XML objects and streams are .NET objects.
+		/// </summary>
+		MAPI = COM,
+		Outlook = COM,
+		XML = DOTNET,
+		STREAM = DOTNET
 	}
 }

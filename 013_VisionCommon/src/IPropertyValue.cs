@@ -1,0 +1,9 @@
+namespace Vision.Common
+{
+	/// <summary>
+	/// A MAPI property value.
+	/// </summary>
+	public interface IPropertyValue
+	{
+	}
+}
