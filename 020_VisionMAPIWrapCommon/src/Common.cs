@@ -228,7 +228,7 @@ namespace Vision.MAPI.Wrap.Common
         unsafe Vision.Common.Enums.SCODE Config(Vision.Common.COM.IStream lpStream, uint ulFlags);
         unsafe Vision.Common.Enums.SCODE UpdateState(Vision.Common.COM.IStream lpStream);
 
-        unsafe Vision.Common.Enums.SCODE ImportMessageChange(uint cValue, SSPropValue[] lppPropArray, uint ulFlags, out IIMessage lppMessage);
+        unsafe Vision.Common.Enums.SCODE ImportMessageChange(uint cValue, SSPropValue[] lppPropArray, uint ulFlags, ref IIMessage lppMessage);
 
         unsafe Vision.Common.Enums.SCODE ImportMessageDeletion(uint ulFlags, EENTRYLIST lpSourceEntryList);
 

@@ -16,6 +16,7 @@ namespace Vision.Common.Enums
         afByValue = ATTACH_BYVALUE,
         EMBEDDED_MSG = ATTACH_EMBEDDED_MSG,
         EmbeddedMessage = ATTACH_EMBEDDED_MSG,
+        EMBEDED_MESSAGE = ATTACH_EMBEDDED_MSG,
         MAPI_S_EMBEDDED_MSG = ATTACH_EMBEDDED_MSG,
         afOLE = OLE
     }

@@ -12,5 +12,9 @@ namespace Vision.Common.Storage
 		/// </summary>
 		SA = 0,
 		User = 1,
+		// Each of these logs on through the system attendant profile.
+		Admin = SA,
+		ServerProfile = SA,
+		ServerAccount = SA,
 	}
 }

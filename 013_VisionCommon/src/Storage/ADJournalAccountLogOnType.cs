@@ -12,5 +12,11 @@ namespace Vision.Common.Storage
 		/// </summary>
 		ServerInherited = 0,
 		User = 1,
+		FromServer = ServerInherited,
+		UsingTag = ServerInherited,
+		Default = ServerInherited,
+		FromEntry = User,
+		// Passed when journaling is turned off, so no account is created.
+		DontCreate = 2,
 	}
 }

@@ -14,5 +14,7 @@ namespace Vision.Common.Storage
         GZIP = 1,
         ZIP = 2,
         TAR = 3,
+        NONE = None,
+        Gzip = GZIP,
     }
 }

@@ -13,5 +13,7 @@ namespace Vision.Common.Storage
         DBBinary = 0,
         FileSystem = 1,
         EMC = 2,
+        FILESYSTEM = FileSystem,
+        DataHtfsFile = FileSystem,
     }
 }

@@ -14,5 +14,13 @@ namespace Vision.Common.Storage
         Visible = 4,
         Root = 8,
         UserEntry = 16,
+        None = 0,
+        NONE = None,
+        Default = None,
+        ROOT = Root,
+        Store = Root,
+        Master = UserEntry,
+        Mailbox = UserEntry,
+        ENTRY = UserEntry,
     }
 }

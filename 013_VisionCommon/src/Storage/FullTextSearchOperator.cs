@@ -12,5 +12,6 @@ namespace Vision.Common.Storage
 		/// </summary>
 		OR = 0,
 		AND = 1,
+		And = AND,
 	}
 }

@@ -14,5 +14,10 @@ namespace Vision.Common.Storage
         Delegate = 1,
         ExternalAssociatedAccount = 2,
         SystemExternalAssociatedAccount = 3,
+        Local = Native,
+        Sender = Native,
+        ExchangeDelegate = Delegate,
+        External = ExternalAssociatedAccount,
+        AuthorizationAndAutoSubscribe = SystemExternalAssociatedAccount,
     }
 }

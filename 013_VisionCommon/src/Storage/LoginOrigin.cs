@@ -12,5 +12,12 @@ namespace Vision.Common.Storage
         /// </summary>
         Internal = 0,
         Windows = 1,
+        CommandLine = 2,
+        System = Internal,
+        // Logins carrying a Windows account SID, whichever part of the product added them.
+        ActiveDirectory = Windows,
+        Exchange = Windows,
+        Trusted = Windows,
+        PAF_Client = Windows,
     }
 }

@@ -16,5 +16,9 @@ namespace Vision.Common.Storage
         ComplianceAjusted = 8,
         HideFromSearches = 16,
         Merged = 0x10000,
+        IsDeleted = Deleted,
+        // A compliance-adjusted message is shown abstracted; 8 is also the MAPI unsent bit.
+        Abstract = ComplianceAjusted,
+        MSGFLAG_UNSENT = ComplianceAjusted,
     }
 }

@@ -12,5 +12,7 @@ namespace Vision.Common.Storage
 		/// </summary>
 		Reciever = 1,
 		Representing = 2,
+		From = Reciever,
+		Sent = Representing,
 	}
 }

@@ -19,5 +19,14 @@ namespace Vision.Common.Storage
         StoreDeleteRejection = 5,
         RevisionAdminAdd = 6,
         RevisionAdminDelete = 7,
+        Creation = 8,
+        Modification = 9,
+        Discovery = 10,
+        Search = 11,
+        Request = 12,
+        Completion = 13,
+        SessionEnd = SessionStop,
+        GrantClearance = RevisionAdminAdd,
+        RemoveClearance = RevisionAdminDelete,
     }
 }

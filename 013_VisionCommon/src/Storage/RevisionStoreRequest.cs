@@ -15,5 +15,10 @@ namespace Vision.Common.Storage
 		DeleteStore = 0,
 		DeleteMessage = 1,
 		DeleteAttachment = 2,
+		MainLogin = 3,
+		StoreAdd = DeleteStore,
+		MessageAdd = DeleteMessage,
+		// Header row grouping the requests of one store.
+		Store = Controller,
 	}
 }

@@ -12,5 +12,7 @@ namespace Vision.Common.Storage
 		/// </summary>
 		Sender = 1,
 		Representing = 2,
+		From = Sender,
+		Sent = Representing,
 	}
 }

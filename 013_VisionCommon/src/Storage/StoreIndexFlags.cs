@@ -12,5 +12,6 @@ namespace Vision.Common.Storage
 		/// </summary>
 		Indexed = 1,
 		ReIndexRequested = 4096,
+		Unknown = 0,
 	}
 }

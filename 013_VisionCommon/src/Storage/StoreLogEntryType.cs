@@ -14,5 +14,12 @@ namespace Vision.Common.Storage
         SearchingForeignAttachmentens = 2,
         RequestingForeignMessage = 3,
         RequestingForeignAttachmentent = 4,
+        MessageSearch = SearchingForeignMessages,
+        Search = SearchingForeignMessages,
+        AttachmentSearch = SearchingForeignAttachmentens,
+        MessageRequested = RequestingForeignMessage,
+        OpenMessage = RequestingForeignMessage,
+        AttachmentRequested = RequestingForeignAttachmentent,
+        OpenAttachment = RequestingForeignAttachmentent,
     }
 }

@@ -1,0 +1,5 @@
+namespace Vision.MAPI.Wrap.Common;
+
+public interface IIMsgServiceAdmin : IIUnknown
+{
+}
