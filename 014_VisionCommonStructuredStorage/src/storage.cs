@@ -86,7 +86,8 @@ namespace Vision.Common.StructuredStorage
         {
             if (_Handle != null)
             {
-                Marshal.ReleaseComObject(_Handle);
+                if (Marshal.IsComObject(_Handle))
+                    Marshal.ReleaseComObject(_Handle);
                 _Handle = null;
             }
         }
@@ -261,7 +262,8 @@ namespace Vision.Common.StructuredStorage
         {
             if (_Handle != null)
             {
-                Marshal.ReleaseComObject(_Handle);
+                if (Marshal.IsComObject(_Handle))
+                    Marshal.ReleaseComObject(_Handle);
                 _Handle = null;
             }
         }
@@ -320,7 +322,7 @@ namespace Vision.Common.StructuredStorage
             const uint uFlags = unchecked((uint)(STGM.STGM_SHARE_EXCLUSIVE | STGM.STGM_TRANSACTED |
                 STGM.STGM_CREATE | STGM.STGM_READWRITE));
 
-            System.Guid iid = Identifiers.IID_IStorage;
+            System.Guid iid = IID.Identifiers.IID_IStorage;
             System.IntPtr pObj = IntPtr.Zero;
 
             int result = OLE.StgCreateStorageEx(
@@ -334,18 +336,18 @@ namespace Vision.Common.StructuredStorage
                 out pObj);
             if (result == 0)
             {
-                // The runtime wrapper takes its own reference, so the raw pointer is released
-                // separately below.
-                IStorage pStorage = (IStorage)Marshal.GetObjectForIUnknown(pObj);
+                // OLE hands the storage out as a GCHandle, freed separately below.
+                IStorage pStorage = (IStorage)GCHandle.FromIntPtr(pObj).Target;
 
                 // Copies every stream and sub-storage of this root into the new file.
                 result = Handle.CopyTo(0, null, System.IntPtr.Zero, pStorage);
 
                 pStorage.Commit(0);
 
-                Marshal.ReleaseComObject(pStorage);
-                // Balances the reference that StgCreateStorageEx handed out through pObj.
-                Marshal.Release(pObj);
+                // Closes the file.
+                ((IDisposable)pStorage).Dispose();
+                // Balances the handle that StgCreateStorageEx handed out through pObj.
+                GCHandle.FromIntPtr(pObj).Free();
             }
 
             if (result != 0)
@@ -356,9 +358,8 @@ namespace Vision.Common.StructuredStorage
 
         public static explicit operator StorageRoot(System.IntPtr ptr)
         {
-            // The wrapper adds its own reference, and the caller keeps the reference it holds on
-            // ptr.
-            IStorage pStorage = (IStorage)Marshal.GetObjectForIUnknown(ptr);
+            // ptr is a GCHandle to the storage, and the caller keeps the handle it holds.
+            IStorage pStorage = (IStorage)GCHandle.FromIntPtr(ptr).Target;
 
             return new StorageRoot(pStorage);
         }
