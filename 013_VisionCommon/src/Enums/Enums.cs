@@ -104,8 +104,8 @@ namespace Vision.Common.Enums {
 		Computed						=		MAPI_E_COMPUTED,
 		InvalidType						=		MAPI_E_INVALID_TYPE,
 		TooBig							=		MAPI_E_TOO_BIG,
-		PartialCompletion				=		MAPI_W_PARTIAL_COMPLETION,
-		PARTIAL_COMPLETION				=		MAPI_W_PARTIAL_COMPLETION,
+		PartialCompletion				=		MAPI_W_ERRORS_RETURNED,
+		PARTIAL_COMPLETION				=		MAPI_W_ERRORS_RETURNED,
 		// The MAPI name is SYNC_W_PROGRESS: a warning, returned while a synchronization step has
 		// more work to do.
 		SYNC_E_PROGRESS					=		0x00040820,
