@@ -6,6 +6,8 @@ export MONO_IOMAP=all
 dotnet build Vision.sln -nologo -v q -clp:ErrorsOnly
 RUNNER="$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)"
 TESTS="$(sed -n 's/.*"tests\\\([^\\]*\)\\.*/bin\/\1\/\1.dll/p' Vision.sln)"
+# The Active Directory stand-in that the directory tests and programs reach.
+stubs/Directory/start.sh >/dev/null
 xvfb-run -a mono "$RUNNER" $TESTS -noshadow -parallel none | tee /tmp/xunit.out
 sed -n 's/.*Total: *\([0-9]*\), Errors: *\([0-9]*\), Failed: *\([0-9]*\), Skipped: *\([0-9]*\).*/\1 \2 \3 \4/p' /tmp/xunit.out |
     awk '{ t += $1; f += $2 + $3; s += $4 } END { printf "%d passed, %d failed, %d skipped\n", t - f - s, f, s }'

@@ -1,5 +1,6 @@
 using System.Security.Principal;
 using Vision.Common.Storage;
+using WindowsSignIn;
 
 namespace Vision.Common
 {
@@ -31,7 +32,7 @@ namespace Vision.Common
 		{
 			get
 			{
-				SecurityIdentifier sid = _Identity.User;
+				SecurityIdentifier sid = SignIn.User(_Identity.Token);
 				byte[] data = new byte[sid.BinaryLength];
 				sid.GetBinaryForm(data, 0);
 				return data;
@@ -53,7 +54,7 @@ namespace Vision.Common
 		/// </summary>
 		public override string AccountName
 		{
-			get { return _Identity.Name; }
+			get { return SignIn.AccountName(_Identity.Token); }
 		}
 	}
 }

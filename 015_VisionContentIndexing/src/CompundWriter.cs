@@ -14,6 +14,7 @@ namespace Vision.Content.Indexing
     public class CompundWriter : Writer, IDisposable
     {
         IndexWriter _Writer = null;
+        int _Added = 0;
         string _IndexName = "MainIndex0";  
         string _Index = "";
 
@@ -53,16 +54,23 @@ namespace Vision.Content.Indexing
             // for it.
             Optimize();
 
-            Field hier = doc.GetField("key");
+            IIndexableField hier = doc.GetField("key");
             if (hier != null)
             {
-                Term term = new Term("key", hier.StringValue());
+                Term term = new Term("key", hier.GetStringValue());
                 // Replaces any document with the same key value rather than adding a duplicate.
                 _Writer.UpdateDocument(term, doc);
             }
             else
             {
                 _Writer.AddDocument(doc);
+            }
+
+            // Commits every LuceneWriterFlushLimit documents, so searchers opened meanwhile see them.
+            if (++_Added >= Setup.LuceneWriterFlushLimit)
+            {
+                _Writer.Commit();
+                _Added = 0;
             }
         }
 
@@ -76,7 +84,7 @@ namespace Vision.Content.Indexing
                 Setup.LuceneOptimizeBeforeWrite = false;
 
                 Console.WriteLine("Optimizing");
-                _Writer.Optimize();
+                _Writer.ForceMerge(1);
                 Console.WriteLine("Optimized");
                 Setup.LastIndexOptimizeDate = DateTime.Now;
             }
@@ -89,7 +97,7 @@ namespace Vision.Content.Indexing
                 if (_Writer != null)
                 {
                     Console.WriteLine("Closing writer");
-                    try { _Writer.Close(); }
+                    try { _Writer.Dispose(); }
                     catch { }
                     _Writer = null;
                     Console.WriteLine("Writer closed");
@@ -110,13 +118,13 @@ namespace Vision.Content.Indexing
             toDelete.AddRange(System.IO.Directory.GetDirectories(Setup.IndexPath, "SubIndex*"));
             foreach (string dir in toDelete)
             {
-                var luceneIdx = FSDirectory.GetDirectory(dir, false);
+                var luceneIdx = FSDirectory.Open(dir);
                 subidx.Add(luceneIdx);
             }
 
             if (subidx.Count > 0)
             {
-                _Writer.AddIndexesNoOptimize(subidx.ToArray());
+                _Writer.AddIndexes(subidx.ToArray());
                 // Sub-index folders are deleted only after the merge call returns.
                 foreach (string dir in toDelete)
                 {

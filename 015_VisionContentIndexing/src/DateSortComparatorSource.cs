@@ -4,9 +4,9 @@ using Lucene.Net.Search;
 namespace Vision.Content.Indexing
 {
 	/// <summary>
-	/// Lucene asks this for a DateScoreDocComparator for each reader and field it sorts on.
+	/// Lucene asks this for a DateScoreDocComparator for each search and field it sorts on.
 	/// </summary>
-	public class DateSortComparatorSource : SortComparatorSource
+	public class DateSortComparatorSource : FieldComparerSource
 	{
 		private int _FromBase = -1;
 
@@ -22,9 +22,9 @@ namespace Vision.Content.Indexing
 		{
 		}
 
-		public ScoreDocComparator NewComparator(IndexReader reader, string fieldname)
+		public override FieldComparer NewComparer(string fieldname, int numHits, int sortPos, bool reversed)
 		{
-			return new DateScoreDocComparator(reader, fieldname, _FromBase);
+			return new DateScoreDocComparator(fieldname, numHits, _FromBase);
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace Vision.Content.Indexing
 		{
 			if (_Dir != null)
 			{
-				_Dir.Close();
+				_Dir.Dispose();
 				// Nulling makes repeat calls, including the finalizer's, skip Close.
 				_Dir = null;
 			}

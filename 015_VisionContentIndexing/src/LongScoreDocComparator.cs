@@ -8,9 +8,9 @@ namespace Vision.Content.Indexing
     /// Loads one long per document up front. Documents without a term in the field keep 0 and sort
     /// as 0.
     /// </summary>
-    public class LongScoreDocComparator : ScoreDocComparator
+    public class LongScoreDocComparator : TermValueComparer<long>
     {         
-        private long[] _Values;
+        private string _FieldName;
 
         /// <summary>
         /// -1 means decimal parsing. Any other value is passed as the base to Convert.ToInt64,
@@ -18,79 +18,64 @@ namespace Vision.Content.Indexing
         /// </summary>
         private int _FromBase = -1;
 
-        public LongScoreDocComparator(IndexReader reader,  string fieldName, int fromBase)
+        public LongScoreDocComparator(string fieldName, int numHits, int fromBase) : base(numHits)
         {
+            _FieldName = fieldName;
             _FromBase = fromBase;
+        }
 
-            // Positions at the first term of the field. The loop ends at the first term of another
-            // field.
-            TermEnum enumerator = reader.Terms (new Term (fieldName, ""));
+        protected override long[] Load(AtomicReader reader)
+        {
+            // Runs over the terms of the field only.
+            Terms terms = reader.GetTerms (_FieldName);
+            TermsEnum enumerator = terms == null ? null : terms.GetEnumerator ();
 
-            _Values = new long [reader.MaxDoc ()];
-            if (reader.MaxDoc() > 0)
+            long[] values = new long [reader.MaxDoc];
+            if (reader.MaxDoc > 0)
             {
-                TermDocs termDocs = reader.TermDocs();
-                try
-                {
-                    // Throws when the enumeration holds no term at or after this field.
-                    if (enumerator.Term() == null)
-                        throw new ApplicationException("no terms in field " + fieldName);
+                DocsEnum termDocs = null;
+                // Throws when the field holds no term.
+                if (enumerator == null || !enumerator.MoveNext())
+                    throw new ApplicationException("no terms in field " + _FieldName);
 
-                    do
+                do
+                {
+                    string text = enumerator.Term.Utf8ToString();
+
+                    termDocs = enumerator.Docs(reader.LiveDocs, termDocs);
+                    while (termDocs.NextDoc() != DocIdSetIterator.NO_MORE_DOCS)
                     {
-                        Term term = enumerator.Term();
-
-                        if (term.Field() != fieldName)
-                            break;
-
-                        termDocs.Seek(enumerator);
-                        while (termDocs.Next())
+                        long value = 0;
+                        if (_FromBase > -1)
                         {
-                            long value = 0;
-                            if (_FromBase > -1)
-                            {
-                                // A term that is not a number in the chosen base throws and fails
-                                // the whole sort.
-                                value = Convert.ToInt64(term.text, _FromBase) ;
-                            }
-                            else
-                            {
-                                value = Convert.ToInt64(term.text) ;
-                            }                            
-                            
-                                                        
-                            int docID = termDocs.Doc();
-                            // A document with several terms keeps the value of the last one in
-                            // term order.
-                            _Values[docID] = value;
+                            // A term that is not a number in the chosen base throws and fails
+                            // the whole sort.
+                            value = Convert.ToInt64(text, _FromBase) ;
                         }
+                        else
+                        {
+                            value = Convert.ToInt64(text) ;
+                        }                            
+                        
+                                                    
+                        int docID = termDocs.DocID;
+                        // A document with several terms keeps the value of the last one in
+                        // term order.
+                        values[docID] = value;
                     }
-                    while (enumerator.Next());
-                }                        
-                finally
-                {
-                        termDocs.Close();
                 }
+                while (enumerator.MoveNext());
             }
+            return values;
         }
 
-        public int SortType()
+        protected override int Compare(long x, long y)
         {
-            return SortField.CUSTOM;
-        }
-
-        public IComparable SortValue(ScoreDoc i)
-        {
-            return (IComparable) _Values[i.doc];
-        }
-
-        public int Compare(ScoreDoc i, ScoreDoc j)
-        {
-            return _Values[i.doc].CompareTo(_Values[j.doc]);
+            return x.CompareTo(y);
         }
     }
 
-    public class LongSortComparatorSource : SortComparatorSource
+    public class LongSortComparatorSource : FieldComparerSource
     {
         private int _FromBase = -1;        
         public LongSortComparatorSource(int fromBase)
@@ -105,9 +90,9 @@ namespace Vision.Content.Indexing
         {            
         }
 
-        public ScoreDocComparator NewComparator(IndexReader reader, string fieldname)
+        public override FieldComparer NewComparer(string fieldname, int numHits, int sortPos, bool reversed)
         {
-            return new LongScoreDocComparator(reader, fieldname , _FromBase);
+            return new LongScoreDocComparator(fieldname, numHits , _FromBase);
         }
     }
 } 

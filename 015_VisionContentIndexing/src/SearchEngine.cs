@@ -8,8 +8,9 @@ using Lucene.Net.Search;
 using Lucene.Net.Search.Spans;
 using Lucene.Net.Analysis;
 using Lucene.Net.Analysis.Standard;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Store;
+using Lucene.Net.Util;
 
 using Microsoft.Win32;
 
@@ -39,12 +40,12 @@ namespace Vision.Content.Indexing
                 {
                     try
                     {
-                        if (IndexReader.IndexExists(indexPath))
+                        if (DirectoryReader.IndexExists(FSDirectory.Open(indexPath)))
                         {
-                            FSDirectory directory = FSDirectory.GetDirectory( indexPath , false);                     
+                            FSDirectory directory = FSDirectory.Open( indexPath );                     
                             try
                             {
-                              foreach(string file in directory.List() )
+                              foreach(string file in directory.ListAll() )
                                   size = size + directory.FileLength(file);
                             }
                             catch {}                        
@@ -117,7 +118,7 @@ namespace Vision.Content.Indexing
         public SearchResultCollection QueryMessages(MessageSearch search, Guid storeKey, 
             IConfiguration conf)
         {
-            return QueryMessages(search,storeKey, conf, false, false, SortFieldEnum.None);
+            return QueryMessages(search,storeKey, conf, new Setup(conf).DefaultSortOperator, false, SortFieldEnum.None);
         }
 
         /// <summary>
@@ -159,7 +160,7 @@ namespace Vision.Content.Indexing
 
         public SearchResultCollection QueryAttachments(AttachmentSearch search, Guid storeKey, IConfiguration conf)
         {
-            return QueryAttachments(search , storeKey, conf, false , false , SortFieldEnum.None);
+            return QueryAttachments(search , storeKey, conf, new Setup(conf).DefaultSortOperator , false , SortFieldEnum.None);
         }
 
 
@@ -189,12 +190,12 @@ namespace Vision.Content.Indexing
         /// </summary>
         private QueryParser GetQueryParser(IConfiguration config)
         {                        
-            Lucene.Net.QueryParsers.QueryParser qp = new Lucene.Net.QueryParsers.QueryParser("source" , new StandardAnalyzer() );
+            QueryParser qp = new QueryParser(LuceneVersion.LUCENE_48, "source" , new StandardAnalyzer(LuceneVersion.LUCENE_48) );
             
             Setup s = new Setup(config);            
             if (s.DefaultSearchOperator == FullTextSearchOperator.And)
             {
-                qp.SetDefaultOperator (Lucene.Net.QueryParsers.QueryParser.AND_OPERATOR);
+                qp.DefaultOperator = QueryParser.AND_OPERATOR;
             }
 
             return qp;

@@ -5,69 +5,52 @@ using Lucene.Net.Index;
 
 namespace Vision.Content.Indexing
 {
-	public class StringScoreDocComparator : ScoreDocComparator
+	public class StringScoreDocComparator : TermValueComparer<string>
 	{
 
-		string[] _Values;
+		string _FieldName;
 
-		public StringScoreDocComparator(IndexReader reader, String fieldName)
+		public StringScoreDocComparator(String fieldName, int numHits) : base(numHits)
 		{
+			_FieldName = fieldName;
+		}
 
-			// Enumeration starts at the field's first term and stops once the terms move on to
-			// another field.
-			TermEnum enumerator = reader.Terms(new Term(fieldName, ""));
-			_Values = new string[reader.MaxDoc()];
+		protected override string[] Load(AtomicReader reader)
+		{
+			// Enumeration runs over the field's own terms.
+			Terms terms = reader.GetTerms(_FieldName);
+			TermsEnum enumerator = terms == null ? null : terms.GetEnumerator();
+			string[] values = new string[reader.MaxDoc];
 
-			if (reader.MaxDoc() > 0)
+			if (reader.MaxDoc > 0)
 			{
-				TermDocs termDocs = reader.TermDocs();
+				DocsEnum termDocs = null;
 
-				try
+				if (enumerator == null || !enumerator.MoveNext())
+					throw new ApplicationException("no terms in field " + _FieldName);
+
+				do
 				{
-					if (enumerator.Term() == null)
-						throw new ApplicationException("no terms in field " + fieldName);
-
-					do
+					string text = enumerator.Term.Utf8ToString();
+					termDocs = enumerator.Docs(reader.LiveDocs, termDocs);
+					while (termDocs.NextDoc() != DocIdSetIterator.NO_MORE_DOCS)
 					{
-						Term term = enumerator.Term();
-						if (term.Field() != fieldName)
-							break;
-
-						termDocs.Seek(enumerator);
-						while (termDocs.Next())
-						{
-							int value = termDocs.Doc();
-							// If a document has several terms in the field, the last one wins.
-							// Documents without one keep null, which sorts first.
-							_Values[value] = term.text;
-						}
+						int value = termDocs.DocID;
+						// If a document has several terms in the field, the last one wins.
+						// Documents without one keep null, which sorts first.
+						values[value] = text;
 					}
-					while (enumerator.Next());
 				}
-				finally
-				{
-					termDocs.Close();
-				}
+				while (enumerator.MoveNext());
 			}
-		}
-
-		/* Returns the constant representing the type of
-		* sorting we are doing: SortField.CUSTOM. */
-		public int SortType()
-		{
-			return SortField.CUSTOM;
-		}
-		/* Returns the actual field values we are sorting by. */
-		public System.IComparable SortValue(ScoreDoc i)
-		{
-			return _Values[i.doc];
+			return values;
 		}
 
 		/* Compares the field values of the two documents
 		* in logical string order. */
-		public int Compare(ScoreDoc i, ScoreDoc j)
+		protected override int Compare(string x, string y)
 		{
-			return StringLogicalComparer.Default.Compare(_Values[i.doc], _Values[j.doc]);
+			return StringLogicalComparer.Default.Compare(x, y);
 		}
 	}
 }

@@ -3,18 +3,18 @@ using Lucene.Net.Index;
 
 namespace Vision.Content.Indexing
 {
-	public class StringSortComparatorSource : SortComparatorSource
+	public class StringSortComparatorSource : FieldComparerSource
 	{
 		public StringSortComparatorSource()
 		{
 		}
 
 		/// <summary>
-		/// Builds a fresh cache over the whole field for each reader.
+		/// Builds a fresh cache over the whole field for each index segment.
 		/// </summary>
-		public ScoreDocComparator NewComparator(IndexReader reader, string fieldname)
+		public override FieldComparer NewComparer(string fieldname, int numHits, int sortPos, bool reversed)
 		{
-			return new StringScoreDocComparator(reader, fieldname);
+			return new StringScoreDocComparator(fieldname, numHits);
 		}
 	}
 }

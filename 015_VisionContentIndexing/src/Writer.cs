@@ -1,5 +1,8 @@
 using Lucene.Net.Index;
 using Lucene.Net.Analysis.Standard;
+using Lucene.Net.Analysis.Miscellaneous;
+using Lucene.Net.Store;
+using Lucene.Net.Util;
 
 namespace Vision.Content.Indexing
 {
@@ -34,25 +37,37 @@ namespace Vision.Content.Indexing
 
 			if (!overwrite)
 			{
-				if (!IndexReader.IndexExists(path))
+				if (!DirectoryReader.IndexExists(FSDirectory.Open(path)))
 				{
-					writer = new IndexWriter(path, new StandardAnalyzer(), true);
+					writer = NewIndexWriter(path, true);
 				}
 				else
 				{
-					writer = new IndexWriter(path, new StandardAnalyzer(), false);
+					writer = NewIndexWriter(path, false);
 				}
 			}
 			else
 			{
-				writer = new IndexWriter(path, new StandardAnalyzer(), true);
+				writer = NewIndexWriter(path, true);
 			}
 
-			writer.SetUseCompoundFile(compoundFile);
-			writer.SetMergeFactor(_Setup.LuceneMergeFactor);
-			writer.SetMaxBufferedDocs(_Setup.LuceneMinMergeDocs);
-			writer.SetMaxMergeDocs(_Setup.LuceneMaxMergeDocs);
+			writer.Config.UseCompoundFile = compoundFile;
+			((LogMergePolicy)writer.Config.MergePolicy).MergeFactor = _Setup.LuceneMergeFactor;
+			writer.Config.MaxBufferedDocs = _Setup.LuceneMinMergeDocs;
+			((LogMergePolicy)writer.Config.MergePolicy).MaxMergeDocs = _Setup.LuceneMaxMergeDocs;
 			return writer;
+		}
+
+		/// <summary>
+		/// LuceneMaxFieldLength caps the tokens indexed per field; the merge policy is the one the
+		/// settings above tune.
+		/// </summary>
+		private IndexWriter NewIndexWriter(string path, bool create)
+		{
+			IndexWriterConfig config = new IndexWriterConfig(LuceneVersion.LUCENE_48, new LimitTokenCountAnalyzer(new StandardAnalyzer(LuceneVersion.LUCENE_48), _Setup.LuceneMaxFieldLength));
+			config.OpenMode = create ? OpenMode.CREATE : OpenMode.APPEND;
+			config.MergePolicy = new LogByteSizeMergePolicy();
+			return new IndexWriter(FSDirectory.Open(path), config);
 		}
 	}
 }

@@ -23,6 +23,11 @@ namespace Vision.Content.Indexing.Searches
 
     /// <summary> Search contact in receiver.</summary>
     Receiver = 4,
+
+    /// <summary> Names the indexer gives the same sources: recipients, senders, SMTP receivers.</summary>
+    MAPI_TO = Recipient,
+    MAPI_FROM = Sender,
+    TcpSMTP = Receiver,
   }
 
   #endregion
@@ -48,7 +53,17 @@ namespace Vision.Content.Indexing.Searches
     Attachment = 4,
 
     /// <summary> Search in addresses. </summary>
-    Address = 5
+    Address = 5,
+
+    /// <summary> Names the indexer and the search results give the same sources. </summary>
+    Mail = Message,
+    Email = Message,
+    MailExchange = EmbeddedMessage,
+    EmailDeleted = EmbeddedMessage,
+    Manual = EmbeddedMessage,
+    Attachments = Attachment,
+    AttachmentFile = Attachment,
+    Storedocument = Attachment
   };
 
   #endregion
@@ -380,14 +395,14 @@ namespace Vision.Content.Indexing.Searches
 
         if (ExtraFields != null && ExtraFields.Length > 0)
         {
-          foreach (FieldSearch field in ExtraFields)
+          foreach (FieldSearch @field in ExtraFields)
           {
-            if (field.Field.Length > 0 && field.Text.Length > 0)
+            if (@field.Field.Length > 0 && @field.Text.Length > 0)
             {
-              string _searchText = field.Text.Trim();
+              string _searchText = @field.Text.Trim();
               // The search text is trimmed so that normalizedString padding does not become part
               // of the term.
-              query = AppendQuery(query, String.Format("({0}:({1}))",field.Field.ToLower(), _searchText));
+              query = AppendQuery(query, String.Format("({0}:({1}))",@field.Field.ToLower(), _searchText));
             }
           }
         }
@@ -453,23 +468,23 @@ namespace Vision.Content.Indexing.Searches
         {
           // DAY resolution writes each bound as yyyyMMdd, so the time of day never narrows the
           // range.
-          v = String.Format("{0} TO {1}", DateTools.DateToString(dateto2k, DateTools.Resolution.DAY),
-                            DateTools.DateToString(datefrom2k, DateTools.Resolution.DAY));
+          v = String.Format("{0} TO {1}", DateTools.DateToString(dateto2k, DateResolution.DAY),
+                            DateTools.DateToString(datefrom2k, DateResolution.DAY));
         }
         else if (dateto2k >= datefrom1970)
         {
           // With only a lower bound, the range runs up to 3000-12-12, which stands in for an open
           // end.
           DateTime dateto3k = new DateTime(3000, 12, 12);
-          v = String.Format("{0} TO {1}", DateTools.DateToString(dateto2k, DateTools.Resolution.DAY),
-                            DateTools.DateToString(dateto3k, DateTools.Resolution.DAY));
+          v = String.Format("{0} TO {1}", DateTools.DateToString(dateto2k, DateResolution.DAY),
+                            DateTools.DateToString(dateto3k, DateResolution.DAY));
         }
         else if(datefrom2k >= datefrom1970)
         {
           // With only an upper bound, the range starts at 1970-01-01.
           DateTime dateFromEarlier1970 = new DateTime(1970, 1, 1);
-          v = String.Format("{0} TO {1}", DateTools.DateToString(dateFromEarlier1970, DateTools.Resolution.DAY),
-                            DateTools.DateToString(datefrom2k, DateTools.Resolution.DAY));
+          v = String.Format("{0} TO {1}", DateTools.DateToString(dateFromEarlier1970, DateResolution.DAY),
+                            DateTools.DateToString(datefrom2k, DateResolution.DAY));
         }
 
         // Every branch yields a bracketed range such as "datesent:[20200101 TO 20200131]". When
@@ -589,13 +604,13 @@ namespace Vision.Content.Indexing.Searches
 
         if (ExtraFields != null && ExtraFields.Length > 0)
         {
-          foreach (FieldSearch field in ExtraFields)
+          foreach (FieldSearch @field in ExtraFields)
           {
             // An entry is used only when both Field and Text are non-empty. The field name is
             // lowered because Lucene field names are case-sensitive.
-            if (field.Field.Length > 0 && field.Text.Length > 0)
+            if (@field.Field.Length > 0 && @field.Text.Length > 0)
             {
-              query = AppendQuery(query, String.Format("({0}:({1}))", field.Field.ToLower(), field.Text.Trim()));
+              query = AppendQuery(query, String.Format("({0}:({1}))", @field.Field.ToLower(), @field.Text.Trim()));
             }
           }
         }

@@ -54,7 +54,7 @@ namespace Vision.Content.Indexing.IO
 					ret = IFilterReturnCodes.IFILTER_INIT_BAD_FORMAT;
 				} else {
 					try {
-                        Type t = Type.GetTypeFromCLSID (guid);
+                        Type t = ManagedServerType (guid) ?? Type.GetTypeFromCLSID (guid);
                         filter = (IFilter)Activator.CreateInstance (t);
 					} catch {
 						ret = IFilterReturnCodes.IFILTER_INIT_APARTMENT_FAILED;
@@ -189,6 +189,22 @@ namespace Vision.Content.Indexing.IO
 			}
 
 			return ret;
+		}
+
+		/// <summary>
+		/// A filter written in .NET is registered with its class and assembly under InprocServer32,
+		/// and is created from them. Null for any other filter, which COM creates.
+		/// </summary>
+		private static Type ManagedServerType (Guid clsid)
+		{
+			string key = string.Format ("SOFTWARE\\Classes\\CLSID\\{0}\\InprocServer32", clsid.ToString ("B"));
+			using (RegistryKey curKey = Registry.LocalMachine.OpenSubKey (key)) {
+				if (curKey == null || curKey.GetValue ("Class") == null) {
+					return null;
+				}
+
+				return Type.GetType (curKey.GetValue ("Class") + ", " + curKey.GetValue ("Assembly"));
+			}
 		}
 
 		private string FindPersistentInprocServer32DLL (Guid inprocServerGuid)

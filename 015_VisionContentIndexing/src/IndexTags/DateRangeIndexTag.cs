@@ -21,8 +21,8 @@ namespace Vision.Content.Indexing.IndexTags
 					// Converting to UTC keeps day boundaries the same whatever the server's time
 					// zone.
 					DateTime date = _DateSent.ToUniversalTime ();
-					string dayResolution = DateTools.DateToString (date, DateTools.Resolution.DAY);
-					string secondResolution = DateTools.DateToString (date, DateTools.Resolution.SECOND);
+					string dayResolution = DateTools.DateToString (date, DateResolution.DAY);
+					string secondResolution = DateTools.DateToString (date, DateResolution.SECOND);
 
 					// The day value (yyyyMMdd) is tokenized for date search. The second value
 					// (yyyyMMddHHmmss) is a stored keyword for exact and range matching.
@@ -32,8 +32,8 @@ namespace Vision.Content.Indexing.IndexTags
 
 				if (_DateRecieved != DateTime.MinValue) {
 					DateTime date = _DateRecieved.ToUniversalTime ();
-					string dayResolution = DateTools.DateToString (date, DateTools.Resolution.DAY);
-					string secondResolution = DateTools.DateToString (date, DateTools.Resolution.SECOND);
+					string dayResolution = DateTools.DateToString (date, DateResolution.DAY);
+					string secondResolution = DateTools.DateToString (date, DateResolution.SECOND);
 
 					ret.Add (IndexTag.FieldUnStored ("datereceived", dayResolution));
 					ret.Add (IndexTag.FieldKeyWord ("datereceived2", secondResolution));

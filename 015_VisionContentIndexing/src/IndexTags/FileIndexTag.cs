@@ -3,7 +3,6 @@ using System.IO;
 
 using Vision.Common;
 using Vision.Common.IO;
-using Vision.Common.Cryptography;
 using Vision.Common.Enums;
 using Vision.Common.COM;
 using Vision.Common.Storage;

@@ -8,7 +8,7 @@ using Lucene.Net.Analysis;
 using Lucene.Net.Analysis.Standard;
 using Lucene.Net.Index;
 using Lucene.Net.Store;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 
 using Vision.Common;
 using Vision.Common.Storage;

@@ -53,22 +53,22 @@ namespace Vision.Content.Indexing.IndexTags
 		/// </summary>
 		internal static Field FieldUnStoredUnTokenized (string name, string val)
 		{
-			return new Field (name, val, Field.Store.NO, Field.Index.UN_TOKENIZED);
+			return new Field (name, val, Field.Store.NO, Field.Index.NOT_ANALYZED);
 		}
 
 		internal static Field FieldUnStored (string name, string val)
 		{
-			return new Field (name, val, Field.Store.NO, Field.Index.TOKENIZED);
+			return new Field (name, val, Field.Store.NO, Field.Index.ANALYZED);
 		}
 
 		internal static Field FieldKeyWord (string name, string val)
 		{
-			return new Field (name, val, Field.Store.YES, Field.Index.UN_TOKENIZED);
+			return new Field (name, val, Field.Store.YES, Field.Index.NOT_ANALYZED);
 		}
 
 		internal static Field FieldText (string name, string val)
 		{
-			return new Field (name, val, Field.Store.YES, Field.Index.TOKENIZED );
+			return new Field (name, val, Field.Store.YES, Field.Index.ANALYZED );
 		}
 
 		/// <summary>

@@ -13,7 +13,7 @@ namespace Vision.Content.Indexing.Keys
     public class KeysCollection : IEnumerator<Key>, IDisposable, IEnumerator, IEnumerable<Key>, IEnumerable
     {
         IndexReader _Reader;
-        TermEnum _Terms;
+        TermsEnum _Terms;
         Key _Current = null;
         bool _Reset = false;
         int _Count = 0;
@@ -38,7 +38,7 @@ namespace Vision.Content.Indexing.Keys
             this._Reader = reader;
             // Captured once here as the reader's document count; later changes to the index do not
             // update it.
-            _Count = reader.NumDocs();
+            _Count = reader.NumDocs;
 
             Reset();
         }
@@ -58,11 +58,7 @@ namespace Vision.Content.Indexing.Keys
         {
             lock (this)
             {
-                if (_Terms != null)
-                {
-                    _Terms.Close();
-                    _Terms = null;
-                }
+                _Terms = null;
             }
         }
 
@@ -110,46 +106,32 @@ namespace Vision.Content.Indexing.Keys
             if (null == _Terms) 
                 return false;
 
-            do
+            // The enumeration holds the terms of the "key" field only.
+            if (_Terms.MoveNext())
             {
-                // Read the current term first; the seek in Reset or the Next call below has
-                // already moved onto it.
-                Term term = _Terms.Term();
-
-                if (term == null)
-                    break;
-
                 _Reset = false;
-                if (term.Field() == "key")
+                var text = ToolBox.ByteArrayFromByteString(_Terms.Term.Utf8ToString());
+                ret = true;
+                var source = (IndexMainSource)Convert.ToSByte(text[0]);
+
+                // The first two bytes are a header (the first one holds the source), so a
+                // 10-byte term yields an 8-byte key; a term shorter than two bytes makes the
+                // length negative.
+                var bytes = new byte[text.Length - 2];
+                Array.Copy(text, 2, bytes, 0, bytes.Length);
+
+                // Any other source leaves Current null even though MoveNext returns true.
+                switch (source)
                 {
-                    var text = ToolBox.ByteArrayFromByteString(term.Text());
-                    ret = true;
-                    var source = (IndexMainSource)Convert.ToSByte(text[0]);
-
-                    // The first two bytes are a header (the first one holds the source), so a
-                    // 10-byte term yields an 8-byte key; a term shorter than two bytes makes the
-                    // length negative.
-                    var bytes = new byte[text.Length - 2];
-                    Array.Copy(text, 2, bytes, 0, bytes.Length);
-
-                    // Any other source leaves Current null even though MoveNext returns true.
-                    switch (source)
-                    {
-                        case IndexMainSource.Message:
-                        case IndexMainSource.Manual:
-                            _Current = MessageKey.Initialize(bytes);
-                            break;
-                        case IndexMainSource.AttachmentFile:
-                            _Current = AttachmentKey.Initialize(bytes);
-                            break;
-                    }
-                    // Step past the consumed term so the next MoveNext starts on a fresh one.
-                    _Terms.Next();
-
-                    break;
+                    case IndexMainSource.Message:
+                    case IndexMainSource.Manual:
+                        _Current = MessageKey.Initialize(bytes);
+                        break;
+                    case IndexMainSource.AttachmentFile:
+                        _Current = AttachmentKey.Initialize(bytes);
+                        break;
                 }
-
-            } while (_Terms.Next());
+            }
 
             return ret;
         }
@@ -160,9 +142,9 @@ namespace Vision.Content.Indexing.Keys
         public void Reset()
         {
             Close();
-            // Seeks to the first term at or after field "key", so the enumeration is already
-            // positioned and MoveNext reads Term() before advancing.
-            _Terms = _Reader.Terms(new Term("key", ""));
+            // Placed before the first term of field "key"; MoveNext advances onto each term.
+            Terms terms = MultiFields.GetTerms(_Reader, "key");
+            _Terms = terms == null ? null : terms.GetEnumerator();
             _Reset = true;
         }
 

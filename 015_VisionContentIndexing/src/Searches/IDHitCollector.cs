@@ -8,12 +8,13 @@ namespace Vision.Content.Indexing.Searches
 	/// <summary>
 	/// Keeps one hit per "identifier" value, in the order each was first collected.
 	/// </summary>
-	public class IDHitCollector : HitCollector
+	public class IDHitCollector : ICollector
 	{
 		// Fields
 		private Hashtable _List = new Hashtable();
 		private Hashtable _Identifiers = new Hashtable();
 		private IndexSearcher _Searcher;
+		private int _DocBase;
 
 
 		// Method
@@ -27,11 +28,29 @@ namespace Vision.Content.Indexing.Searches
 		}
 
 		// Method
-		public override void Collect(int doc, float score)
+		public void SetScorer(Scorer scorer)
 		{
+		}
+
+		public void SetNextReader(Lucene.Net.Index.AtomicReaderContext context)
+		{
+			this._DocBase = context.DocBase;
+		}
+
+		public bool AcceptsDocsOutOfOrder
+		{
+			get
+			{
+				return false;
+			}
+		}
+
+		public void Collect(int doc)
+		{
+			doc += this._DocBase;
 			Lucene.Net.Documents.Document document = this._Searcher.Doc(doc);
-			Lucene.Net.Documents.Field field = document.GetField("identifier");
-			long key = Convert.ToInt64(field.StringValue());
+			Lucene.Net.Index.IIndexableField field = document.GetField("identifier");
+			long key = Convert.ToInt64(field.GetStringValue());
 			// Later hits with a seen identifier are dropped, so Count is distinct identifiers, not
 			// matches.
 			if (!this._Identifiers.ContainsKey(key))

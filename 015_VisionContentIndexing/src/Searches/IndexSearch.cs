@@ -11,18 +11,17 @@ using Vision.Common;
 using Vision.Common.Timers;
 using Vision.Common.Storage;
 using Vision.Common.Identifiers;
-using Vision.Common.MemoryUsage;
-using Vision.Common.JSON;
 
 using Vision.Content;
 using Vision.Content.Indexing.Keys;
-using Vision.Content.Indexing.Logging;
 
 using Lucene.Net.Analysis;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Search;
+using Lucene.Net.Store;
+using Lucene.Net.Util;
 
 namespace Vision.Content.Indexing.Searches
 {
@@ -124,7 +123,7 @@ namespace Vision.Content.Indexing.Searches
 	{
 		#region Vars
 		private CustomTimer _Timer;
-		private Searcher _Searcher;
+		private IndexSearcher _Searcher;
 		private Guid _ID = Guid.NewGuid();
 
 		private bool _Expired = false;
@@ -184,9 +183,9 @@ namespace Vision.Content.Indexing.Searches
 			if( indexHolder.MainIndexes.Length > 0 )
 			{
 				String indexPath = indexHolder.MainIndexes[ 0 ];
-				if( IndexReader.IndexExists( indexPath ) == true )
+				if( DirectoryReader.IndexExists( FSDirectory.Open( indexPath ) ) == true )
 				{
-					_Searcher = new IndexSearcher( indexPath );
+					_Searcher = new IndexSearcher( DirectoryReader.Open( FSDirectory.Open( indexPath ) ) );
 				}
 			}
 		}
@@ -224,7 +223,7 @@ namespace Vision.Content.Indexing.Searches
 			try
 			{
 				hits = 0;
-				Lucene.Net.Search.BooleanQuery.SetMaxClauseCount( _Setup.LuceneMaxClauseCount );
+				Lucene.Net.Search.BooleanQuery.MaxClauseCount = _Setup.LuceneMaxClauseCount;
 				SearchResultHitCollector shts = new SearchResultHitCollector( _Searcher, index, count, sorted, acsending, sortField, extraFields );
 				if( _Searcher != null )
 				{
@@ -233,7 +232,7 @@ namespace Vision.Content.Indexing.Searches
 				hits = shts.Hits;
 				return shts.Results;
 			}
-			catch( Lucene.Net.Search.BooleanQuery.TooManyClauses ex )
+			catch( Lucene.Net.Search.BooleanQuery.TooManyClausesException ex )
 			{
 				System.GC.Collect();
 				throw new ToManyResultsException( ex );
@@ -265,7 +264,7 @@ namespace Vision.Content.Indexing.Searches
 			{
 				try
 				{
-					_Searcher.Close();
+					_Searcher.IndexReader.Dispose();
 				}
 				catch
 				{; }
@@ -625,7 +624,7 @@ namespace Vision.Content.Indexing.Searches
                         int hits;
                         GetSearchResults( query, 0, 500, false, false, SortFieldEnum.None, out hits );
 					}
-					catch( Lucene.Net.QueryParsers.ParseException )
+					catch( ParseException )
 					{
 						QueryCache.Remove( lastQuery );
 					}
@@ -647,10 +646,10 @@ namespace Vision.Content.Indexing.Searches
 
 			// Unqualified terms search the "source" field. Terms are OR-ed unless the configured
 			// operator is And.
-			QueryParser qp = new QueryParser( "source", new Lucene.Net.Analysis.Standard.StandardAnalyzer() );
+			QueryParser qp = new QueryParser( LuceneVersion.LUCENE_48, "source", new Lucene.Net.Analysis.Standard.StandardAnalyzer( LuceneVersion.LUCENE_48 ) );
 			if( installReg.DefaultSearchOperator == FullTextSearchOperator.And )
 			{
-				qp.SetDefaultOperator( QueryParser.AND_OPERATOR );
+				qp.DefaultOperator = QueryParser.AND_OPERATOR;
 			}
 
 			return qp;

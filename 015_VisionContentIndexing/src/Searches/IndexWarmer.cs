@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Search;
 using Vision.Content.Indexing;
 

@@ -67,7 +67,9 @@ namespace Vision.Content.Indexing.Searches
 			ClientCall,
 			InitNewSearcherStart,
 			InitNewSearcherDone,
-			DisposedSearcher
+			DisposedSearcher,
+			NewSearcher = InitNewSearcherStart,
+			NewSearcherCreated = InitNewSearcherDone
 		}
 	}
 }

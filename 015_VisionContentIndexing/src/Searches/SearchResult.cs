@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Vision.Common;
 using Vision.Content.Indexing.Keys;
-using Vision.Content.Indexing.Search;
 
 namespace Vision.Content.Indexing.Searches
 {
@@ -71,8 +70,8 @@ namespace Vision.Content.Indexing.Searches
 			try
 			{
 				SearchResult result = null;
-				Lucene.Net.Documents.Field field = doc.GetField("key");
-				byte[] key = ToolBox.ByteArrayFromByteString(field.StringValue());
+				Lucene.Net.Index.IIndexableField field = doc.GetField("key");
+				byte[] key = ToolBox.ByteArrayFromByteString(field.GetStringValue());
 				if (key.Length > 2)
 				{
 					Hashtable extraFields = new Hashtable();
@@ -82,10 +81,10 @@ namespace Vision.Content.Indexing.Searches
 						{
 							if (str != null)
 							{
-								Lucene.Net.Documents.Field field2 = doc.GetField(str);
+								Lucene.Net.Index.IIndexableField field2 = doc.GetField(str);
 								if (field2 != null)
 								{
-									extraFields[str] = field2.StringValue();
+									extraFields[str] = field2.GetStringValue();
 								}
 							}
 						}

@@ -5,7 +5,6 @@ using Vision.Common;
 using Vision.Common.Identifiers;
 using Vision.Common.Storage;
 using Vision.Content.Indexing.Keys;
-using Vision.Content.Indexing.Search;
 
 namespace Vision.Content.Indexing.Searches
 {
@@ -32,7 +31,7 @@ namespace Vision.Content.Indexing.Searches
 			this._Dummy = true;
 		}
 
-		internal SearchResultCollection(string query, IConfiguration conf) : this(query, conf, false, false, SortFieldEnum.None)
+		internal SearchResultCollection(string query, IConfiguration conf) : this(query, conf, new Setup(conf).DefaultSortOperator, false, SortFieldEnum.None)
 		{
 		}
 

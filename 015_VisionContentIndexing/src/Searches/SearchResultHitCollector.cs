@@ -4,7 +4,7 @@ using Lucene.Net.Analysis;
 using Lucene.Net.Analysis.Standard;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Search;
 using System.Data;
 
@@ -15,7 +15,7 @@ namespace Vision.Content.Indexing.Searches
     /// In sorted mode, every hit document is loaded with its date, and paging happens after
     /// ordering.
     /// </summary>
-    internal class SearchResultHitCollector : HitCollector 
+    internal class SearchResultHitCollector : ICollector
     {                 
         private Dictionary<int , SearchResult> _PlaceHolder = new Dictionary<int , SearchResult>();
         private SortFieldEnum _SortField = SortFieldEnum.None;
@@ -73,18 +73,19 @@ namespace Vision.Content.Indexing.Searches
 
         private string[] _ExtraFields;
 
-        private Searcher _Searcher;
+        private IndexSearcher _Searcher;
+        private int _DocBase;
 
         private List<SearchResult> _List;
         
         private bool _Sorted = false;
         private bool _Acsending = false;
 
-        public SearchResultHitCollector(Searcher seacher, int index, int length, 
+        public SearchResultHitCollector(IndexSearcher seacher, int index, int length, 
             bool sorted,
             bool acsending,
             SortFieldEnum sortField,
-            params string[] extraFields) : base()
+            params string[] extraFields)
         {                                    
             _Searcher = seacher;
             _Index = index;
@@ -107,8 +108,26 @@ namespace Vision.Content.Indexing.Searches
 
 
 
-        public override void Collect(int doc, float score)
+        public void SetScorer(Scorer scorer)
         {
+        }
+
+        /// <summary>
+        /// Documents arrive numbered within their index segment; the segment's base makes them index-wide.
+        /// </summary>
+        public void SetNextReader(AtomicReaderContext context)
+        {
+            _DocBase = context.DocBase;
+        }
+
+        public bool AcceptsDocsOutOfOrder
+        {
+            get { return false; }
+        }
+
+        public void Collect(int doc)
+        {
+            doc += _DocBase;
             if (_Sorted)
             {
                 /// hämta in dokumentet från dem

@@ -6,7 +6,7 @@ namespace Vision.Content.Indexing.Searches
 		/// <summary>
 		/// Explicit values keep None at -1, apart from the date fields at 0 and 1.
 		/// </summary>
-		None = -1, DateSend = 0, DateReceived = 1
+		None = -1, DateSend = 0, DateReceived = 1, ID = 2, UNDEFINED = None
 	}
 
 	public interface ISimpleSearcher
