@@ -86,8 +86,7 @@ namespace Vision.Content.Search.Service
 			}
 			catch (Exception ex)
 			{
-				new System.Exception("Failed to initialize port " + port.ToString(), ex);
-				Log(ex);
+				Log(new System.Exception("Failed to initialize port " + port.ToString(), ex));
 			}
 		}
 

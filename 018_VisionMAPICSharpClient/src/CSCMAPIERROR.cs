@@ -81,7 +81,7 @@ namespace Vision.MAPI.CSharp.Client
                 msg += string.Format("Context = {0}\r\n", _Err.Context);
                 msg += string.Format("Version = {0}\r\n", _Err.Version);
             }
-            return base.ToString();
+            return msg;
         }
         #endregion Methods
     }

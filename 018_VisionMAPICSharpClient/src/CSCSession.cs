@@ -172,13 +172,23 @@ namespace Vision.MAPI.CSharp.Client
 			{
 				using(table)
 				{
+					table.SetColumns(new SSPropTagArray(new PropTag[]{PropTag.PR_ENTRYID, PropTag.PR_DEFAULT_STORE}), 0);
 					uint rowCount = 0;
 					table.GetRowCount(0, out rowCount);
 					SSRowSet set = null;
 					table.QueryRows(Convert.ToInt32(rowCount), 0, out set);
-					// This takes the second row of the stores table, not a row flagged as default,
-					// so it throws when fewer than two stores exist.
-					store_ = this.OpenMessageStore((CSCEntryID)new CSCEntryID(set.aRow[1].lpProps[0]));
+					// The store whose row is flagged PR_DEFAULT_STORE is opened.
+					SSRow row = null;
+					foreach(SSRow candidate in set.aRow)
+					{
+						if((candidate.lpProps[1].ulPropTag == PropTag.PR_DEFAULT_STORE) && (bool)candidate.lpProps[1].TagValue)
+							row = candidate;
+					}
+					if(row == null)
+					{
+						ThrowException("Finding the default store", SCODE.MAPI_E_NOT_FOUND);
+					}
+					store_ = this.OpenMessageStore((CSCEntryID)new CSCEntryID(row.lpProps[0]));
 				}
 			}
 			else

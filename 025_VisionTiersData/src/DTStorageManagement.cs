@@ -3,7 +3,7 @@ namespace Vision.Tiers.Data
     using System;
     using System.Data;
     using System.Data.SqlClient;
-    using Vision.Common.EzServerConfig;
+    using System.Data.Common;
     using Vision.Common.Storage;
 
     public class DTStorageManagement : DTBase
@@ -28,7 +28,7 @@ namespace Vision.Tiers.Data
 
 		public void Add(byte[] id, int enviromentNumber, bool enabled, StorageManagementType type)
 		{
-			using (this.NewCommand())
+			using (DbCommand command = this.NewCommand())
 			{
 				try
 				{
@@ -44,6 +44,7 @@ namespace Vision.Tiers.Data
 					parameters[1].Value = enviromentNumber;
 					parameters[2].Value = enabled;
 					parameters[3].Value = type;
+					Execute(command, StoredProcAdd, parameters);
 				}
 				catch (SqlException exception)
 				{
@@ -55,7 +56,7 @@ namespace Vision.Tiers.Data
 		public void GetID(DataTable dataTable, byte[] id
 			 , int enviromentNumber)
 		{
-			using (this.NewCommand())
+			using (DbCommand command = this.NewCommand())
 			{
 				try
 				{
@@ -69,6 +70,7 @@ namespace Vision.Tiers.Data
 
 					parameters[0].Value = id;
 					parameters[1].Value = enviromentNumber;
+					Fill(command, dataTable, StoredProcGetID, parameters);
 				}
 				catch (SqlException exception)
 				{
@@ -79,15 +81,16 @@ namespace Vision.Tiers.Data
 
 		public void GetEnabledEnviroments(DataTable dataTable)
 		{
-			using (this.NewCommand())
+			using (DbCommand command = this.NewCommand())
 			{
+				Fill(command, dataTable, StoredProcGetEnabledEnviroments, new SqlParameter[0]);
 			}
 		}
 
 		public void GetAllInEnviroment(DataTable dataTable
 			, int enviromentNumber)
 		{
-			using (this.NewCommand())
+			using (DbCommand command = this.NewCommand())
 			{
 				SqlParameter[] parameters =
 				{
@@ -95,12 +98,13 @@ namespace Vision.Tiers.Data
 							SqlDbType.Int),
 				};
 				parameters[0].Value = enviromentNumber;
+				Fill(command, dataTable, StoredProcGetAllInEnviroment, parameters);
 			}
 		}
 
 		public void DeleteAllInEnviroment(int enviromentNumber)
 		{
-			using (this.NewCommand())
+			using (DbCommand command = this.NewCommand())
 			{
 				SqlParameter[] parameters =
 				{
@@ -109,12 +113,13 @@ namespace Vision.Tiers.Data
 				};
 
 				parameters[0].Value = enviromentNumber;
+				Execute(command, StoredProcDeleteAllInEnviroment, parameters);
 			}
 		}
 
 		public void DeleteID(byte[] id, int enviromentNumber)
 		{
-			using (this.NewCommand())
+			using (DbCommand command = this.NewCommand())
 			{
 				try
 				{
@@ -128,6 +133,7 @@ namespace Vision.Tiers.Data
 
 					parameters[0].Value = id;
 					parameters[1].Value = enviromentNumber;
+					Execute(command, StoredProcDeleteID, parameters);
 				}
 				catch (SqlException exception)
 				{
@@ -138,7 +144,7 @@ namespace Vision.Tiers.Data
 
 		public void UpdateID(byte[] id, int enviromentNumber, bool enable)
 		{
-			using (this.NewCommand())
+			using (DbCommand command = this.NewCommand())
 			{
 				SqlParameter[] parameters =
 				{
@@ -153,6 +159,7 @@ namespace Vision.Tiers.Data
 				parameters[0].Value = id;
 				parameters[1].Value = enviromentNumber;
 				parameters[2].Value = enable;
+				Execute(command, StoredProcUpdateID, parameters);
 			}
 		}
     }

@@ -12,10 +12,9 @@ namespace Vision.MAPI.CSharp.Client.Filters
 
 		#region Properties
 		/// <summary>
-		/// This getter always returns null, so callers get no restriction from this filter,
-		/// whatever tag and value it holds.
+		/// Compares the tagged property with the value using the operand.
 		/// </summary>
-		internal override SSRestriction MAPIRestriction { get { return null; } }
+		internal override SSRestriction MAPIRestriction { get { return new SSPropertyRestriction(_Tag, Operand, new SSPropValue(_Tag, _Val)); } }
 		#endregion
 
 		#region Constructors

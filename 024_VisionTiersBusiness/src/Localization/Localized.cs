@@ -39,7 +39,18 @@ namespace Vision.Tiers.Business.Localization
             RevisionRequestCommitReason = 0x0013,
             RevisionRequestRejectionReason = 0x0014,
             RevisionRequestAcceptanceReason = 0x0015,
-            RevisionPleaseLogin = 0x0016
+            RevisionPleaseLogin = 0x0016,
+            RevisionCreatedDocumentClearanceType = 0x0017,
+            RevisionModifiedDocumentClearanceType = 0x0018,
+            RevisionGrantedClearance = 0x0019,
+            RevisionRemovedClearance = 0x0020,
+            RevisionPerformedDiscoventType = 0x0021,
+            RevisionPerformedSearchType = 0x0022,
+            Reason = 0x0023,
+            Results = 0x0024,
+            LOG_Store = 0x0025,
+            LOG_Message = 0x0026,
+            LOG_MainLogin = 0x0027
         }
         /// <summary>
         /// The LCID currently being used for looking up localized strings

@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 
 using ValvoLio.Management.Accounts;
-using ValvoLio.Management.Configuration;
 using ValvoLio.Management.Encryption;
 using ValvoLio.Management.Localization;
 
@@ -63,7 +62,7 @@ namespace ValvoLio.Management.Databases
         {
             get
             {
-                return Configuration.Configuration.IID_ValvoLio.Equals(GetDataBaseAppID());
+                return Configuration.IID_ValvoLio.Equals(GetDataBaseAppID());
             }
         }
 
@@ -408,7 +407,7 @@ namespace ValvoLio.Management.Databases
         }
         internal void SetDBOwner(Account account)
         {
-            Configuration.Configuration.NotifyCallBackObject(String.Format(Localized.GetText(Localized.TextString.SQLServer_DataBaseSettingUser), account.AccountName, Name));
+            Configuration.NotifyCallBackObject(String.Format(Localized.GetText(Localized.TextString.SQLServer_DataBaseSettingUser), account.AccountName, Name));
 
             if (Server.IsSysAdmin)
             {
