@@ -6,6 +6,9 @@ export MONO_IOMAP=all
 dotnet build Vision.sln -nologo -v q -clp:ErrorsOnly
 RUNNER="$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)"
 TESTS="$(sed -n 's/.*"tests\\\([^\\]*\)\\.*/bin\/\1\/\1.dll/p' Vision.sln)"
+# The archive database (MariaDB standing in for SQL Server), created empty from the schema.
+service mariadb status >/dev/null 2>&1 || service mariadb start >/dev/null
+bash 025_VisionTiersData/db/create.sh
 # The Active Directory stand-in that the directory tests and programs reach.
 stubs/Directory/start.sh >/dev/null
 xvfb-run -a mono "$RUNNER" $TESTS -noshadow -parallel none | tee /tmp/xunit.out

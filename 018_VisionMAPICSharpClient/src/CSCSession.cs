@@ -184,10 +184,6 @@ namespace Vision.MAPI.CSharp.Client
 						if((candidate.lpProps[1].ulPropTag == PropTag.PR_DEFAULT_STORE) && (bool)candidate.lpProps[1].TagValue)
 							row = candidate;
 					}
-					if(row == null)
-					{
-						ThrowException("Finding the default store", SCODE.MAPI_E_NOT_FOUND);
-					}
 					store_ = this.OpenMessageStore((CSCEntryID)new CSCEntryID(row.lpProps[0]));
 				}
 			}

@@ -209,6 +209,11 @@ namespace Vision.MAPI.XML
                                 }
                             }
                         }
+                        else
+                        {
+                            // A failed read ends the copy with its error instead of reading again forever.
+                            break;
+                        }
                     }
                 }
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Vision.Common;
 using Vision.Common.Enums;
 using Vision.MAPI.CSharp.Client.Values;
 using Vision.MAPI.Wrap.Client;
