@@ -109,10 +109,16 @@ namespace ValvoLio.Management.Databases
 
         public static MSSQLServer Open(string dataSource)
         {
+            return Open(dataSource, 15);
+        }
+
+        public static MSSQLServer Open(string dataSource, int timeoutSeconds)
+        {
             SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
             builder.DataSource = dataSource;
             builder.InitialCatalog = "master";
             builder.IntegratedSecurity = true;
+            builder.ConnectTimeout = timeoutSeconds;
             return new MSSQLServer(builder.ConnectionString);
         }
 
