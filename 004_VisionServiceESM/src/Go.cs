@@ -28,6 +28,7 @@ using Vision.MAPI.CSharp.Client;
 
 
 using Vision.Exchange.Archiving;
+using Vision.Tiers.Presentation;
 using Vision.Tiers.Presentation.PrPProperties.PrPSetup;
 using Vision.MAPI.Seamonkey;
 
@@ -65,6 +66,7 @@ namespace Vision.Service.ESM
 		private CustomTimer _ESMTimer;
 		private CustomTimer _JournalingTimer;
 		private CustomTimer _RemotingInit;
+		private CustomTimer _IndexTimer;
 
 		private Vision.Remoting.Server _RemotingServer = null;
 
@@ -266,6 +268,10 @@ namespace Vision.Service.ESM
 			_JournalingTimer = new CustomTimer( new TimeSpan( 0 , 0  , 30 ) );
 			_JournalingTimer.TimeReached += new SpecialTimer.TimeReachedEventHandler( JournalingTimer_TimeReached );
 			_JournalingTimer.Set();
+
+			_IndexTimer = new CustomTimer( new TimeSpan( 0 , 1 , 0 ) );
+			_IndexTimer.TimeReached += new SpecialTimer.TimeReachedEventHandler( IndexTimer_TimeReached );
+			_IndexTimer.Set();
 		}
 
 		private void RemotingInit_TimeReached( DateTime Time )
@@ -352,23 +358,46 @@ namespace Vision.Service.ESM
 			}
 		}
 
+		/// <summary>
+		/// Indexes what was archived since, every Setup.StartInterval (full-text settings) minutes.
+		/// </summary>
+		public void IndexTimer_TimeReached( DateTime time )
+		{
+			try
+			{
+				_IndexTimer.NextTime = new TimeSpan( 0, 0, 30 );
+				if( !License.GracePeriodExpired && !IndexJob.IsRunning )
+				{
+					_IndexTimer.NextTime = new TimeSpan( 0, new Vision.Content.Indexing.Setup( new PTConfiguration() ).StartInterval, 0 );
+					IndexJob.Start();
+				}
+			}
+			catch( Exception ex )
+			{
+				ESM.Common.LogException( ex, "" );
+			}
+		}
+
 		protected override void OnStop()
 		{
 			// Set first so running jobs see the stop flag before their timers and sessions are
 			// torn down.
 			Go._StopRequested = true;
 
-			// Pumps pending messages once before disposal.
-			Application.DoEvents();
+			// Pumps pending messages once before disposal. Without a display (Mono) WinForms cannot
+			// start and there are none.
+			try { Application.DoEvents(); } catch( TypeInitializationException ) {}
 
 			if( null != _ESMTimer ) _ESMTimer.Dispose();
 			if( null != _JournalingTimer ) _JournalingTimer.Dispose();
 			if( null != _RemotingInit ) _RemotingInit.Dispose();
+			if( null != _IndexTimer ) _IndexTimer.Dispose();
 			if( null != _RemotingServer ) _RemotingServer.Dispose();
 
 			if( null != this._MAPISession ) this._MAPISession.Dispose();
 
 			_RemotingInit = null;
+			_IndexTimer = null;
 			_JournalingTimer = null;
 			_RemotingServer = null;
 			_ESMTimer = null;
@@ -382,10 +411,12 @@ namespace Vision.Service.ESM
 			MBXPreInitCollection.Stop();
 			MBXJob.Stop();
 			JournalAccountsJob.Stop();
+			IndexJob.Stop();
 
 			MBXPreInitCollection.WaitUntilStopped();
 			MBXJob.WaitUntilStopped();
 			JournalAccountsJob.WaitUntilStopped();
+			IndexJob.WaitUntilStopped();
 		}
 
 		#endregion

@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.IO.Compression;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using Vision.Common;
 using Vision.Common.ActiveDirectory;
@@ -20,8 +22,10 @@ using Vision.MAPI.CSharp.Client.Filters;
 using Vision.MAPI.CSharp.Client.Items;
 using Vision.MAPI.CSharp.Client.Values;
 using Vision.MAPI.Wrap.Common;
+using Vision.MAPI.XML;
 using Vision.Tiers.Business;
 using Vision.Tiers.Business.Management;
+using Vision.Tiers.Business.Subscriptions;
 
 namespace Vision.Service.ESM
 {
@@ -651,6 +655,54 @@ namespace Vision.Service.ESM
 					// Each embedded message found by the import gets its own subscription lookup.
 					MessageEntryID meid = new MessageEntryID(Convert.ToInt32(row["EmbeddedMessageID"]),Convert.ToInt32(row["StoreID"]));
 					CollectSubscribtions(meid);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Collects the user mail boxes the message went to: the address of each of its archived
+		/// recipients records the message for this journal account, where a subscriber following the
+		/// address (PR_SMTP_ADDRESS, lower case, Unicode) finds it.
+		/// </summary>
+		/// <param name="entryID"></param>
+		private void CollectSubscribtions(MessageEntryID entryID)
+		{
+			using (BTMessage msg = new BTMessage(true))
+			{
+				DataTable components = msg.GetMAPIMessageComponents(entryID);
+				if (components.Rows.Count == 0 || components.Rows[0]["MAPIRecipientsPart"] == DBNull.Value)
+				{
+					return;
+				}
+				byte[] part = msg.GetMessagePartData(new ItemPrimaryKey2(Convert.ToInt64(components.Rows[0]["MAPIRecipientsPart"])));
+
+				// A part is one compressed section; it reads as a message document of its own
+				MemoryStream document = new MemoryStream();
+				byte[] start = Encoding.UTF8.GetBytes("<ValvoLio>"), end = Encoding.UTF8.GetBytes("</ValvoLio>");
+				document.Write(start, 0, start.Length);
+				using (GZipStream zip = new GZipStream(new MemoryStream(part), CompressionMode.Decompress))
+				{
+					ToolBox.CopyStream(zip, document);
+				}
+				document.Write(end, 0, end.Length);
+				document.Position = 0;
+
+				using (XMLMessage message = new XMLMessage(document))
+				using (BTExternalSubscriber subscriber = new BTExternalSubscriber())
+				{
+					IIMAPITable table;
+					SSRowSet rows;
+					message.GetRecipientTable(0, out table);
+					table.SetColumns(new SSPropTagArray(new PropTag[] { PropTag.SMTP_ADDRESS_W }), 0);
+					table.QueryRows(Int32.MaxValue, TBL.NONE, out rows);
+					foreach (SSRow row in rows.aRow)
+					{
+						string address = row.lpProps[0].TagValue as string;
+						if (address != null)
+						{
+							subscriber.Add(this.ObjectGuid, (int)PropTag.SMTP_ADDRESS_W, Encoding.Unicode.GetBytes(address.ToLower()), entryID);
+						}
+					}
 				}
 			}
 		}

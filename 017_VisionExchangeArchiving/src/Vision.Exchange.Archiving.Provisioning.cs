@@ -94,6 +94,23 @@ namespace Vision.Exchange.Archiving
             BasicProfile.Load(fileStream);
         }
 
+        /// <summary>
+        /// Writes a new profile of the user's mailbox on the server from the template.
+        /// </summary>
+        public UserProfile(string serverDN, string userDN) : base("ESM_USER_" + Guid.NewGuid().ToString())
+        {
+            _ServerDN = serverDN;
+            _UserDN = userDN;
+
+            lock (BasicProfile)
+            {
+                foreach (XmlNode section in BasicProfile.SelectNodes("/profile/section"))
+                {
+                    ProcessSection(section);
+                }
+            }
+        }
+
         private void ProcessSection(XmlNode section)
         {
             if (section.Attributes.GetNamedItem("name") != null)

@@ -2,6 +2,7 @@ namespace Vision.Tiers.Business.Subscriptions
 {
 	using System;
 	using System.Data;
+	using Vision.Common;
 	using Vision.Tiers.Data;
 
 	/// <summary>
@@ -22,6 +23,14 @@ namespace Vision.Tiers.Business.Subscriptions
 			DataTable table = new DataTable();
 			new DTExternalSubscriber(DataLayerTransaction, ConnectionString).Get(table, subscriberUID, propertyTag, counter, value);
 			return table;
+		}
+
+		/// <summary>
+		/// Records the message for the subscriber under the property value, with the subscriber's next counter.
+		/// </summary>
+		public void Add(Guid subscriberUID, int propertyTag, byte[] value, MessageEntryID messageID)
+		{
+			new DTExternalSubscriber(DataLayerTransaction, ConnectionString).Add(subscriberUID, propertyTag, value, messageID);
 		}
 	}
 }

@@ -164,10 +164,12 @@ namespace Vision.Tiers.Business
 		/// </summary>
 		public void AddLogEntry(BTLogMetaData metaData)
 		{
-			byte[] sid = new byte[metaData.Login.User.BinaryLength];
-			metaData.Login.User.GetBinaryForm(sid, 0);
+			SecurityIdentifier user = WindowsSignIn.SignIn.User(metaData.Login.Token);
+			string name = WindowsSignIn.SignIn.AccountName(metaData.Login.Token);
+			byte[] sid = new byte[user.BinaryLength];
+			user.GetBinaryForm(sid, 0);
 			ItemPrimaryKey2 loginID;
-			new DTLogin(DataLayerTransaction, ConnectionString).Add(sid, (int)LoginOrigin.Windows, metaData.Login.Name, metaData.Login.Name,
+			new DTLogin(DataLayerTransaction, ConnectionString).Add(sid, (int)LoginOrigin.Windows, name, name,
 				out loginID);
 			ShortTermIdentifier item = metaData.Data as ShortTermIdentifier;
 			byte[] data = item != null ? item.ToByteArray() : Encoding.UTF8.GetBytes(Convert.ToString(metaData.Data));

@@ -485,10 +485,13 @@ CREATE PROCEDURE Recipient_Add(IN Number INT, IN MessageID BIGINT, IN StoreID IN
 CREATE PROCEDURE Attachment_Add(IN StoreID INT, IN MessageID BIGINT, IN AttachmentID INT, IN AttachmentDataID BIGINT,
 	IN DisplayName VARCHAR(512), IN Extension VARCHAR(64), IN Method INT, IN ContentType VARCHAR(255), IN ContentID VARBINARY(1024),
 	IN ContentLocation VARBINARY(2048), IN RenderingPosition INT, IN Flags INT)
+BEGIN
 	INSERT INTO Attachments (Identifier, MessageID, StoreID, AttachmentDataID, DisplayName, Extension, Method, ContentType, ContentID,
 		ContentLocation, RenderingPosition, Flags)
 	VALUES (AttachmentID, MessageID, StoreID, AttachmentDataID, DisplayName, Extension, Method, ContentType, ContentID, ContentLocation,
-		RenderingPosition, Flags)$$
+		RenderingPosition, Flags);
+	UPDATE Messages m SET m.Flags = m.Flags | 2 WHERE m.Identifier = MessageID AND m.StoreID = StoreID;
+END$$
 CREATE PROCEDURE Attachment_AddData(IN Checksum CHAR(36), IN Size BIGINT, IN DataLocation INT, IN Data VARBINARY(1024),
 	OUT AttachmentDataID BIGINT, OUT Instances INT)
 BEGIN
@@ -519,6 +522,10 @@ CREATE PROCEDURE ExternalSubscriber_Get(IN SubscriberUID CHAR(36), IN PropertyTa
 	SELECT e.MessageID, e.StoreID, e.Counter FROM ExternalSubscriptions e
 	WHERE e.SubscriberUID = SubscriberUID AND e.PropertyTag = PropertyTag AND e.Value = Value AND e.Counter > Counter
 	ORDER BY e.Counter$$
+CREATE PROCEDURE ExternalSubscriber_Add(IN SubscriberUID CHAR(36), IN PropertyTag INT, IN Value VARBINARY(512), IN MessageID BIGINT, IN StoreID INT)
+	INSERT INTO ExternalSubscriptions (SubscriberUID, PropertyTag, Value, Counter, MessageID, StoreID)
+	SELECT SubscriberUID, PropertyTag, Value, IFNULL(MAX(e.Counter), 0) + 1, MessageID, StoreID FROM ExternalSubscriptions e
+	WHERE e.SubscriberUID = SubscriberUID AND e.PropertyTag = PropertyTag$$
 
 -- Revision (compliance) log; a session is the Identifier of its first entry.
 CREATE PROCEDURE Revision_AddEntry(IN LoginID INT, IN Type SMALLINT, IN Description VARCHAR(4000), INOUT SessionID INT, OUT EntryID INT)

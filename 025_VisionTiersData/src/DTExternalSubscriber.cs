@@ -7,6 +7,7 @@ namespace Vision.Tiers.Data
     public class DTExternalSubscriber : DTBase
     {
         private const string StoredProcGet = "ExternalSubscriber_Get";
+        private const string StoredProcAdd = "ExternalSubscriber_Add";
 
         public DTExternalSubscriber(DTTransaction transaction, string connectionString)
             : base(transaction, connectionString)
@@ -24,6 +25,17 @@ namespace Vision.Tiers.Data
                 P("@Counter", SqlDbType.Int, counter), P("@Value", SqlDbType.VarBinary, value)
             };
             Fill(dataTable, StoredProcGet, parameters);
+        }
+
+        public void Add(Guid subscriberUID, int propertyTag, byte[] value, Vision.Common.MessageEntryID messageID)
+        {
+            SqlParameter[] parameters =
+            {
+                P("@SubscriberUID", SqlDbType.UniqueIdentifier, subscriberUID), P("@PropertyTag", SqlDbType.Int, propertyTag),
+                P("@Value", SqlDbType.VarBinary, value), P("@MessageID", SqlDbType.BigInt, Key(messageID.MesssageID)),
+                P("@StoreID", SqlDbType.Int, Key(messageID.StoreID))
+            };
+            Execute(StoredProcAdd, parameters);
         }
     }
 }

@@ -33,6 +33,15 @@ namespace WindowsSignIn
 			return true;
 		}
 
+		/// <summary>
+		/// Only the current process (Kernel32.GetCurrentProcess) has a token here.
+		/// </summary>
+		public static bool OpenProcessToken(IntPtr processHandle, uint desiredAccess, out IntPtr tokenHandle)
+		{
+			tokenHandle = processHandle == Kernel32.CurrentProcess ? SignIn.ProcessToken : IntPtr.Zero;
+			return tokenHandle != IntPtr.Zero;
+		}
+
 		public static int GetLengthSid(IntPtr pSid)
 		{
 			return new SecurityIdentifier(pSid).BinaryLength;
@@ -89,6 +98,16 @@ namespace WindowsSignIn
 
 	public static class Kernel32
 	{
+		internal static readonly IntPtr CurrentProcess = new IntPtr(-1);
+
+		/// <summary>
+		/// The pseudo-handle of the current process, as in Win32.
+		/// </summary>
+		public static IntPtr GetCurrentProcess()
+		{
+			return CurrentProcess;
+		}
+
 		public static IntPtr LocalFree(IntPtr hMem)
 		{
 			Marshal.FreeHGlobal(hMem);

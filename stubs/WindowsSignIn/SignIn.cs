@@ -1,9 +1,10 @@
 // Stand-in for Windows sign-in (the token of the signed-in account and the security authority that
 // names SIDs), which does not exist on this machine. The account signed in is the one that the setting
 // WINDOWS_SIGNIN_ACCOUNT names ("DOMAIN\name" or "name"), or else the owner of the token (under Mono a
-// token is a Unix user id). Its SID and its group SIDs (primary and nested groups, as in a token) are the
-// ones that the directory named by the setting DIRECTORY_SERVER ("host:port", stubs/Directory) holds;
-// an account the directory does not hold is the Unix user S-1-22-1-<uid>, in no group.
+// token is a Unix user id); the process's own token (OpenProcessToken) is always its Unix user. Its SID
+// and its group SIDs (primary and nested groups, as in a token) are the ones that the directory named by
+// the setting DIRECTORY_SERVER ("host:port", stubs/Directory) holds; an account the directory does not
+// hold is the Unix user S-1-22-1-<uid>, in no group.
 // Settings are environment variables or appSettings keys.
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,12 @@ namespace WindowsSignIn
 		private const string UnixUser = "S-1-22-1-";
 
 		/// <summary>
+		/// The token that OpenProcessToken hands out (Windows' pseudo-handle of the current process
+		/// token): the account that runs the process, which the sign-in setting does not name.
+		/// </summary>
+		internal static readonly IntPtr ProcessToken = new IntPtr(-4);
+
+		/// <summary>
 		/// "DOMAIN\name" of the account signed in with the token.
 		/// </summary>
 		public static string AccountName(IntPtr token)
@@ -32,7 +39,7 @@ namespace WindowsSignIn
 		public static SecurityIdentifier User(IntPtr token)
 		{
 			SearchResult account = Find(token);
-			return account != null ? Sid(account) : new SecurityIdentifier(UnixUser + token.ToInt64());
+			return account != null ? Sid(account) : new SecurityIdentifier(UnixUser + Unix(token).ToInt64());
 		}
 
 		/// <summary>
@@ -100,8 +107,13 @@ namespace WindowsSignIn
 
 		private static string Account(IntPtr token)
 		{
-			string account = Setting(AccountSetting);
-			return String.IsNullOrEmpty(account) ? new WindowsIdentity(token).Name : account;
+			string account = token == ProcessToken ? null : Setting(AccountSetting);
+			return String.IsNullOrEmpty(account) ? new WindowsIdentity(Unix(token)).Name : account;
+		}
+
+		private static IntPtr Unix(IntPtr token)
+		{
+			return token == ProcessToken ? WindowsIdentity.GetCurrent().Token : token;
 		}
 
 		private static SearchResult Find(IntPtr token)

@@ -23,6 +23,9 @@ namespace Vision.Content.Indexing.Tests
 
 		public Archive()
 		{
+			// The index searchers write to the console when finalized, which fails once the test
+			// domain's console stream is finalized before them.
+			Console.SetOut(TextWriter.Null);
 			string root = Path.Combine(Path.GetTempPath(), "vision-index-" + Guid.NewGuid().ToString("N"));
 			System.IO.Directory.CreateDirectory(root);
 			Config = new MemoryConfiguration(root);

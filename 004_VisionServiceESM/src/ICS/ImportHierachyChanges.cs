@@ -57,7 +57,7 @@ namespace Vision.Service.ESM.ICS
 			_MBX = mbx;
 
 			// Open the hierachy synchronizer for the folder
-			_Synchronizer = (CSCUnknown)_Folder.OpenProperty(PropTag.PR_HIERARCHY_SYNCHRONIZER, IID.Identifiers.IID_IExchangeExportChanges, 0);
+			_Synchronizer = (CSCUnknown)_Folder.OpenProperty(PropTag.PR_HIERARCHY_SYNCHRONIZER, Vision.Common.IID.Identifiers.IID_IExchangeExportChanges, 0);
 			// Setup the message change export object
 			_ChangesExport = new ExportChanges(_Synchronizer.COMObject.COMPointer);
 		}
@@ -79,7 +79,7 @@ namespace Vision.Service.ESM.ICS
 				// Load configuration
 				CSCValue folderSourceKey = _Folder[PropTag.PR_SOURCE_KEY];
 				pStream = FolderProcess.LoadHierachyConfigState((byte[])folderSourceKey.TagValue, _StoreID);
-				SCODE sc = _ChangesExport.Config(pStream, SYNC_NORMAL, (IExchangeImportHierarchyChanges)this, null, null, null, 0);
+				SCODE sc = _ChangesExport.Config(pStream, SYNC_NORMAL, (IIExchangeImportHierarchyChanges)this, null, null, null, 0);
 				if (sc == SCODE.Ok)
 				{
 					do

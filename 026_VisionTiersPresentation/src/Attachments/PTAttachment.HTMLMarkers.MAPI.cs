@@ -5,10 +5,12 @@ using Vision.Common;
 using Vision.Common.Enums;
 using Vision.Common.FileFormats;
 using Vision.Common.Identifiers;
+using Vision.Common.Storage;
 using Vision.Tiers.Presentation;
 using Vision.Tiers.Presentation.Messages;
 
 using MAPIXMLWrapper = Vision.MAPI.XML.XMLMessage;
+using Mapi = Vision.MAPI.Wrap.Common;
 using Vision.Tiers.Business;
 using Vision.MAPI.Wrap;
 using Vision.MAPI.Wrap.Common;

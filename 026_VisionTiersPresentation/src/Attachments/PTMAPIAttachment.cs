@@ -5,6 +5,7 @@ using Vision.Common;
 using Vision.Tiers.Business;
 using Vision.Common.IID;
 using Vision.Common.Storage;
+using Enums = Vision.Common.Enums;
 using Vision.Tiers.Presentation.Messages;
 
 namespace Vision.Tiers.Presentation.Attachments

@@ -9,6 +9,8 @@ namespace Vision.Tiers.Presentation.Logins
 	using System.Runtime.InteropServices;
 	using Vision.Common;
 	using System.Xml.Serialization;
+	using static WindowsSignIn.Advapi32;
+	using static WindowsSignIn.Kernel32;
 
 	/// <summary>
 	/// Acts as both the enumerable and its own enumerator, so two loops over one instance share
@@ -119,16 +121,6 @@ namespace Vision.Tiers.Presentation.Logins
 		private bool _IgnoreDispose = false;
 		#endregion
 
-		#region Native Methods
-
-		[DllImport("kernel32.dll", ExactSpelling = true, SetLastError = true)]
-		static extern IntPtr GetCurrentProcess();
-
-		[DllImport("advapi32", SetLastError = true)]
-		static extern bool OpenProcessToken(IntPtr ThreadHandle, uint DesiredAccess, out IntPtr TokenHandle);
-
-		#endregion
-
 		internal ProcessUser(IntPtr ptr, bool ignoreDispose) : base(ptr)
 		{
 			_IgnoreDispose = ignoreDispose;
@@ -144,7 +136,7 @@ namespace Vision.Tiers.Presentation.Logins
 			IntPtr ptr = IntPtr.Zero;
 			bool success;
 
-			success = ProcessUser.OpenProcessToken(GetCurrentProcess(), TOKEN_READ, out ptr);
+			success = OpenProcessToken(GetCurrentProcess(), TOKEN_READ, out ptr);
 
 			// A failed open throws with the Win32 error code, so New never returns null.
 			if (!success)

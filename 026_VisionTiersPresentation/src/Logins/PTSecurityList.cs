@@ -701,7 +701,8 @@ namespace Vision.Tiers.Presentation.Logins
 			// 
 			// imageList1
 			// 
-			this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+			// The form's resources (its user and group pictures) were not shipped: stock icons stand in.
+			this.imageList1.Images.AddRange(new System.Drawing.Image[] { System.Drawing.SystemIcons.Information.ToBitmap(), System.Drawing.SystemIcons.Application.ToBitmap() });
 			this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
 			this.imageList1.Images.SetKeyName(0, "2.ico");
 			this.imageList1.Images.SetKeyName(1, "1.ico");

@@ -7,6 +7,8 @@ using System.Runtime.InteropServices;
 using Vision.Common;
 using Vision.Common.Storage;
 using Vision.Tiers.Business;
+using static WindowsSignIn.Advapi32;
+using static WindowsSignIn.Kernel32;
 
 namespace Vision.Tiers.Presentation.Logins
 {
@@ -61,27 +63,6 @@ namespace Vision.Tiers.Presentation.Logins
 
         #region External Methods
 
-        [DllImport("advapi32", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern int GetLengthSid(IntPtr pSid);
-
-        [DllImport("advapi32", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern bool ConvertSidToStringSid(IntPtr pSID, out IntPtr ptrSid);
-
-        [DllImport("advapi32", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern bool ConvertStringSidToSid([MarshalAs(UnmanagedType.LPTStr)] string StringSid, out IntPtr Sid);
-
-        [DllImport("kernel32.dll")]
-        private static extern IntPtr LocalFree(IntPtr hMem);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern bool GetTokenInformation(
-                IntPtr TokenHandle,
-                TOKEN_INFORMATION_CLASS TokenInformationClass,
-                IntPtr TokenInformation,
-                Int32 TokenInformationLength,
-                out Int32 ReturnLength
-        );
-
         /// <summary>
         /// Mirrors Win32 SID_NAME_USE, starting at 1; member order fixes the values.
         /// </summary>
@@ -97,16 +78,6 @@ namespace Vision.Tiers.Presentation.Logins
             SidTypeUnknown,
             SidTypeComputer,
         }
-
-        [DllImport("advapi32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        public static extern bool LookupAccountSid(
-            string lpSystemName,
-            IntPtr Sid,
-            [Out()] char[] Name,
-            ref UInt32 cchName,
-            [Out()] char[] ReferencedDomainName,
-            ref UInt32 cchReferencedDomainName,
-            out SID_NAME_USE peUse);
 
         #endregion
 

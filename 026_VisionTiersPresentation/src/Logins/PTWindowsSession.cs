@@ -3,6 +3,7 @@ using System.Data;
 
 using Vision.Common;
 using Vision.Common.Identifiers;
+using Vision.Common.Storage;
 using Vision.Tiers.Presentation.Attachments;
 using Vision.Tiers.Presentation.Searches;
 using Vision.Tiers.Presentation.Stores;

@@ -85,7 +85,8 @@ namespace Vision.Tiers.Presentation.Messages
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
             this.ClientSize = new System.Drawing.Size(720, 494);
             this.Controls.Add(this.ptMessageView1);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            // The form's resources (its icon) were not shipped: a stock icon stands in.
+            this.Icon = System.Drawing.SystemIcons.Application;
             this.KeyPreview = true;
             this.Name = "Message";
             this.Padding = new System.Windows.Forms.Padding(5);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Security.Cryptography;
 
+using Vision.Common;
 using Vision.Common.Identifiers;
 using Vision.Tiers.Presentation.Logins;
 using Vision.Tiers.Presentation.Messages;

@@ -307,7 +307,7 @@ namespace Vision.Tiers.Presentation.Stores
 				// It's been discussed that we don't want to log owner activity.
 				BTLogin login = new BTLogin();
 				// Access by the store's primary owner is not logged.
-				if(!login.IsPrimaryStoreOwner(metaData.Login.User, metaData.StoreID))
+				if(!login.IsPrimaryStoreOwner(WindowsSignIn.SignIn.User(metaData.Login.Token), metaData.StoreID))
 				{
 					using(BTStore server = new BTStore())
 					{

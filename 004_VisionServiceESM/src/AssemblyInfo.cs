@@ -1,0 +1,2 @@
+// The tests run the jobs (internal classes) behind the service's licence gate.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Vision.Exchange.Archiving.Tests")]
