@@ -11,6 +11,10 @@ service mariadb status >/dev/null 2>&1 || service mariadb start >/dev/null
 bash 025_VisionTiersData/db/create.sh
 # The Active Directory stand-in that the directory tests and programs reach.
 stubs/Directory/start.sh >/dev/null
+set +e
 xvfb-run -a mono "$RUNNER" $TESTS -noshadow -parallel none | tee /tmp/xunit.out
+status=${PIPESTATUS[0]}
+set -e
 sed -n 's/.*Total: *\([0-9]*\), Errors: *\([0-9]*\), Failed: *\([0-9]*\), Skipped: *\([0-9]*\).*/\1 \2 \3 \4/p' /tmp/xunit.out |
     awk '{ t += $1; f += $2 + $3; s += $4 } END { printf "%d passed, %d failed, %d skipped\n", t - f - s, f, s }'
+exit $status

@@ -59,8 +59,8 @@ namespace ValvoLio.WebApplication
 
 
             }
-                
-                
+            // Ends the request here, so the page's markup is not written after the file.
+            Response.End();
         }
 
 
@@ -103,7 +103,7 @@ namespace ValvoLio.WebApplication
                 ResultPage data = new ResultPage();
                 data.Page = _MemStream.ToArray();
                     data.Compression = Compression.Gzip;
-                    data.Encoding = Compression.None;
+                    data.Encoding = (int)Compression.None;
                     return data;
             }
         }

@@ -86,7 +86,7 @@ namespace ValvoLio.Web.Serializer
 		/// </summary>
 		/// <param name="destination"></param>
 		/// <param name="stores"></param>
-		public uint FillStoreDataList(Stream destination, PTStores[] stores)
+		public uint FillStoreDataList(Stream destination, params PTStores[] stores)
 		{
 			StoreListDataSet storelist = new StoreListDataSet();
 			uint count = 0;
@@ -105,6 +105,7 @@ namespace ValvoLio.Web.Serializer
 					// The store identifier is cast to int, so values above Int32.MaxValue do not
 					// keep their value.
 					storelist.Stores.AddRow((int)thestoref.StoreID.Identifier, type, thestoref.LoginDisplayName);
+					count++;
 				}
 			}
             storelist.WriteXml(destination);

@@ -65,7 +65,7 @@ namespace ValvoLio.WebApplication.AppStatus
                     Common.LogException(ex);
 
                     // Send the user to the error page
-                    Response.Redirect("../default/Error.aspx");
+                    Response.Redirect("../Default/Error.aspx");
                 }
             }
             else
