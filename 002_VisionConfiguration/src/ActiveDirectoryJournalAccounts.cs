@@ -313,7 +313,7 @@ namespace Vision.Configuration {
                     btmbm.NLUpdateJornalingFeature(jc.ADObject, adObj.ObjectGuid, false, false, Vision.Common.Storage.ADJournalAccountLogOnType.DontCreate);
 				}
 				else {
-                    btmbm.RemoveJornalingAccount(jc.ObjectGUID, jc.DomainID);
+                    btmbm.RemoveJornalingAccount(jc.ObjectGUID, (int)jc.DomainID.Identifier);
 				}
 
 				// The list item and the table entry are removed only after the call above

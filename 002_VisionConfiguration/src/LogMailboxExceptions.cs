@@ -47,9 +47,9 @@ namespace Vision.Configuration
 		private DevExpress.XtraGrid.Columns.GridColumn gridColMessageLogOwner;
 		private System.ComponentModel.Container components = null;
 
-		private Vision.Common.RowCountChanged_EventHandler _RowCountChanged;
+		private Common.RowCountChanged_EventHandler _RowCountChanged;
        
-		public event Vision.Common.RowCountChanged_EventHandler RowCountChanged
+		public event Common.RowCountChanged_EventHandler RowCountChanged
 		{
 			add { _RowCountChanged += value ; }
 			remove { _RowCountChanged -= value ; }
@@ -516,7 +516,7 @@ namespace Vision.Configuration
 			// _DS exists only after a successful RefreshLogs. Before that, or after a failed load,
 			// exporting shows "No data".
 			if (_DS != null)
-				Vision.Common.Common.SaveFile(_DS, dest);
+				Common.SaveFile(_DS, dest);
 			else
 				System.Windows.Forms.MessageBox.Show("No data");
 		}

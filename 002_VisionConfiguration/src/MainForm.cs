@@ -1455,7 +1455,7 @@ namespace Vision.Configuration
         /// </summary>
         private void Truncate_TruncateLogEvent(object sender, TruncateLogThread.TruncateLogEventArgs e)
         {
-            if (e.Action == TruncateLogThread.TruncateLogActionEnum.Start)
+            if (e.Action == TruncateLogThread.TruncateLogEventEnum.Starting)
             {
                 menuActionShrinkDBLogFile.Enabled = false;
             }

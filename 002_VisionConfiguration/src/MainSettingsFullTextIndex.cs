@@ -497,6 +497,7 @@ namespace Vision.Configuration
 			timeDisabledTo.Time = Common.ParseTimeDate(MainForm.PropertyColl[ConfigurationTags.FullTextMarkDisabledTo].StringValue());
 			timeLowPriorityFrom.Time = Common.ParseTimeDate(MainForm.PropertyColl[ConfigurationTags.FullTextMarkLowPriorityFrom].StringValue());
 			timeLowPriorityTo.Time = Common.ParseTimeDate(MainForm.PropertyColl[ConfigurationTags.FullTextMarkLowPriorityTo].StringValue());
+			txtThreadCount.Text = MainForm.PropertyColl[ConfigurationTags.FullTextDefinedMaxThreads].StringValue();
 			
 			ArrayList arraylist=new ArrayList();
 

@@ -191,6 +191,9 @@ namespace Vision.Configuration
         /// </summary>
         private void gridMessageList_SelectionChanged(object sender, DevExpress.Data.SelectionChangedEventArgs e)
         {
+            PTMessage source = this.gridMessageList.GetRow(this.gridMessageList.FocusedRowHandle) as PTMessage;
+            if (source != null && this.SelectionChanged != null)
+                this.SelectionChanged(source.EntryID);
         }
 
         /// <summary>

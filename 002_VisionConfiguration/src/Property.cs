@@ -216,7 +216,8 @@ namespace Vision.Configuration
 
 		public PropertyCollection()
 		{
-			_Config = new BTConfiguration(false);
+			// Each read and write commits by itself; a shared transaction was never committed.
+			_Config = new BTConfiguration(true);
 		}
 
 		private void FetchProp(ConfigurationTags tag)

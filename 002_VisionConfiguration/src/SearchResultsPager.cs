@@ -15,6 +15,7 @@ namespace Vision.Configuration
         public SearchResultsPager(Vision.Content.Indexing.Searches.SearchResultCollection results, Vision.Common.Storage.StoreSource storeSource)
         {
             _Results = results;
+            _StoreSource = storeSource;
         }
         
         /// <summary>

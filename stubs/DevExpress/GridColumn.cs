@@ -6,10 +6,53 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.Utils;
+using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.XtraGrid
 {
+	public enum ColumnFilterMode
+	{
+		Value,
+		DisplayText
+	}
+
+	public enum ColumnGroupInterval
+	{
+		Default,
+		Value,
+		Date,
+		DateMonth,
+		DateYear,
+		DateRange,
+		Alphabetical,
+		DisplayText
+	}
+
+	/// <summary>
+	/// Kept only: the DataGridView shows no groups.
+	/// </summary>
+	public class GridGroupSummaryItem : GridSummaryItem
+	{
+		public GridGroupSummaryItem(SummaryItemType summaryType, string fieldName, GridColumn showInGroupColumnFooter, string displayFormat)
+		{
+			SummaryType = summaryType;
+			FieldName = fieldName;
+			DisplayFormat = displayFormat;
+		}
+
+		public string FieldName { get; private set; }
+	}
+
+	public class GridGroupSummaryItemCollection : Collection<GridSummaryItem>
+	{
+		public void AddRange(GridSummaryItem[] items)
+		{
+			foreach(GridSummaryItem item in items)
+				Add(item);
+		}
+	}
+
 	public class GridSummaryItem
 	{
 		public SummaryItemType SummaryType { get; set; } = SummaryItemType.None;
@@ -19,6 +62,23 @@ namespace DevExpress.XtraGrid
 
 namespace DevExpress.XtraGrid.Columns
 {
+	public class OptionsColumn
+	{
+		public bool AllowEdit { get; set; } = true;
+		public bool AllowMove { get; set; } = true;
+		public bool AllowSize { get; set; } = true;
+		public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default;
+		public bool FixedWidth { get; set; }
+		public bool ReadOnly { get; set; }
+		public bool ShowCaption { get; set; } = true;
+	}
+
+	public class OptionsColumnFilter
+	{
+		public bool AllowAutoFilter { get; set; } = true;
+		public bool AllowFilter { get; set; } = true;
+	}
+
 	public class GridColumn : Component
 	{
 		private string _Caption = "";
@@ -36,6 +96,15 @@ namespace DevExpress.XtraGrid.Columns
 		public UnboundColumnType UnboundType { get; set; }
 		public FormatInfo DisplayFormat { get; private set; } = new FormatInfo();
 		public GridSummaryItem SummaryItem { get; private set; } = new GridSummaryItem();
+		public AppearanceObject AppearanceCell { get; private set; } = new AppearanceObject();
+		public OptionsColumn OptionsColumn { get; private set; } = new OptionsColumn();
+		public OptionsColumnFilter OptionsFilter { get; private set; } = new OptionsColumnFilter();
+		public ColumnFilterMode FilterMode { get; set; }
+		public ColumnGroupInterval GroupInterval { get; set; }
+		public System.Drawing.StringAlignment ImageAlignment { get; set; }
+		public int ImageIndex { get; set; } = -1;
+		public int MinWidth { get; set; }
+		public string ToolTip { get; set; } = "";
 
 		public string Caption
 		{

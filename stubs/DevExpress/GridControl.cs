@@ -25,6 +25,8 @@ namespace DevExpress.XtraGrid
 	public class GridLevelNode
 	{
 		public string RelationName { get; set; } = "";
+		public BaseView LevelTemplate { get; set; }
+		public GridLevelNodeCollection Nodes { get; private set; } = new GridLevelNodeCollection();
 	}
 
 	public class GridLevelNodeCollection : Collection<GridLevelNode>
@@ -50,6 +52,14 @@ namespace DevExpress.XtraGrid
 		}
 	}
 
+	/// <summary>
+	/// Kept only: the grid shows no navigator of its own.
+	/// </summary>
+	public class ControlNavigator
+	{
+		public string Name { get; set; } = "";
+	}
+
 	public class GridControl : Control, ISupportInitialize
 	{
 		public const int InvalidRowHandle = int.MinValue;
@@ -57,6 +67,7 @@ namespace DevExpress.XtraGrid
 		private DataGridView _Grid = new DataGridView();
 		private Panel _Footer = new Panel();
 		private object _DataSource;
+		private string _DataMember = "";
 		private BaseView _MainView;
 
 		public GridControl()
@@ -73,6 +84,7 @@ namespace DevExpress.XtraGrid
 			_Footer.Visible = false;
 			Controls.Add(_Grid);
 			Controls.Add(_Footer);
+			_Grid.MouseDown += delegate(object sender, MouseEventArgs e) { OnMouseDown(e); };
 		}
 
 		internal DataGridView Grid
@@ -92,13 +104,28 @@ namespace DevExpress.XtraGrid
 			{
 				_DataSource = value;
 				Bind();
+				if(DataSourceChanged != null)
+					DataSourceChanged(this, EventArgs.Empty);
 			}
 		}
 
 		public string DataMember
 		{
-			get{ return _Grid.DataMember;}
-			set{ _Grid.DataMember = value;}
+			get{ return _DataMember;}
+			set
+			{
+				_DataMember = value ?? "";
+				Bind();
+			}
+		}
+
+		/// <summary>
+		/// The data member when the source has it (a table of a data set, a list property); a list
+		/// without it is shown itself.
+		/// </summary>
+		internal string BoundMember(object dataSource)
+		{
+			return dataSource != null && _DataMember != "" && ListBindingHelper.GetListItemProperties(dataSource).Find(_DataMember, true) != null ? _DataMember : "";
 		}
 
 		public BaseView MainView
@@ -115,6 +142,21 @@ namespace DevExpress.XtraGrid
 		public ViewRepositoryCollection ViewCollection { get; private set; } = new ViewRepositoryCollection();
 		public GridLevelTree LevelTree { get; private set; } = new GridLevelTree();
 		public UserLookAndFeel LookAndFeel { get; private set; } = new UserLookAndFeel();
+		public ControlNavigator EmbeddedNavigator { get; private set; } = new ControlNavigator();
+
+		public event EventHandler DataSourceChanged;
+
+		protected override void OnContextMenuChanged(EventArgs e)
+		{
+			base.OnContextMenuChanged(e);
+			_Grid.ContextMenu = ContextMenu;
+		}
+
+		protected override void OnContextMenuStripChanged(EventArgs e)
+		{
+			base.OnContextMenuStripChanged(e);
+			_Grid.ContextMenuStrip = ContextMenuStrip;
+		}
 
 		public void BeginUpdate()
 		{
@@ -142,7 +184,10 @@ namespace DevExpress.XtraGrid
 			if(_MainView != null)
 				_MainView.Bind(_DataSource);
 			else
+			{
+				_Grid.DataMember = BoundMember(_DataSource);
 				_Grid.DataSource = _DataSource;
+			}
 		}
 	}
 }

@@ -54,6 +54,40 @@ namespace DevExpress.XtraGrid.Views.Base
 		public bool Handled { get; set; }
 	}
 
+	public enum ShowFilterPanelMode
+	{
+		Default,
+		ShowAlways,
+		Never
+	}
+
+	public enum ShowButtonModeEnum
+	{
+		Default,
+		ShowAlways,
+		ShowForFocusedRow,
+		ShowForFocusedCell,
+		ShowOnlyInEditor
+	}
+
+	public delegate void CustomColumnDisplayTextEventHandler(object sender, CustomColumnDisplayTextEventArgs e);
+
+	public class CustomColumnDisplayTextEventArgs : EventArgs
+	{
+		internal CustomColumnDisplayTextEventArgs(int rowHandle, GridColumn column, object value, string displayText)
+		{
+			RowHandle = rowHandle;
+			Column = column;
+			Value = value;
+			DisplayText = displayText;
+		}
+
+		public int RowHandle { get; private set; }
+		public GridColumn Column { get; private set; }
+		public object Value { get; private set; }
+		public string DisplayText { get; set; }
+	}
+
 	public abstract class BaseView : Component, ISupportInitialize
 	{
 		private GridControl _GridControl;
@@ -96,6 +130,19 @@ namespace DevExpress.XtraGrid.Views.Base
 	}
 }
 
+namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
+{
+	public class GridHitInfo
+	{
+		internal GridHitInfo(int rowHandle)
+		{
+			RowHandle = rowHandle;
+		}
+
+		public int RowHandle { get; private set; }
+	}
+}
+
 namespace DevExpress.XtraGrid.Views.Grid
 {
 	public enum DrawFocusRectStyle
@@ -131,6 +178,19 @@ namespace DevExpress.XtraGrid.Views.Grid
 	public class GridViewAppearances
 	{
 		public AppearanceObject FooterPanel { get; private set; } = new AppearanceObject();
+		public AppearanceObject GroupRow { get; private set; } = new AppearanceObject();
+		public AppearanceObject HorzLine { get; private set; } = new AppearanceObject();
+		public AppearanceObject Row { get; private set; } = new AppearanceObject();
+		public AppearanceObject RowSeparator { get; private set; } = new AppearanceObject();
+	}
+
+	public delegate void GridMenuItemClickEventHandler(object sender, GridMenuItemClickEventArgs e);
+
+	/// <summary>
+	/// The grid shows no column menus here, so this is never raised.
+	/// </summary>
+	public class GridMenuItemClickEventArgs : EventArgs
+	{
 	}
 
 	/// <summary>
@@ -190,10 +250,20 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool ShowVertLines { get { return _ShowVertLines; } set { Set(ref _ShowVertLines, value); } }
 		public bool ShowDetailButtons { get; set; } = true;
 		public bool ShowGroupPanel { get; set; } = true;
+		public bool ShowGroupedColumns { get; set; }
+		public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
+	}
+
+	public class GridOptionsFilter
+	{
+		public bool AllowColumnMRUFilterList { get; set; } = true;
+		public bool AllowFilterEditor { get; set; } = true;
+		public bool AllowMRUFilterList { get; set; } = true;
 	}
 
 	public class GridOptionsCustomization
 	{
+		public bool AllowColumnMoving { get; set; } = true;
 		public bool AllowFilter { get; set; } = true;
 		public bool AllowGroup { get; set; } = true;
 	}
@@ -218,6 +288,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 	public class GridView : BaseView
 	{
 		private int _FocusedRow = GridControl.InvalidRowHandle;
+		private int _RowCount;
+		private int _TopRow;
+		private string _ActiveFilterString = "";
 
 		public GridView()
 		{
@@ -233,6 +306,15 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public event FooterCellCustomDrawEventHandler CustomDrawFooterCell;
 		public event KeyEventHandler KeyDown;
 		public event KeyEventHandler KeyUp;
+		public event SelectionChangedEventHandler SelectionChanged;
+		public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
+		public event GridMenuItemClickEventHandler GridMenuItemClick;
+		public event EventHandler Click;
+		public event EventHandler DoubleClick;
+		public event EventHandler RowCountChanged;
+		public event EventHandler TopRowChanged;
+		public event EventHandler ColumnFilterChanged;
+		public event EventHandler DataSourceChanged;
 
 		public GridColumnCollection Columns { get; private set; }
 		public GridColumnSortInfoCollection SortInfo { get; private set; }
@@ -247,10 +329,46 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public DrawFocusRectStyle FocusRectStyle { get; set; }
 		public string PaintStyleName { get; set; } = "";
 		public object Images { get; set; }
+		public GridOptionsFilter OptionsFilter { get; private set; } = new GridOptionsFilter();
+		public GridGroupSummaryItemCollection GroupSummary { get; private set; } = new GridGroupSummaryItemCollection();
+		public ShowButtonModeEnum ShowButtonMode { get; set; }
+		public int FixedLineWidth { get; set; } = 2;
+		public string GroupFormat { get; set; } = "";
+		public string GroupPanelText { get; set; } = "";
 
+		public object DataSource
+		{
+			get{ return GridControl != null ? GridControl.DataSource : null;}
+		}
+
+		public int TopRowIndex
+		{
+			get{ return Grid != null ? Math.Max(Grid.FirstDisplayedScrollingRowIndex, 0) : 0;}
+		}
+
+		/// <summary>
+		/// A filter in DataView syntax (the grid's "[Field] LIKE '%x%'" reads the same) on the rows of
+		/// a bound table.
+		/// </summary>
+		public string ActiveFilterString
+		{
+			get{ return _ActiveFilterString;}
+			set
+			{
+				_ActiveFilterString = value ?? "";
+				ApplyFilter();
+				if(ColumnFilterChanged != null)
+					ColumnFilterChanged(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		/// The DataGridView, while this view is its grid's main view; other views (detail levels)
+		/// are kept only.
+		/// </summary>
 		private DataGridView Grid
 		{
-			get{ return GridControl != null ? GridControl.Grid : null;}
+			get{ return GridControl != null && GridControl.MainView == this ? GridControl.Grid : null;}
 		}
 
 		public int RowCount
@@ -314,6 +432,35 @@ namespace DevExpress.XtraGrid.Views.Grid
 			FocusedRowHandle = 0;
 		}
 
+		public void ClearSelection()
+		{
+			if(Grid != null)
+				Grid.ClearSelection();
+		}
+
+		/// <summary>
+		/// Selects the row and, without multi-select, focuses it as well.
+		/// </summary>
+		public void SelectRow(int rowHandle)
+		{
+			if(Grid == null || rowHandle < 0 || rowHandle >= Grid.Rows.Count)
+				return;
+			if(!OptionsSelection.MultiSelect)
+				FocusedRowHandle = rowHandle;
+			Grid.Rows[rowHandle].Selected = true;
+		}
+
+		public ViewInfo.GridHitInfo CalcHitInfo(int x, int y)
+		{
+			return CalcHitInfo(new Point(x, y));
+		}
+
+		public ViewInfo.GridHitInfo CalcHitInfo(Point point)
+		{
+			DataGridView.HitTestInfo hit = Grid != null ? Grid.HitTest(point.X, point.Y) : DataGridView.HitTestInfo.Nowhere;
+			return new ViewInfo.GridHitInfo(hit.RowIndex >= 0 ? hit.RowIndex : GridControl.InvalidRowHandle);
+		}
+
 		public void BeginDataUpdate()
 		{
 			if(GridControl != null)
@@ -336,10 +483,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 			grid.CellPainting += Grid_CellPainting;
 			grid.KeyDown += delegate(object sender, KeyEventArgs e) { if(KeyDown != null) KeyDown(this, e); };
 			grid.KeyUp += delegate(object sender, KeyEventArgs e) { if(KeyUp != null) KeyUp(this, e); };
-			grid.DataBindingComplete += delegate { GridControl.Footer.Invalidate(); };
-			grid.RowsAdded += delegate { GridControl.Footer.Invalidate(); };
-			grid.RowsRemoved += delegate { GridControl.Footer.Invalidate(); };
-			grid.Scroll += delegate { GridControl.Footer.Invalidate(); };
+			grid.Click += delegate(object sender, EventArgs e) { if(Click != null) Click(this, e); };
+			grid.DoubleClick += delegate(object sender, EventArgs e) { if(DoubleClick != null) DoubleClick(this, e); };
+			grid.SelectionChanged += delegate { if(SelectionChanged != null) SelectionChanged(this, new SelectionChangedEventArgs(CollectionChangeAction.Refresh, GridControl.InvalidRowHandle)); };
+			grid.CellFormatting += Grid_CellFormatting;
+			grid.DataBindingComplete += delegate { CheckRowCount(); };
+			grid.RowsAdded += delegate { CheckRowCount(); };
+			grid.RowsRemoved += delegate { CheckRowCount(); };
+			grid.Scroll += delegate { CheckTopRow(); };
 			GridControl.Footer.Paint += Footer_Paint;
 			SyncColumns();
 			ApplyOptions();
@@ -372,6 +523,16 @@ namespace DevExpress.XtraGrid.Views.Grid
 				gridColumn.HeaderText = column.Caption != "" ? column.Caption : column.FieldName;
 				gridColumn.Width = Math.Max(column.Width, gridColumn.MinimumWidth);
 				gridColumn.DefaultCellStyle.Format = column.DisplayFormat.FormatString;
+				HorzAlignment align = column.AppearanceCell.TextOptions.HAlignment;
+				if(align != HorzAlignment.Default)
+					gridColumn.DefaultCellStyle.Alignment = align == HorzAlignment.Far ? DataGridViewContentAlignment.MiddleRight : align == HorzAlignment.Center ? DataGridViewContentAlignment.MiddleCenter : DataGridViewContentAlignment.MiddleLeft;
+				gridColumn.ToolTipText = column.ToolTip;
+				gridColumn.MinimumWidth = Math.Max(column.MinWidth, 2);
+				gridColumn.ReadOnly = column.OptionsColumn.ReadOnly || !column.OptionsColumn.AllowEdit;
+				gridColumn.Resizable = column.OptionsColumn.AllowSize && !column.OptionsColumn.FixedWidth ? DataGridViewTriState.True : DataGridViewTriState.False;
+				gridColumn.SortMode = column.OptionsColumn.AllowSort != DefaultBoolean.False ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
+				if(!column.OptionsColumn.ShowCaption)
+					gridColumn.HeaderText = "";
 				gridColumn.Tag = column;
 				column.GridViewColumn = gridColumn;
 				Grid.Columns.Add(gridColumn);
@@ -416,7 +577,11 @@ namespace DevExpress.XtraGrid.Views.Grid
 				Array.Sort(sorted, Comparer<object>.Create(delegate(object a, object b) { return Compare(properties, a, b); }));
 				dataSource = sorted;
 			}
+			Grid.DataMember = GridControl.BoundMember(dataSource);
 			Grid.DataSource = dataSource;
+			ApplyFilter();
+			if(DataSourceChanged != null)
+				DataSourceChanged(this, EventArgs.Empty);
 
 			IBindingList bindingList = ListBindingHelper.GetList(Grid.DataSource, Grid.DataMember) as IBindingList;
 			if(SortInfo.Count > 0 && bindingList != null && bindingList.SupportsSorting)
@@ -441,6 +606,47 @@ namespace DevExpress.XtraGrid.Views.Grid
 			return 0;
 		}
 
+		private void ApplyFilter()
+		{
+			DataView view = Grid != null ? ListBindingHelper.GetList(Grid.DataSource, Grid.DataMember) as DataView : null;
+			if(view != null && view.RowFilter != _ActiveFilterString)
+				view.RowFilter = _ActiveFilterString;
+		}
+
+		private void CheckRowCount()
+		{
+			GridControl.Footer.Invalidate();
+			if(RowCount == _RowCount)
+				return;
+			_RowCount = RowCount;
+			if(RowCountChanged != null)
+				RowCountChanged(this, EventArgs.Empty);
+		}
+
+		private void CheckTopRow()
+		{
+			GridControl.Footer.Invalidate();
+			if(TopRowIndex == _TopRow)
+				return;
+			_TopRow = TopRowIndex;
+			if(TopRowChanged != null)
+				TopRowChanged(this, EventArgs.Empty);
+		}
+
+		private void Grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+		{
+			if(CustomColumnDisplayText == null || e.RowIndex < 0 || e.ColumnIndex < 0)
+				return;
+			string text = e.Value is IFormattable && e.CellStyle.Format != "" ? ((IFormattable)e.Value).ToString(e.CellStyle.Format, null) : Convert.ToString(e.Value);
+			CustomColumnDisplayTextEventArgs args = new CustomColumnDisplayTextEventArgs(e.RowIndex, (GridColumn)Grid.Columns[e.ColumnIndex].Tag, e.Value, text);
+			CustomColumnDisplayText(this, args);
+			if(args.DisplayText != text)
+			{
+				e.Value = args.DisplayText;
+				e.FormattingApplied = true;
+			}
+		}
+
 		private void Grid_CurrentCellChanged(object sender, EventArgs e)
 		{
 			int row = FocusedRowHandle;
@@ -461,6 +667,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 			RowCellCustomDrawEventArgs args = new RowCellCustomDrawEventArgs(e.RowIndex, (GridColumn)Grid.Columns[e.ColumnIndex].Tag,
 				e.Graphics, e.CellBounds, e.Value, Convert.ToString(e.FormattedValue));
 			CustomDrawCell(this, args);
+			if(!args.Handled && args.DisplayText != Convert.ToString(e.FormattedValue))
+			{
+				// A new display text is drawn in place of the value.
+				TextRenderer.DrawText(e.Graphics, args.DisplayText, e.CellStyle.Font, e.CellBounds, e.CellStyle.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
+				args.Handled = true;
+			}
 			e.Handled = args.Handled;
 		}
 

@@ -16,12 +16,70 @@ namespace DevExpress.Utils
 		Far
 	}
 
+	public enum VertAlignment
+	{
+		Default,
+		Top,
+		Center,
+		Bottom
+	}
+
+	public enum DefaultBoolean
+	{
+		True,
+		False,
+		Default
+	}
+
 	public enum FormatType
 	{
 		None,
 		Numeric,
 		DateTime,
 		Custom
+	}
+
+	/// <summary>
+	/// The images of an ImageCollection as they are kept in a form's resources.
+	/// </summary>
+	[Serializable]
+	public class ImageCollectionStreamer
+	{
+		public ImageCollectionStreamer(Image[] images)
+		{
+			Images = images;
+		}
+
+		public Image[] Images { get; private set; }
+	}
+
+	public class ImageCollection : System.ComponentModel.Component, System.ComponentModel.ISupportInitialize
+	{
+		public ImageCollection(System.ComponentModel.IContainer container)
+		{
+			container.Add(this);
+		}
+
+		public List<Image> Images { get; private set; } = new List<Image>();
+
+		public ImageCollectionStreamer ImageStream
+		{
+			get{ return new ImageCollectionStreamer(Images.ToArray());}
+			set
+			{
+				Images.Clear();
+				if(value != null)
+					Images.AddRange(value.Images);
+			}
+		}
+
+		public void BeginInit()
+		{
+		}
+
+		public void EndInit()
+		{
+		}
 	}
 
 	public class FormatInfo
@@ -36,11 +94,13 @@ namespace DevExpress.Utils
 		public bool UseForeColor { get; set; }
 		public bool UseFont { get; set; }
 		public bool UseTextOptions { get; set; }
+		public bool UseBorderColor { get; set; }
 	}
 
 	public class TextOptions
 	{
 		public HorzAlignment HAlignment { get; set; }
+		public VertAlignment VAlignment { get; set; }
 	}
 
 	public class AppearanceObject
@@ -53,10 +113,26 @@ namespace DevExpress.Utils
 			set{ _BackColor = value; Options.UseBackColor = true;}
 		}
 
+		public Color BackColor2 { get; set; }
+		public Color BorderColor { get; set; }
 		public Color ForeColor { get; set; }
 		public Font Font { get; set; }
 		public AppearanceOptions Options { get; private set; } = new AppearanceOptions();
 		public TextOptions TextOptions { get; private set; } = new TextOptions();
+
+		/// <summary>
+		/// Gives a control the colours and font that are set.
+		/// </summary>
+		internal void ApplyTo(Control control)
+		{
+			// A control that takes no transparent colour (a text box) keeps its own.
+			if(Options.UseBackColor && !BackColor.IsEmpty && (BackColor.A == 255 || control.GetType().IsSubclassOf(typeof(Label)) || control is Panel))
+				control.BackColor = BackColor;
+			if(!ForeColor.IsEmpty)
+				control.ForeColor = ForeColor;
+			if(Font != null)
+				control.Font = Font;
+		}
 
 		internal AppearanceObject Clone()
 		{
@@ -137,5 +213,17 @@ namespace DevExpress.LookAndFeel
 	public class UserLookAndFeel
 	{
 		public bool UseWindowsXPTheme { get; set; }
+		public bool UseDefaultLookAndFeel { get; set; } = true;
+		public LookAndFeelStyle Style { get; set; }
+	}
+
+	public enum LookAndFeelStyle
+	{
+		Flat,
+		UltraFlat,
+		Style3D,
+		Office2003,
+		WindowsXP,
+		Skin
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
-using Win32;
+using SID_NAME_USE = Vision.Tiers.Presentation.Logins.PTWindowsIdentifier.SID_NAME_USE;
 using System.ComponentModel;
 
 namespace Vision.Configuration.PB

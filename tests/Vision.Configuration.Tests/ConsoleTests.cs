@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using Vision.Common;
+using Vision.Common.ActiveDirectory;
+using Vision.Common.MBXManagement;
+using Vision.Common.Storage;
+using Vision.Configuration.Revision;
+using Vision.Tiers.Business;
+using Vision.Tiers.Business.Management;
+using Xunit;
+
+namespace Vision.Configuration.Tests
+{
+	/// <summary>
+	/// The console's sections, shown in a form under Xvfb, against the database of the connection
+	/// setting and the directory stand-in.
+	/// </summary>
+	public class ConsoleTests
+	{
+		public ConsoleTests()
+		{
+			if (Environment.GetEnvironmentVariable("DIRECTORY_SERVER") == null)
+				Environment.SetEnvironmentVariable("DIRECTORY_SERVER", "127.0.0.1:3890");
+			BTBase.TemporaryConnectionString = null;
+		}
+
+		private static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		}
+
+		private static void Call(object owner, string name)
+		{
+			MethodInfo method = owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance);
+			method.Invoke(owner, method.GetParameters().Length == 0 ? null : new object[] { null, EventArgs.Empty });
+		}
+
+		/// <summary>
+		/// Shows the control in a form, so that its grids bind.
+		/// </summary>
+		private static T Host<T>(T control) where T : Control
+		{
+			Form form = new Form();
+			control.Dock = DockStyle.Fill;
+			form.Controls.Add(control);
+			form.Show();
+			Application.DoEvents();
+			return control;
+		}
+
+		/// <summary>
+		/// The main form connected through its database section with the saved connection.
+		/// </summary>
+		private static MainForm Connected()
+		{
+			MainForm form = new MainForm();
+			form.Show();
+			Field<MSSqlDatabase>(form, "_Database").cmdConnect_Click(null, EventArgs.Empty);
+			Assert.NotNull(MainForm.PropertyColl);
+			return form;
+		}
+
+		private static ItemPrimaryKey2 AddStore(string name)
+		{
+			ItemPrimaryKey2 storeID;
+			byte[] key = Guid.NewGuid().ToByteArray();
+			using (BTStore store = new BTStore())
+			{
+				store.AddExchangeStore(key, LoginOrigin.Windows, "VISION\\" + name, name, key, key, null, StoreSource.Exchange, LoginAssociation.Sender, out storeID);
+				store.Commit();
+			}
+			return storeID;
+		}
+
+		[Fact]
+		public void Connection_SavedSettingOpensSections_WrongServerIsReported()
+		{
+			MainForm form = Connected();
+			MSSqlDatabase database = Field<MSSqlDatabase>(form, "_Database");
+			Assert.Contains("Mailboxes:", database.lblApplicationStatus.Text);
+			DevExpress.XtraNavBar.NavBarControl navBar = Field<DevExpress.XtraNavBar.NavBarControl>(form, "navBarConfiguration");
+			navBar.ActiveGroup = Field<DevExpress.XtraNavBar.NavBarGroup>(form, "navBarGroupMainSettings");
+			Assert.IsType<MainSettings>(Field<SplitContainerControl>(form, "splitContainerControl1").Panel2.Controls[0]);
+
+			MSSqlDatabase wrong = new MSSqlDatabase();
+			bool established = false;
+			wrong.ConnectionEstablished += delegate { established = true; };
+			wrong.chkSavedConnection.Checked = false;
+			wrong.txtServer.Text = "127.0.0.1,1";
+			wrong.cboDatabase.Text = "ValvoLio";
+			wrong.cmdConnect_Click(null, EventArgs.Empty);
+			Assert.False(established);
+			Assert.NotEqual("", wrong.lblStatus.Text);
+			Assert.Null(BTBase.TemporaryConnectionString);
+		}
+
+		[Fact]
+		public void Settings_SavedThroughPages_AreReadBack()
+		{
+			MainForm form = Connected();
+			MainSettingsExchange exchange = Host(new MainSettingsExchange());
+			Field<TextEdit>(exchange, "txtRemotingPort").Text = "8090";
+			MainSettingsFullTextIndex fullText = Host(new MainSettingsFullTextIndex());
+			Field<TextEdit>(fullText, "txtThreadCount").Text = "4";
+			MainForm.PropertyColl.Update();
+
+			Connected();
+			Assert.Equal("8090", Field<TextEdit>(Host(new MainSettingsExchange()), "txtRemotingPort").Text);
+			Assert.Equal("4", Field<TextEdit>(Host(new MainSettingsFullTextIndex()), "txtThreadCount").Text);
+		}
+
+		[Fact]
+		public void ThreadCount_RefusesOverTen_TurnsZeroIntoThree()
+		{
+			Connected();
+			TextEdit threads = Field<TextEdit>(Host(new MainSettingsExchange()), "txtThreadCount");
+			threads.Text = "7";
+			threads.Text = "12";
+			Assert.Equal("7", threads.Text);
+			threads.Text = "0";
+			Assert.Equal("3", threads.Text);
+			threads.Text = "x";
+			Assert.Equal("3", threads.Text);
+		}
+
+		[Fact]
+		public void DirectoryTree_ShowsDomain_AndEnabledMailboxIsStored()
+		{
+			Connected();
+			ActiveDirectory directory = Host(new ActiveDirectory());
+			directory.cmdConnect_Click(null, EventArgs.Empty);
+			TreeView tree = Field<TreeView>(directory.Users, "treeADObjects");
+			Assert.Equal("vision.local", tree.Nodes[0].Text);
+			TreeNode staff = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith("Staff"));
+			tree.SelectedNode = staff;
+			TreeNode alice = staff.Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith("Alice Archer"));
+
+			ADMBXManagementObject mailbox = (ADMBXManagementObject)alice.Tag;
+			ActiveDirectoryObjectProperties properties = new ActiveDirectoryObjectProperties(mailbox);
+			properties.chkArchive.CheckState = CheckState.Checked;
+			properties.cmdOK_Click(null, EventArgs.Empty);
+
+			directory.cmdConnect_Click(null, EventArgs.Empty);
+			directory.cmdConnect_Click(null, EventArgs.Empty);
+			bool journal;
+			Assert.Equal(CheckState.Checked, directory.DataBaseStateForADObject(mailbox.ADObject, out journal));
+			Assert.False(journal);
+		}
+
+		[Fact]
+		public void ExchangeServers_EnabledServerIsSaved()
+		{
+			Connected();
+			ActiveDirectory directory = Host(new ActiveDirectory());
+			directory.ControlActiveDirectory = ActiveDirectory.ActiveDirectoryControl.Servers;
+			directory.cmdConnect_Click(null, EventArgs.Empty);
+			ListViewItem server = directory.Servers.listServers.Items.Cast<ListViewItem>().Single(i => i.Text == "EXCHANGE");
+			server.Checked = !server.Checked;
+			directory.Servers.cmdSave_Click(null, EventArgs.Empty);
+			Assert.Equal(server.Checked, new BTExchangeServer().IsServerEnabled(((ExchangeServer)server.Tag).ADObject));
+		}
+
+		[Fact]
+		public void MailboxList_ListsStores_AndFiltersByName()
+		{
+			Connected();
+			string name = "Dora " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			AddStore(name);
+			MailBoxManagementList list = Host(new MailBoxManagementList());
+			Call(list, "UpDateData");
+			DevExpress.XtraGrid.Views.Grid.GridView view = Field<DevExpress.XtraGrid.Views.Grid.GridView>(list, "gridMailboxManagement");
+			Assert.True(view.RowCount > 1);
+			Field<TextEdit>(list, "textEdit1").Text = name;
+			Assert.Equal(1, view.RowCount);
+			Assert.Equal(name, view.GetDataRow(0)["LoginDisplayName"]);
+		}
+
+		[Fact]
+		public void DirectoryLog_RefreshesAndExports()
+		{
+			Connected();
+			Logs logs = Host(new Logs());
+			logs.ControlLogs = Logs.LogsControl.ActiveDirectory;
+			logs.ActiveDirectoryLog.RefreshLog();
+			string file = Path.GetTempFileName();
+			logs.ActiveDirectoryLog.Export(file);
+			Assert.Contains("ValvoLio_ActiveDirectoryLog", File.ReadAllText(file));
+		}
+
+		[Fact]
+		public void Revision_UncommittedMailboxBecomesRequest()
+		{
+			Connected();
+			ItemPrimaryKey2 storeID = AddStore("Erin " + Guid.NewGuid().ToString("N").Substring(0, 8));
+			RevisionHolder holder = Host(new RevisionHolder());
+			holder.Uncomitted.LoadList(new List<StoreEntryID> { new StoreEntryID(storeID) });
+			Assert.Equal(1, holder.Uncomitted.listPending.Items.Count);
+			holder.Uncomitted.txtReason.Text = "retention";
+			holder.Uncomitted.cmdCommit_Click(null, EventArgs.Empty);
+			Assert.Equal(0, holder.Uncomitted.listPending.Items.Count);
+			Assert.Contains(holder.Requests.listRequests.Items.Cast<ListViewItem>(), i => i.SubItems[1].Text == RevisionStoreRequest.DeleteStore.ToString());
+		}
+
+		[Fact]
+		public void ReportingUser_IsSaved()
+		{
+			Connected();
+			using (BTConfiguration configuration = new BTConfiguration(true))
+			{
+				// A stored user is looked up by SID on opening, which Mono cannot do (a message box).
+				configuration.SetTagValue(ConfigurationTags.common_reportsUser, "");
+				ReportingUserSetup setup = new ReportingUserSetup();
+				string sid = "S-1-5-21-" + new Random().Next(1000, 9999);
+				Field<TextEdit>(setup, "txtReportingUser").Tag = sid;
+				Call(setup, "cmdOK_Click");
+				Assert.Equal(sid, configuration.GetTagValue(ConfigurationTags.common_reportsUser));
+				configuration.SetTagValue(ConfigurationTags.common_reportsUser, "");
+			}
+		}
+	}
+}
