@@ -68,8 +68,10 @@ namespace ValvoLio.OL.Addin
         public virtual void Dispose()
         {            
             if (_ComObject != null)
-            {                
-                Marshal.ReleaseComObject(_ComObject);
+            {
+                // Only a COM object has a wrapper to release; a stand-in's objects are not one.
+                if (Marshal.IsComObject(_ComObject))
+                    Marshal.ReleaseComObject(_ComObject);
                 _ComObject = null;
             }
 

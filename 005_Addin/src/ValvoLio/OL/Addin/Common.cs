@@ -28,6 +28,15 @@ namespace ValvoLio.OL.Addin
             }
         }
 
+        /// <summary>
+        /// The decoder of the add-in's hidden strings. Its decoding is not part of this source: a
+        /// string is given back as it is stored.
+        /// </summary>
+        internal static string o(string value)
+        {
+            return value;
+        }
+
         internal static bool DownLoadFile(FileStream fs, int attachmentID, long messageID, Guid storeKey, long size, IWin32Window handle, IWebService webService)
         {
 

@@ -49,13 +49,48 @@ namespace ValvoLio.OL.Addin
             }
             finally
             {
-                if (cmdBarControls != null)
+                // Only a COM object has a wrapper to release; a stand-in's controls are not one.
+                if (cmdBarControls != null && System.Runtime.InteropServices.Marshal.IsComObject(cmdBarControls))
                 {
                     // The Controls collection is released at once because only the button is still
                     // needed, and a held reference keeps the COM object alive.
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(cmdBarControls);
                 }
             }
+        }
+        /// <summary>
+        /// Builds the search, favourites and project tree buttons with their click handlers and shows
+        /// the bar.
+        /// </summary>
+        public void RealLoad()
+        {
+            CommandBarControls cmdBarControls = null;
+            try
+            {
+                cmdBarControls = ((Microsoft.Office.Core.CommandBar)this.ComObject).Controls;
+                SearchClick = new _CommandBarButtonEvents_ClickEventHandler(SearchWindow_Click);
+                FavoritesClick = new _CommandBarButtonEvents_ClickEventHandler(FavoritesWindow_Click);
+                PBTreeClick = new _CommandBarButtonEvents_ClickEventHandler(ProjectTreeWindow_Click);
+                _CmdSearchWindow = new ButtonWrap(AddButton(cmdBarControls, Localized.Word(Localized.Words.Search)), SearchClick);
+                _CmdFavorites = new ButtonWrap(AddButton(cmdBarControls, Localized.Word(Localized.Words.Favorites)), FavoritesClick);
+                _CmdPBTree = new ButtonWrap(AddButton(cmdBarControls, Localized.Word(Localized.Words.ProjectBinder)), PBTreeClick);
+                ((Microsoft.Office.Core.CommandBar)this.ComObject).Visible = true;
+            }
+            finally
+            {
+                if (cmdBarControls != null && System.Runtime.InteropServices.Marshal.IsComObject(cmdBarControls))
+                {
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cmdBarControls);
+                }
+            }
+        }
+        private static CommandBarButton AddButton(CommandBarControls cmdBarControls, string caption)
+        {
+            // Temporary, as the loading button, so Office removes it when the session ends.
+            CommandBarButton button = (CommandBarButton)(object)cmdBarControls.Add(MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+            button.Style = MsoButtonStyle.msoButtonCaption;
+            button.Caption = caption;
+            return button;
         }
         /// <summary>
         /// Child windows are closed before the buttons are disposed, and the base is disposed last

@@ -54,8 +54,10 @@ namespace ValvoLio.OL.Addin
                     {
                         cmdBar.Delete();
                     }
-                    // Each bar enumerated is released, whether it was deleted or not.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cmdBar);
+                    // Each bar enumerated is released, whether it was deleted or not. Only a COM
+                    // object has a wrapper to release; a stand-in's bars are not one.
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(cmdBar))
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(cmdBar);
                 }
                 // Forces collection so released runtime callable wrappers are finalized before the
                 // new bar is added.
@@ -92,7 +94,8 @@ namespace ValvoLio.OL.Addin
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(commandBars);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(commandBars))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(commandBars);
             }
         }
         private void BackGroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

@@ -433,4 +433,22 @@ namespace ValvoLio.OL.Addin.WebService.PB.Admin
             }
         }
     }
+
+    [GeneratedCode("System.Web.Services", "2.0.50727.1433")]
+    public delegate void GetAdminsCompletedEventHandler(object sender, GetAdminsCompletedEventArgs e);
+
+    [GeneratedCode("System.Web.Services", "2.0.50727.1433")]
+    public delegate void AddAdminCompletedEventHandler(object sender, AsyncCompletedEventArgs e);
+
+    [GeneratedCode("System.Web.Services", "2.0.50727.1433")]
+    public delegate void RemoveAdminCompletedEventHandler(object sender, AsyncCompletedEventArgs e);
+
+    [GeneratedCode("System.Web.Services", "2.0.50727.1433")]
+    public delegate void GetManagersCompletedEventHandler(object sender, GetManagersCompletedEventArgs e);
+
+    [GeneratedCode("System.Web.Services", "2.0.50727.1433")]
+    public delegate void AddManagerCompletedEventHandler(object sender, AsyncCompletedEventArgs e);
+
+    [GeneratedCode("System.Web.Services", "2.0.50727.1433")]
+    public delegate void RemoveManagerCompletedEventHandler(object sender, AsyncCompletedEventArgs e);
 }
