@@ -14,3 +14,6 @@ using System.Runtime.CompilerServices;
 [assembly: AssemblyVersion("3.9.2.17764")]
 
 [assembly: AssemblyDelaySign(false)]
+
+// The tests drive the add-in's internal windows and classes.
+[assembly: InternalsVisibleTo("ValvoLio.OL.Addin.Tests")]
