@@ -12,6 +12,11 @@ using Vision.Common.Storage;
 using Vision.Configuration.Revision;
 using Vision.Tiers.Business;
 using Vision.Tiers.Business.Management;
+using Vision.Content.Indexing;
+using Vision.Tiers.Presentation;
+using Vision.Tiers.Presentation.Log.Revision;
+using Vision.Tiers.Presentation.Messages;
+using Vision.Tiers.Presentation.Stores;
 using Xunit;
 
 namespace Vision.Configuration.Tests
@@ -153,6 +158,37 @@ namespace Vision.Configuration.Tests
 		}
 
 		[Fact]
+		public void DirectoryTree_UserPromotedToJournalAccount_LeavesTree()
+		{
+			Connected();
+			ActiveDirectory directory = Host(new ActiveDirectory());
+			directory.cmdConnect_Click(null, EventArgs.Empty);
+			TreeView tree = Field<TreeView>(directory.Users, "treeADObjects");
+			TreeNode staff = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith("Staff"));
+			tree.SelectedNode = staff;
+			TreeNode bob = staff.Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith("Bob Baker"));
+			tree.SelectedNode = bob;
+
+			// The promotion asks Yes/No in a modal message box: a timer on the UI thread answers it.
+			Timer answer = new Timer { Interval = 200 };
+			answer.Tick += delegate
+			{
+				foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+					open.DialogResult = DialogResult.Yes;
+			};
+			answer.Start();
+			Call(directory.Users, "PromoteToJournalAccount_Clicked");
+			answer.Stop();
+
+			Assert.DoesNotContain(staff.Nodes.Cast<TreeNode>(), n => n.Text.StartsWith("Bob Baker"));
+			ADMBXManagementObject mailbox = (ADMBXManagementObject)bob.Tag;
+			bool journal;
+			directory.DataBaseStateForADObject(mailbox.ADObject, out journal);
+			Assert.True(journal);
+			new BTMBXManagement().NLUpdateJornalingFeature(mailbox, mailbox.ADObject.OpenParent().ObjectGuid, false, false, ADJournalAccountLogOnType.DontCreate);
+		}
+
+		[Fact]
 		public void ExchangeServers_EnabledServerIsSaved()
 		{
 			Connected();
@@ -181,6 +217,36 @@ namespace Vision.Configuration.Tests
 		}
 
 		[Fact]
+		public void Search_FillsMessageAndAttachmentGrids_AndPreviews()
+		{
+			// The presentation tier's archive: two messages with an attachment each, and the index
+			// location set to a temp folder, indexed through 015's writer.
+			Vision.Tiers.Presentation.Tests.Archive archive = new Vision.Tiers.Presentation.Tests.Archive();
+			PTConfiguration configuration = new PTConfiguration();
+			MessageEntryID[] ours = { archive.Shared, archive.Private };
+			PTMessage[] pending = new PTMessageEnumerator(ours, new PTValueCache(), StoreSource.Exchange).Cast<PTMessage>().ToArray();
+			using (CompundWriter writer = new CompundWriter(configuration))
+			{
+				MessageIndexParser parser = new MessageIndexParser(configuration, writer);
+				parser.Add(pending.Select(m => new MessageDefinition(m, new Vision.Content.Indexing.IndexTags.TextField[0])).ToArray());
+				PTStore.SetItemIndexedStatus(ours, parser.FileIndexIndexStatus);
+			}
+
+			Connected();
+			StoreSearchGrids search = Host(new StoreSearchGrids());
+			Field<CheckBox>(search, "checkPreview").Checked = true;
+			Field<TextEdit>(search, "txtMessageSearchString").Text = archive.Word;
+			Call(search, "cmdMessageSearch_Click");
+			Assert.Equal(2, Field<MessageGrid>(search, "messageGrid1").DataSource.Count);
+			PTMessage preview = Field<PTMessageView>(Field<MessageGrid>(search, "messageGrid1"), "ptMessageView1").Source;
+			Assert.Contains(archive.Word, preview.Subject);
+
+			Field<TextEdit>(search, "txtAttachmentSearchText").Text = archive.Word;
+			Call(search, "cmdAttachmentSearch_Click");
+			Assert.Equal(2, Field<AttachmentGrid>(search, "attachmentGrid1").DataSource.Attachments.Rows.Count);
+		}
+
+		[Fact]
 		public void DirectoryLog_RefreshesAndExports()
 		{
 			Connected();
@@ -204,6 +270,20 @@ namespace Vision.Configuration.Tests
 			holder.Uncomitted.cmdCommit_Click(null, EventArgs.Empty);
 			Assert.Equal(0, holder.Uncomitted.listPending.Items.Count);
 			Assert.Contains(holder.Requests.listRequests.Items.Cast<ListViewItem>(), i => i.SubItems[1].Text == RevisionStoreRequest.DeleteStore.ToString());
+		}
+
+		[Fact]
+		public void Revision_RequestOfPresentationTierIsListed()
+		{
+			Connected();
+			RevisionHolder holder = Host(new RevisionHolder());
+			holder.Requests.RefreshRequests();
+			int before = holder.Requests.listRequests.Items.Count;
+			PTRevisionStoreRequestCollection requests = new PTRevisionStoreRequestCollection();
+			requests.Add(new List<StoreEntryID> { new StoreEntryID(AddStore("Finn " + Guid.NewGuid().ToString("N").Substring(0, 8))) });
+			requests.Commit("retention", false);
+			holder.Requests.RefreshRequests();
+			Assert.Equal(before + 1, holder.Requests.listRequests.Items.Count);
 		}
 
 		[Fact]
