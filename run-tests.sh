@@ -11,9 +11,15 @@ service mariadb status >/dev/null 2>&1 || service mariadb start >/dev/null
 bash 025_VisionTiersData/db/create.sh
 # The Active Directory stand-in that the directory tests and programs reach.
 stubs/Directory/start.sh >/dev/null
+# Each test project in a runtime of its own, so that one project's leftovers (threads, finalizers,
+# settings caches) don't reach the next.
 set +e
-xvfb-run -a mono "$RUNNER" $TESTS -noshadow -parallel none | tee /tmp/xunit.out
-status=${PIPESTATUS[0]}
+status=0
+: > /tmp/xunit.out
+for tests in $TESTS; do
+    xvfb-run -a mono "$RUNNER" "$tests" -noshadow -parallel none | tee -a /tmp/xunit.out
+    [ "${PIPESTATUS[0]}" = 0 ] || status=1
+done
 set -e
 sed -n 's/.*Total: *\([0-9]*\), Errors: *\([0-9]*\), Failed: *\([0-9]*\), Skipped: *\([0-9]*\).*/\1 \2 \3 \4/p' /tmp/xunit.out |
     awk '{ t += $1; f += $2 + $3; s += $4 } END { printf "%d passed, %d failed, %d skipped\n", t - f - s, f, s }'

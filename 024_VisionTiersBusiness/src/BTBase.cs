@@ -12,6 +12,8 @@ namespace Vision.Tiers.Business
 	{
 		private const string SettingsKey = @"SOFTWARE\ValvoLio";
 		private const string ConnectionStringValue = "ConnectionString";
+		// Mono's registry is not safe for threads that open the same key at once.
+		private static readonly object SettingsLock = new object();
 
 		/// <summary>
 		/// A connection picked but not yet saved; used instead of the setting while set.
@@ -20,6 +22,7 @@ namespace Vision.Tiers.Business
 
 		public static string GetConnectionString()
 		{
+			lock (SettingsLock)
 			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(SettingsKey))
 			{
 				return key == null ? "" : (string)key.GetValue(ConnectionStringValue, "");
@@ -28,6 +31,7 @@ namespace Vision.Tiers.Business
 
 		public static void SetConnectionString(string connectionString)
 		{
+			lock (SettingsLock)
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(SettingsKey))
 			{
 				key.SetValue(ConnectionStringValue, connectionString);

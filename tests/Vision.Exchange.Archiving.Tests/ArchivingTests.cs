@@ -312,6 +312,9 @@ namespace Vision.Exchange.Archiving.Tests
 		/// </summary>
 		public class ServiceHost : MarshalByRefObject
 		{
+			// The service holds its remoting server, which closes its channel once collected.
+			private Go _Service = new Go();
+
 			public int Start()
 			{
 				TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -320,7 +323,7 @@ namespace Vision.Exchange.Archiving.Tests
 				listener.Stop();
 				using (BTConfiguration configuration = new BTConfiguration(true))
 					configuration.SetTagValue(ConfigurationTags.ESMRemotingPort, port.ToString());
-				new Go().RemotingServerConsoleMode();
+				_Service.RemotingServerConsoleMode();
 				return port;
 			}
 
