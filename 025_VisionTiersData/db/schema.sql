@@ -559,7 +559,9 @@ CREATE PROCEDURE Revision_DeleteStoreRequests(IN StoreID INT)
 -- Mailboxes and journal accounts managed per directory domain (the parent object's GUID)
 CREATE PROCEDURE MBX_Manage(IN ObjectGUID CHAR(36), IN DomainGUID CHAR(36), IN DN VARCHAR(2048), IN Tag VARCHAR(255), IN State SMALLINT)
 BEGIN
-	INSERT IGNORE INTO ADDomains (ObjectGUID) VALUES (DomainGUID);
+	-- The domain's DNS name is the DN's dc= parts joined with dots.
+	INSERT IGNORE INTO ADDomains (ObjectGUID, DomainName)
+	VALUES (DomainGUID, SUBSTRING(REPLACE(LOWER(SUBSTRING(DN, LOCATE('dc=', DN))), ',dc=', '.'), 4));
 	INSERT INTO ADManagedObjects (ObjectGUID, ADDomainID, DN, Tag, State)
 	VALUES (ObjectGUID, (SELECT d.Identifier FROM ADDomains d WHERE d.ObjectGUID = DomainGUID), DN, Tag, State)
 	ON DUPLICATE KEY UPDATE DN = VALUES(DN), Tag = VALUES(Tag), State = VALUES(State),

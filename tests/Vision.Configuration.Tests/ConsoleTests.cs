@@ -185,6 +185,9 @@ namespace Vision.Configuration.Tests
 			bool journal;
 			directory.DataBaseStateForADObject(mailbox.ADObject, out journal);
 			Assert.True(journal);
+			directory.cmdConnect_Click(null, EventArgs.Empty);
+			directory.cmdConnect_Click(null, EventArgs.Empty);
+			Assert.Contains(Field<ListView>(directory.JournalAccounts, "listJournalAccounts").Items.Cast<ListViewItem>(), i => i.SubItems[1].Text == mailbox.ADObject.DN);
 			new BTMBXManagement().NLUpdateJornalingFeature(mailbox, mailbox.ADObject.OpenParent().ObjectGuid, false, false, ADJournalAccountLogOnType.DontCreate);
 		}
 
@@ -207,6 +210,7 @@ namespace Vision.Configuration.Tests
 			Connected();
 			string name = "Dora " + Guid.NewGuid().ToString("N").Substring(0, 8);
 			AddStore(name);
+			AddStore("Eve " + Guid.NewGuid().ToString("N").Substring(0, 8));
 			MailBoxManagementList list = Host(new MailBoxManagementList());
 			Call(list, "UpDateData");
 			DevExpress.XtraGrid.Views.Grid.GridView view = Field<DevExpress.XtraGrid.Views.Grid.GridView>(list, "gridMailboxManagement");

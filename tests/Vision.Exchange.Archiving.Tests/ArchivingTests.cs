@@ -145,7 +145,6 @@ namespace Vision.Exchange.Archiving.Tests
 				if (journal)
 					management.NLUpdateJornalingFeature(managed, Domain, true, true, ADJournalAccountLogOnType.Default);
 			}
-			Sql("UPDATE ADDomains SET DomainName = 'vision.local' WHERE ObjectGUID = @p0", Domain.ToString());
 			return root;
 		}
 
