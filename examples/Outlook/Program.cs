@@ -40,7 +40,7 @@ using Vision.Tiers.Presentation.Stores;
 
 namespace Outlook
 {
-	internal static class Program
+	public static class Program
 	{
 		private static readonly string Root = Path.Combine(Path.GetTempPath(), "vision-outlook");
 		private static readonly string Word = "w" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -72,8 +72,12 @@ namespace Outlook
 				foreach (CSCMessage row in contents)
 					entryID = (byte[])row.GetTagValue(PropTag.PR_ENTRYID, null);
 			byte[] recordKey = (byte[])store.GetTagValue(PropTag.PR_RECORD_KEY, null);
-			Archive(inbox, entryID, recordKey);
+			Archive(inbox, entryID, recordKey, Root, Word);
 			Console.WriteLine("Archived: Budget " + Word + " with notes.txt");
+			// The site's searcher keeps the index it first read, so it is started afresh on this one.
+			string host = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../stubs/WebHost/start.sh");
+			Process.Start("bash", host + " stop").WaitForExit();
+			Process.Start("bash", host).WaitForExit();
 
 			using (new ProjectBinder.Server("http://127.0.0.1:8089/ProjectBinder/"))
 			{
@@ -185,9 +189,9 @@ namespace Outlook
 		/// <summary>
 		/// As the archiving service keeps the mailbox's message: stamped with its source and change key,
 		/// and in Alice's archive store (known by the mailbox's record key) with its text body and an
-		/// attachment, indexed; then the web application is started on that archive.
+		/// attachment, indexed (attachments and index under the root; the word is in subject and texts).
 		/// </summary>
-		private static void Archive(CSCFolder inbox, byte[] entryID, byte[] recordKey)
+		public static void Archive(CSCFolder inbox, byte[] entryID, byte[] recordKey, string root, string word)
 		{
 			using (CSCMessage message = inbox.OpenMessage(entryID))
 			{
@@ -200,8 +204,8 @@ namespace Outlook
 
 			Filters.TextFilter.Register();
 			PTConfiguration configuration = new PTConfiguration();
-			configuration.SetTagValue(ConfigurationTags.AppAttachmentDataLocation, Root);
-			configuration.SetTagValue(ConfigurationTags.FTIndexDataLocation, Path.Combine(Root, "Index"));
+			configuration.SetTagValue(ConfigurationTags.AppAttachmentDataLocation, root);
+			configuration.SetTagValue(ConfigurationTags.FTIndexDataLocation, Path.Combine(root, "Index"));
 			configuration.SetTagValue(ConfigurationTags.SearchUseSearchService, "0");
 			SecurityIdentifier alice = new SecurityIdentifier(ADUser.Initalize("sAMAccountName", "alice").ObjectSid, 0);
 			byte[] sid = new byte[alice.BinaryLength];
@@ -222,7 +226,7 @@ namespace Outlook
 
 			XMLMessage xml = new XMLMessage();
 			SSPropProblemArray xmlProblems = new SSPropProblemArray();
-			xml.SetProps(new[] { new SSPropValue(PropTag.PR_SUBJECT_W, "Budget " + Word), new SSPropValue(PropTag.DisplayToW, "Alice Archer"),
+			xml.SetProps(new[] { new SSPropValue(PropTag.PR_SUBJECT_W, "Budget " + word), new SSPropValue(PropTag.DisplayToW, "Alice Archer"),
 				new SSPropValue(PropTag.SENDER_NAME_W, "Bob Baker"), new SSPropValue(PropTag.SENDER_EMAIL_ADDRESS_W, "bob@exchange.local"),
 				new SSPropValue(PropTag.SENDER_ADDRTYPE_W, "SMTP") }, ref xmlProblems);
 			uint number;
@@ -232,13 +236,13 @@ namespace Outlook
 				ref xmlProblems);
 			xml.SaveChanges(0);
 
-			byte[] text = Encoding.Unicode.GetBytes("The budget " + Word + " is approved.");
-			byte[] data = Encoding.UTF8.GetBytes("Notes about the budget " + Word);
+			byte[] text = Encoding.Unicode.GetBytes("The budget " + word + " is approved.");
+			byte[] data = Encoding.UTF8.GetBytes("Notes about the budget " + word);
 			ItemPrimaryKey2 messageID, bodyID, dataID;
 			MessageEntryID messageEntryID;
 			using (BTMessage message = new BTMessage())
 			{
-				message.Add(storeID, inboxID, DateTime.UtcNow, DateTime.UtcNow, DateTime.UtcNow, "Budget " + Word, IMPORTANCE.IMPORTANCE_NORMAL, true,
+				message.Add(storeID, inboxID, DateTime.UtcNow, DateTime.UtcNow, DateTime.UtcNow, "Budget " + word, IMPORTANCE.IMPORTANCE_NORMAL, true,
 					EDITORFORMAT.cfText, false, true, text.Length, "Bob Baker", "IPM.Note", out messageID);
 				messageEntryID = new MessageEntryID(messageID, storeID);
 				ItemPrimaryKey2[] parts = message.AddExchangeXMLMessageParts(new XmlNode[] { xml.Message.Section, xml.NamedID, xml.Receivers.Section,
@@ -266,11 +270,6 @@ namespace Outlook
 				statuses = parser.FileIndexIndexStatus;
 			}
 			PTStore.SetItemIndexedStatus(new[] { archived.EntryID2 }, statuses);
-
-			// The site's searcher keeps the index it first read, so it is started afresh on this one.
-			string host = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../stubs/WebHost/start.sh");
-			Process.Start("bash", host + " stop").WaitForExit();
-			Process.Start("bash", host).WaitForExit();
 		}
 
 		/// <summary>

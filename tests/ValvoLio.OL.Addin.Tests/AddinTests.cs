@@ -69,14 +69,14 @@ namespace ValvoLio.OL.Addin.Tests
 					((Button)OutlookHost.Find(search, "cmdMessageSearch")).PerformClick();
 					DataGridView messages = (DataGridView)OutlookHost.Find(search, "gridMessages").Controls[0];
 					AttachmentTextPair attachment = OutlookHost.Wait(() => OutlookHost.All(search).OfType<AttachmentTextPair>().FirstOrDefault());
+					Assert.Empty(_Host.MessageBoxes);
 					typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
 						.Invoke(attachment, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0) });
 					return messages.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[2].Value).Concat(new[] { attachment.DisplayName }).ToArray();
 				}
 			});
-			Assert.Empty(_Host.MessageBoxes);
 			Assert.Equal(new[] { "Budget " + _Host.Word, "notes.txt" }, shown);
-			Assert.Equal("Notes about " + _Host.Word, File.ReadAllText(_Host.Opened.Last()));
+			Assert.Equal("Notes about the budget " + _Host.Word, File.ReadAllText(_Host.Opened.Last()));
 			Assert.Empty(_Host.MessageBoxes);
 		}
 

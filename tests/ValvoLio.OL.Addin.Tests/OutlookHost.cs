@@ -1,40 +1,22 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.AccessControl;
-using System.Security.Principal;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using Microsoft.Office.Interop.Outlook;
-using Vision.Common;
-using Vision.Common.ActiveDirectory;
 using Vision.Common.Enums;
-using Vision.Common.Storage;
-using Vision.Content.Indexing;
 using Vision.MAPI.CSharp.Client;
 using Vision.MAPI.CSharp.Client.Collections;
 using Vision.MAPI.CSharp.Client.Items;
-using Vision.MAPI.CSharp.Client.Values;
-using Vision.MAPI.Wrap.Common;
-using Vision.MAPI.XML;
-using Vision.Tiers.Business;
-using Vision.Tiers.Presentation;
-using Vision.Tiers.Presentation.Logins;
-using Vision.Tiers.Presentation.Messages;
-using Vision.Tiers.Presentation.Stores;
 
 namespace ValvoLio.OL.Addin.Tests
 {
 	/// <summary>
 	/// Outlook as the add-in meets it: Alice's mailbox on the Exchange stand-in with a message the
-	/// archive holds (stamped with its keys, archived with an attachment and indexed) and one it never
-	/// archived; the web application on the fixture's ports (stubs/WebHost/start.sh), the Project
+	/// archive holds (archived as the Outlook example does it) and one it never archived; the web application on the fixture's ports (stubs/WebHost/start.sh), the Project
 	/// Binder stand-in, and an explorer with both messages selected, on a thread of its own. Message
 	/// boxes are closed and kept, and the desktop's opener keeps the files it is given.
 	/// </summary>
@@ -73,7 +55,7 @@ namespace ValvoLio.OL.Addin.Tests
 						Archived = (byte[])row.GetTagValue(PropTag.PR_ENTRYID, null);
 					else
 						NotArchived = (byte[])row.GetTagValue(PropTag.PR_ENTRYID, null);
-			Archive(inbox, (byte[])store.GetTagValue(PropTag.PR_RECORD_KEY, null));
+			global::Outlook.Program.Archive(inbox, Archived, (byte[])store.GetTagValue(PropTag.PR_RECORD_KEY, null), Root, Word);
 			Host("stop");
 			Host("");
 			_ProjectBinder = new global::ProjectBinder.Server("http://127.0.0.1:8389/ProjectBinder/");
@@ -145,98 +127,6 @@ namespace ValvoLio.OL.Addin.Tests
 		public static Form Window(string title)
 		{
 			return Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text.EndsWith(title)));
-		}
-
-		/// <summary>
-		/// As the archiving service keeps an archived message: stamped with its source and change key,
-		/// and in Alice's archive store (known by the mailbox's record key) with its text body and an
-		/// attachment, indexed.
-		/// </summary>
-		private void Archive(CSCFolder inbox, byte[] recordKey)
-		{
-			using (CSCMessage message = inbox.OpenMessage(Archived))
-			{
-				Hashtable problems = null;
-				message.SetProps(new[] {
-					CSCValue.GetValueObject(new SSPropValue(PropTag.VISION_DEMANDARCHIVE_SOURCEKEY, message.GetTagValue(PropTag.PR_SOURCE_KEY, null))),
-					CSCValue.GetValueObject(new SSPropValue(PropTag.VISION_DEMANDARCHIVE_CHANGEKEY, message.GetTagValue(PropTag.PR_CHANGE_KEY, null))) }, ref problems);
-				message.Save(SAVE.KEEP_OPEN_READWRITE);
-			}
-
-			Filters.TextFilter.Register();
-			PTConfiguration configuration = new PTConfiguration();
-			configuration.SetTagValue(ConfigurationTags.AppAttachmentDataLocation, Root);
-			configuration.SetTagValue(ConfigurationTags.FTIndexDataLocation, Path.Combine(Root, Word + "-index"));
-			configuration.SetTagValue(ConfigurationTags.SearchUseSearchService, "0");
-			SecurityIdentifier alice = new SecurityIdentifier(ADUser.Initalize("sAMAccountName", "alice").ObjectSid, 0);
-			byte[] sid = new byte[alice.BinaryLength];
-			alice.GetBinaryForm(sid, 0);
-			ItemPrimaryKey2 storeID, rootID, inboxID, messageID, bodyID, dataID;
-			using (BTStore stores = new BTStore())
-			{
-				stores.AddExchangeStore(sid, LoginOrigin.Windows, "VISION\\alice", "Alice Archer", Guid.NewGuid().ToByteArray(), recordKey, null,
-					StoreSource.Exchange, LoginAssociation.Sender, out storeID);
-				stores.Commit();
-			}
-			using (BTFolder folders = new BTFolder())
-			{
-				folders.AddExchangeFolder(null, storeID, new byte[] { 1 }, null, null, "Root", null, null, FolderFlags.Root, "", out rootID);
-				folders.AddExchangeFolder(rootID, storeID, new byte[] { 2 }, new byte[] { 1 }, null, "Inbox", null, null, FolderFlags.None, "IPF.Note", out inboxID);
-				folders.Commit();
-			}
-
-			XMLMessage xml = new XMLMessage();
-			SSPropProblemArray xmlProblems = new SSPropProblemArray();
-			xml.SetProps(new[] { new SSPropValue(PropTag.PR_SUBJECT_W, "Budget " + Word), new SSPropValue(PropTag.DisplayToW, "Alice Archer") }, ref xmlProblems);
-			uint number;
-			IIAttach attach;
-			xml.CreateAttach(Guid.Empty, 0, out number, out attach);
-			attach.SetProps(new[] { new SSPropValue(PropTag.PR_ATTACH_METHOD, (int)ATTACH.ATTACH_BYVALUE), new SSPropValue(PropTag.PR_DISPLAY_NAME_W, "notes.txt") },
-				ref xmlProblems);
-			xml.SaveChanges(0);
-			byte[] text = Encoding.Unicode.GetBytes("The budget " + Word + " is approved.");
-			byte[] data = Encoding.UTF8.GetBytes("Notes about " + Word);
-			MessageEntryID entryID;
-			using (BTMessage message = new BTMessage())
-			{
-				message.Add(storeID, inboxID, DateTime.UtcNow, DateTime.UtcNow, DateTime.UtcNow, "Budget " + Word, IMPORTANCE.IMPORTANCE_NORMAL, true,
-					EDITORFORMAT.cfText, false, true, text.Length, "Bob Baker", "IPM.Note", out messageID);
-				entryID = new MessageEntryID(messageID, storeID);
-				ItemPrimaryKey2[] parts = message.AddExchangeXMLMessageParts(new XmlNode[] { xml.Message.Section, xml.NamedID, xml.Receivers.Section,
-					xml.Senders.Section, xml.Attachments.Section, xml.Recipients.Section, xml.NamedProperties.Section, xml.Binaries }).Select(p => p.PartID).ToArray();
-				message.AddData(new MemoryStream(text), PropTag.PR_BODY_W, ToolBox.GetChecksum(text), 0, out bodyID);
-				message.AddExchangeData(entryID, Guid.NewGuid().ToByteArray(), new byte[] { 1 }, DateTime.UtcNow, Descriptor(alice));
-				message.LinkMAPIComponents(entryID, null, parts[0], parts[1], parts[2], parts[3], parts[4], parts[5], parts[6], parts[7], bodyID,
-					DataType.PT_UNICODE, null, DataType.PT_UNSPECIFIED, null);
-				using (BTAttachment attachment = new BTAttachment(message))
-				{
-					attachment.AddData(ToolBox.GetChecksum(data), new MemoryStream(data), ".txt", out dataID);
-					attachment.Add(new AttachmentEntryID(new ItemPrimaryKey2((int)number), messageID, storeID), dataID, "notes.txt", ".txt",
-						(uint)ATTACH.ATTACH_BYVALUE, "text/plain", "", "", -1, 0);
-				}
-				message.IncrementMessageCounters(storeID, 1, 1, false);
-				message.Commit();
-			}
-			PTMessage archived = PTSession.Login().OpenMessage(entryID, true);
-			FileIndexIndexStatus[] statuses;
-			using (CompundWriter writer = new CompundWriter(configuration))
-			{
-				MessageIndexParser parser = new MessageIndexParser(configuration, writer);
-				parser.Add(new[] { new MessageDefinition(archived, new Vision.Content.Indexing.IndexTags.TextField[0]) });
-				statuses = parser.FileIndexIndexStatus;
-			}
-			PTStore.SetItemIndexedStatus(new[] { archived.EntryID2 }, statuses);
-		}
-
-		private static byte[] Descriptor(SecurityIdentifier user)
-		{
-			RawAcl dacl = new RawAcl(GenericAcl.AclRevision, 1);
-			dacl.InsertAce(0, new CommonAce(AceFlags.None, AceQualifier.AccessAllowed, 0x1fffff, user, false, null));
-			RawSecurityDescriptor sd = new RawSecurityDescriptor(ControlFlags.DiscretionaryAclPresent, user, user, null, dacl);
-			byte[] descriptor = new byte[8 + sd.BinaryLength];
-			descriptor[0] = 8;
-			sd.GetBinaryForm(descriptor, 8);
-			return descriptor;
 		}
 
 		/// <summary>
