@@ -1,3 +1,4 @@
+using System;
 using Vision.Common.Enums;
 
 namespace Vision.MAPI.XML
@@ -9,35 +10,7 @@ namespace Vision.MAPI.XML
     {
         public static void Sort(PropTag[] tags)
         {
-            Sort(tags, 0, tags.Length - 1);
-        }
-
-        private static void Sort(PropTag[] tags, int left, int right)
-        {
-            while (left < right)
-            {
-                uint pivot = (uint)tags[left + (right - left) / 2];
-                int i = left;
-                int j = right;
-                while (i <= j)
-                {
-                    while ((uint)tags[i] < pivot)
-                        i++;
-                    while ((uint)tags[j] > pivot)
-                        j--;
-                    if (i <= j)
-                    {
-                        PropTag swap = tags[i];
-                        tags[i] = tags[j];
-                        tags[j] = swap;
-                        i++;
-                        j--;
-                    }
-                }
-                // Recurses into the left part and loops on the right one.
-                Sort(tags, left, j);
-                left = i;
-            }
+            Array.Sort(tags);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Text;
 using System.Xml;
 
+using Vision.Common;
 using Vision.Common.Enums;
 using Vision.Common.IID;
 using Vision.Common.Product;
@@ -84,14 +85,6 @@ namespace Vision.MAPI.XML
             return (uint)tag >> 16;
         }
 
-        /// <summary>
-        /// The type without the multi-value flag.
-        /// </summary>
-        private static DataType TypeOf(PropTag tag)
-        {
-            return (DataType)((uint)tag & 0x0FFF);
-        }
-
         private static bool IsString(DataType type)
         {
             return (type == DataType.PT_STRING8) || (type == DataType.PT_UNICODE);
@@ -107,10 +100,10 @@ namespace Vision.MAPI.XML
         /// </summary>
         private static PropTag StringType(PropTag tag, MAPIDEF flags)
         {
-            if (!IsString(TypeOf(tag)))
+            if (!IsString(tag.IdentifyDataType()))
                 return tag;
             DataType type = ((flags & MAPIDEF.MAPI_UNICODE) == MAPIDEF.MAPI_UNICODE) ? DataType.PT_UNICODE : DataType.PT_STRING8;
-            return (PropTag)(((uint)tag & 0xFFFFF000) | (uint)type);
+            return tag.ChangeType(type);
         }
 
         private XmlElement Find(PropTag tag)
@@ -232,9 +225,9 @@ namespace Vision.MAPI.XML
             if (node != null)
             {
                 PropTag stored = TagOf(node);
-                DataType type = TypeOf(stored);
-                bool sameKind = (((uint)stored ^ (uint)tag) & (uint)DataType.MV_FLAG) == 0;
-                if ((TypeOf(tag) == DataType.PT_UNSPECIFIED) || ((TypeOf(tag) == type || (IsString(TypeOf(tag)) && IsString(type))) && sameKind))
+                DataType type = stored.IdentifyDataType();
+                bool sameKind = stored.IsMultiValue() == tag.IsMultiValue();
+                if ((tag.IdentifyDataType() == DataType.PT_UNSPECIFIED) || ((tag.IdentifyDataType() == type || (IsString(tag.IdentifyDataType()) && IsString(type))) && sameKind))
                 {
                     object value = null;
                     if (node.HasAttribute(Constants.NODE_TAG_BINARY_LARGE))
@@ -243,7 +236,7 @@ namespace Vision.MAPI.XML
                         if (data != null)
                             value = FromBytes(type, data);
                     }
-                    else if (((uint)stored & (uint)DataType.MV_FLAG) != 0)
+                    else if (stored.IsMultiValue())
                     {
                         List<object> values = new List<object>();
                         foreach (XmlElement child in Elements(node, Constants.NODE_TAG))
@@ -255,7 +248,7 @@ namespace Vision.MAPI.XML
                         value = FromText(type, node.InnerText);
                     }
                     if (value != null)
-                        return new SSPropValue((TypeOf(tag) == DataType.PT_UNSPECIFIED) ? stored : tag, value);
+                        return new SSPropValue((tag.IdentifyDataType() == DataType.PT_UNSPECIFIED) ? stored : tag, value);
                 }
             }
             return Error(tag, SCODE.MAPI_E_NOT_FOUND);
@@ -272,7 +265,7 @@ namespace Vision.MAPI.XML
             if (node.HasAttribute(Constants.NODE_TAG_BINARY_LARGE))
                 return _Message.GetBinary(node.GetAttribute(Constants.NODE_TAG_BINARY_LARGE));
             SSPropValue value = GetValue(tag);
-            return ToBytes(TypeOf(value.ulPropTag), value.TagValue);
+            return ToBytes(value.ulPropTag.IdentifyDataType(), value.TagValue);
         }
 
         /// <summary>
@@ -305,8 +298,8 @@ namespace Vision.MAPI.XML
         private void Write(PropTag tag, object value)
         {
             XmlElement node = Take(tag);
-            DataType type = TypeOf(tag);
-            if ((((uint)tag & (uint)DataType.MV_FLAG) != 0) && (value is Array))
+            DataType type = tag.IdentifyDataType();
+            if (tag.IsMultiValue() && (value is Array))
             {
                 foreach (object item in (Array)value)
                 {
@@ -385,7 +378,7 @@ namespace Vision.MAPI.XML
             for (int i = 0; i < tags.Length; i++)
             {
                 lppPropArray[i] = For(tags[i]).GetValue(tags[i]);
-                if (TypeOf(lppPropArray[i].ulPropTag) == DataType.PT_ERROR)
+                if (lppPropArray[i].ulPropTag.IdentifyDataType() == DataType.PT_ERROR)
                     result = SCODE.MAPI_W_ERRORS_RETURNED;
             }
             return result;
@@ -433,7 +426,7 @@ namespace Vision.MAPI.XML
                 XMLProperties bag = For(tag);
                 if ((bag._NumberTag != 0) && (ID(tag) == ID(bag._NumberTag)))
                     problems.Add(new SSPropProblem((uint)i, tag, SCODE.MAPI_E_COMPUTED));
-                else if (TypeOf(tag) != DataType.PT_ERROR)
+                else if (tag.IdentifyDataType() != DataType.PT_ERROR)
                     bag.Write(tag, lpPropArray[i].TagValue);
             }
             if ((lppProblems != null) && (problems.Count > 0))
