@@ -17,7 +17,8 @@ namespace Vision.Tiers.Data
         private const string ProviderMySqlConnector = "MySqlConnector";
 
         private DTTransaction _Transaction;
-        private string _ConnectionString;
+        private DbProviderFactory _Factory;
+        private string _ProviderConnectionString;
 
         protected DTBase(string connectionString)
             : this(null, connectionString)
@@ -27,7 +28,7 @@ namespace Vision.Tiers.Data
         protected DTBase(DTTransaction transaction, string connectionString)
         {
             _Transaction = transaction;
-            _ConnectionString = connectionString;
+            _Factory = GetFactory(connectionString, out _ProviderConnectionString);
         }
 
         internal static DbProviderFactory GetFactory(string connectionString, out string providerConnectionString)
@@ -59,7 +60,11 @@ namespace Vision.Tiers.Data
         protected DbCommand NewCommand()
         {
             if (_Transaction == null)
-                return CreateConnection(_ConnectionString).CreateCommand();
+            {
+                DbConnection connection = _Factory.CreateConnection();
+                connection.ConnectionString = _ProviderConnectionString;
+                return connection.CreateCommand();
+            }
 
             DbCommand command = _Transaction.Connection.CreateCommand();
             command.Transaction = _Transaction.Transaction;
@@ -147,8 +152,7 @@ namespace Vision.Tiers.Data
                 }
                 else
                 {
-                    string providerConnectionString;
-                    DbDataAdapter adapter = GetFactory(_ConnectionString, out providerConnectionString).CreateDataAdapter();
+                    DbDataAdapter adapter = _Factory.CreateDataAdapter();
                     adapter.SelectCommand = command;
                     adapter.Fill(dataTable);
                 }
