@@ -4,9 +4,9 @@ using System.Threading;
 using Vision.Common;
 using Vision.Content.Indexing;
 using Vision.Content.Indexing.IndexTags;
-using Vision.Tiers.Business;
 using Vision.Tiers.Presentation;
 using Vision.Tiers.Presentation.Messages;
+using Vision.Tiers.Presentation.Stores;
 
 namespace Vision.Service.ESM
 {
@@ -105,11 +105,7 @@ namespace Vision.Service.ESM
 				}
 				attachments = parser.FileIndexIndexStatus;
 			}
-			using (BTStore store = new BTStore())
-			{
-				store.SetItemIndexedStatus(messages.ToArray(), attachments);
-				store.Commit();
-			}
+			PTStore.SetItemIndexedStatus(messages.ToArray(), attachments);
 			return messages.Count;
 		}
 	}
