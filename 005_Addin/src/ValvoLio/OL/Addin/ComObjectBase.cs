@@ -69,9 +69,7 @@ namespace ValvoLio.OL.Addin
         {            
             if (_ComObject != null)
             {
-                // Only a COM object has a wrapper to release; a stand-in's objects are not one.
-                if (Marshal.IsComObject(_ComObject))
-                    Marshal.ReleaseComObject(_ComObject);
+                Release(_ComObject);
                 _ComObject = null;
             }
 
@@ -83,5 +81,15 @@ namespace ValvoLio.OL.Addin
         }
 
         #endregion
+
+        /// <summary>
+        /// Releases the object's runtime callable wrapper. Only a COM object has one; a stand-in's
+        /// objects are not one.
+        /// </summary>
+        protected static void Release(object comObject)
+        {
+            if (comObject != null && Marshal.IsComObject(comObject))
+                Marshal.ReleaseComObject(comObject);
+        }
     }
 }

@@ -49,13 +49,9 @@ namespace ValvoLio.OL.Addin
             }
             finally
             {
-                // Only a COM object has a wrapper to release; a stand-in's controls are not one.
-                if (cmdBarControls != null && System.Runtime.InteropServices.Marshal.IsComObject(cmdBarControls))
-                {
-                    // The Controls collection is released at once because only the button is still
-                    // needed, and a held reference keeps the COM object alive.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cmdBarControls);
-                }
+                // The Controls collection is released at once because only the button is still
+                // needed, and a held reference keeps the COM object alive.
+                Release(cmdBarControls);
             }
         }
         /// <summary>
@@ -78,10 +74,7 @@ namespace ValvoLio.OL.Addin
             }
             finally
             {
-                if (cmdBarControls != null && System.Runtime.InteropServices.Marshal.IsComObject(cmdBarControls))
-                {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cmdBarControls);
-                }
+                Release(cmdBarControls);
             }
         }
         private static CommandBarButton AddButton(CommandBarControls cmdBarControls, string caption)

@@ -54,10 +54,8 @@ namespace ValvoLio.OL.Addin
                     {
                         cmdBar.Delete();
                     }
-                    // Each bar enumerated is released, whether it was deleted or not. Only a COM
-                    // object has a wrapper to release; a stand-in's bars are not one.
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(cmdBar))
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(cmdBar);
+                    // Each bar enumerated is released, whether it was deleted or not.
+                    Release(cmdBar);
                 }
                 // Forces collection so released runtime callable wrappers are finalized before the
                 // new bar is added.
@@ -94,8 +92,7 @@ namespace ValvoLio.OL.Addin
             }
             finally
             {
-                if (System.Runtime.InteropServices.Marshal.IsComObject(commandBars))
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(commandBars);
+                Release(commandBars);
             }
         }
         private void BackGroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
