@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.DirectoryServices;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Vision.Common.ActiveDirectory;
@@ -231,23 +230,17 @@ namespace Vision.Configuration
 		{
 			string prefix = gc ? "GC://" : "LDAP://";
 			listServers.Items.Clear();
-			using (DirectoryEntry root = new ADRoot(domain, domain, prefix).OpenEntry())
-			using (DirectorySearcher searcher = new DirectorySearcher(root, "(objectClass=msExchExchangeServer)", new string[] { "objectGUID" }))
-			using (SearchResultCollection results = searcher.FindAll())
+			foreach (ADObject found in new ADRoot(domain, domain, prefix).ExchangeServers)
 			{
-				foreach (SearchResult result in results)
+				ADExchangeServer server = found as ADExchangeServer;
+				if (server != null)
 				{
-					object guid = result.Properties["objectGUID"][0];
-					ADExchangeServer server = ADObject.Initalize(new Guid(guid as byte[] ?? System.Text.Encoding.UTF8.GetBytes((string)guid)), domain, prefix) as ADExchangeServer;
-					if (server != null)
-					{
-						ExchangeServer exchangeServer = new ExchangeServer(server);
-						ListViewItem item = new ListViewItem(new string[] { exchangeServer.ToString(), exchangeServer.ExchangeServerLogOnType.ToString() });
-						item.Tag = exchangeServer;
-						item.Checked = exchangeServer.Enabled;
-						listServers.Items.Add(item);
-						server.Dirty = false;
-					}
+					ExchangeServer exchangeServer = new ExchangeServer(server);
+					ListViewItem item = new ListViewItem(new string[] { exchangeServer.ToString(), exchangeServer.ExchangeServerLogOnType.ToString() });
+					item.Tag = exchangeServer;
+					item.Checked = exchangeServer.Enabled;
+					listServers.Items.Add(item);
+					server.Dirty = false;
 				}
 			}
 		}

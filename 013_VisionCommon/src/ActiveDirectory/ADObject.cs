@@ -151,7 +151,7 @@ namespace Vision.Common.ActiveDirectory
 		/// The DN of the domain the directory serves by default, from its root DSE. Mono's LDAP client
 		/// reads the root DSE from a path naming only the server.
 		/// </summary>
-		internal static string DefaultNamingContext
+		public static string DefaultNamingContext
 		{
 			get
 			{

@@ -22,6 +22,14 @@ namespace Vision.Common.ActiveDirectory
 			_DisplayName = name;
 		}
 
+		/// <summary>
+		/// Every Exchange server object below the domain.
+		/// </summary>
+		public ADObject[] ExchangeServers
+		{
+			get { return FindAll(Prefix, DN, "(objectClass=msExchExchangeServer)", SearchScope.Subtree); }
+		}
+
 		public override string ToString()
 		{
 			return _DisplayName;

@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.DirectoryServices;
 using Vision.Common.ActiveDirectory;
 
 namespace Vision.Tiers.Presentation.Logins
@@ -14,12 +12,7 @@ namespace Vision.Tiers.Presentation.Logins
 		{
 			try
 			{
-				string server = Environment.GetEnvironmentVariable(ADObject.ServerSetting) ?? ConfigurationManager.AppSettings[ADObject.ServerSetting];
-				using (DirectoryEntry entry = new DirectoryEntry(string.IsNullOrEmpty(server) ? "LDAP://RootDSE" : "LDAP://" + server))
-				{
-					string dn = (string)entry.Properties["defaultNamingContext"].Value;
-					return new string[] { dn.Replace("DC=", "").Replace(",", ".") };
-				}
+				return new string[] { ADObject.DefaultNamingContext.Replace("DC=", "").Replace(",", ".") };
 			}
 			catch (Exception)
 			{
