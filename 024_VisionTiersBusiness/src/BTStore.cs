@@ -164,13 +164,10 @@ namespace Vision.Tiers.Business
 		/// </summary>
 		public void AddLogEntry(BTLogMetaData metaData)
 		{
-			SecurityIdentifier user = WindowsSignIn.SignIn.User(metaData.Login.Token);
-			string name = WindowsSignIn.SignIn.AccountName(metaData.Login.Token);
-			byte[] sid = new byte[user.BinaryLength];
-			user.GetBinaryForm(sid, 0);
+			WindowsIdentifier user = new WindowsIdentifier(metaData.Login);
+			string name = user.AccountName;
 			ItemPrimaryKey2 loginID;
-			new DTLogin(DataLayerTransaction, ConnectionString).Add(sid, (int)LoginOrigin.Windows, name, name,
-				out loginID);
+			new DTLogin(DataLayerTransaction, ConnectionString).Add(user.Data, (int)user.Origin, name, name, out loginID);
 			ShortTermIdentifier item = metaData.Data as ShortTermIdentifier;
 			byte[] data = item != null ? item.ToByteArray() : Encoding.UTF8.GetBytes(Convert.ToString(metaData.Data));
 			Data.AddLogEntry(metaData.StoreID, loginID, (int)metaData.Type, data);

@@ -174,11 +174,7 @@ namespace ValvoLio.Management
                 SetupDatabase(sqlInstance, (options & SetupOptions.InstallWeb) != 0);
 
                 NotifyCallBackObject(string.Format(Localized.GetText(Localized.TextString.Setup_WritingSettings), DatabaseName));
-                SqlConnectionStringBuilder connection = new SqlConnectionStringBuilder();
-                connection.DataSource = sqlInstance;
-                connection.InitialCatalog = DatabaseName;
-                connection.IntegratedSecurity = true;
-                BTBase.SetConnectionString(connection.ConnectionString);
+                BTBase.SetConnectionString(new MSSQLMasterDatabase(sqlInstance, DatabaseName).Connection);
                 ConfigurationValues.Write(ConfigurationTags.AppValvoLioIdentifier, IID_ValvoLio.ToString());
                 ConfigurationValues.Write(ConfigurationTags.AppValvoLioVersion, Version);
                 ConfigurationValues.Write(ConfigurationTags.AppAttachmentDataLocation, attachmentsDir);
