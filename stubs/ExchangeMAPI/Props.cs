@@ -4,13 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices.ComTypes;
 using System.Text;
 using Vision.Common.Enums;
 using Vision.Common.IID;
+using Vision.Common.IO;
 using Vision.MAPI.Wrap.Common;
 using static ExchangeMAPI.Tags;
-using IStream = Vision.Common.COM.IStream;
 
 namespace ExchangeMAPI
 {
@@ -150,7 +149,7 @@ namespace ExchangeMAPI
 				return SCODE.MAPI_E_INTERFACE_NOT_SUPPORTED;
 			if (!exists && (ulFlags & MAPI_CREATE) == 0)
 				return SCODE.MAPI_E_NOT_FOUND;
-			lppUnk = new PropStream(this, ulPropTag, (ulFlags & MAPI_CREATE) == 0 ? value : null, (ulFlags & (MAPI_MODIFY | MAPI_CREATE)) != 0);
+			lppUnk = new StreamWrap(new PropStream(this, ulPropTag, (ulFlags & MAPI_CREATE) == 0 ? value : null, (ulFlags & (MAPI_MODIFY | MAPI_CREATE)) != 0));
 			return S_OK;
 		}
 
@@ -221,10 +220,11 @@ namespace ExchangeMAPI
 	}
 
 	/// <summary>
-	/// A property opened as a stream: it reads the value and, when opened for writing, stores it back on
-	/// Commit or Flush. Strings are UTF-16 (PT_UNICODE) or UTF-8 (PT_STRING8).
+	/// A property opened as a stream (handed out as an IStream through StreamWrap): it reads the value
+	/// and, when opened for writing, stores it back on Commit or Flush. Strings are UTF-16 (PT_UNICODE)
+	/// or UTF-8 (PT_STRING8).
 	/// </summary>
-	public class PropStream : MemoryStream, IStream
+	public class PropStream : MemoryStream
 	{
 		private readonly MapiProp _Owner;
 		private readonly uint _Tag;
@@ -249,43 +249,6 @@ namespace ExchangeMAPI
 		{
 			if (_Writable)
 				_Owner.Set(_Tag, Type(_Tag) == PT_UNICODE || Type(_Tag) == PT_STRING8 ? (object)Encoding(_Tag).GetString(ToArray()) : ToArray());
-		}
-
-		public int Read(byte[] pv, uint cb, out uint pcbRead)
-		{
-			pcbRead = (uint)Read(pv, 0, (int)cb);
-			return 0;
-		}
-
-		public int Write(byte[] pv, uint cb, out uint pcbWritten)
-		{
-			Write(pv, 0, (int)cb);
-			pcbWritten = cb;
-			return 0;
-		}
-
-		public int Seek(long dlibMove, uint dwOrigin, out ulong plibNewPosition)
-		{
-			plibNewPosition = (ulong)Seek(dlibMove, (SeekOrigin)dwOrigin);
-			return 0;
-		}
-
-		public int SetSize(ulong libNewSize)
-		{
-			SetLength((long)libNewSize);
-			return 0;
-		}
-
-		public int Commit(uint grfCommitFlags)
-		{
-			Flush();
-			return 0;
-		}
-
-		public int Stat(out STATSTG pstatstg, uint grfStatFlag)
-		{
-			pstatstg = new STATSTG { type = 2, cbSize = Length };
-			return 0;
 		}
 	}
 }

@@ -15,11 +15,6 @@ namespace Microsoft.Win32.Security
 			_Ace = ace;
 		}
 
-		internal GenericAce Ace
-		{
-			get{ return _Ace;}
-		}
-
 		public AceType Type
 		{
 			get{ return (AceType)_Ace.AceType;}

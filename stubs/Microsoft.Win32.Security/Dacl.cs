@@ -1,5 +1,5 @@
 // Stand-in for the Win32Security wrapper library (Microsoft.Win32.Security, not served on NuGet):
-// a discretionary ACL kept in order, written out as a System.Security.AccessControl.RawAcl.
+// a discretionary ACL kept in order, read from a System.Security.AccessControl.RawAcl.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,15 +37,6 @@ namespace Microsoft.Win32.Security
 		public IEnumerator GetEnumerator()
 		{
 			return _Aces.GetEnumerator();
-		}
-
-		internal RawAcl ToRawAcl()
-		{
-			bool objectAces = _Aces.Exists(delegate(AceAccess a) { return a.Ace is ObjectAce; });
-			RawAcl acl = new RawAcl(objectAces ? GenericAcl.AclRevisionDS : GenericAcl.AclRevision, _Aces.Count);
-			foreach(AceAccess ace in _Aces)
-				acl.InsertAce(acl.Count, ace.Ace);
-			return acl;
 		}
 	}
 }
