@@ -155,12 +155,12 @@ namespace Outlook
 			return window;
 		}
 
-		private static Control Find(Control window, string name)
+		public static Control Find(Control window, string name)
 		{
 			return window.Controls.Find(name, true)[0];
 		}
 
-		private static System.Collections.Generic.IEnumerable<Control> All(Control control)
+		public static System.Collections.Generic.IEnumerable<Control> All(Control control)
 		{
 			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 		}
@@ -168,7 +168,7 @@ namespace Outlook
 		/// <summary>
 		/// Lets the windows work until the value is there or the time is up.
 		/// </summary>
-		private static T Wait<T>(Func<T> value, int milliseconds)
+		public static T Wait<T>(Func<T> value, int milliseconds)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
 			T result = value();

@@ -6,6 +6,7 @@ using Microsoft.Office.Core;
 using ValvoLio.OL.Addin.ProjectBinder;
 using ValvoLio.OL.Addin.UI;
 using Xunit;
+using Program = Outlook.Program;
 
 namespace ValvoLio.OL.Addin.Tests
 {
@@ -65,10 +66,10 @@ namespace ValvoLio.OL.Addin.Tests
 				{
 					((CommandBarButton)Bar.Controls[1]).Execute();
 					Form search = OutlookHost.Window(" - Search");
-					OutlookHost.Find(search, "txtMessageSearchString").Text = _Host.Word;
-					((Button)OutlookHost.Find(search, "cmdMessageSearch")).PerformClick();
-					DataGridView messages = (DataGridView)OutlookHost.Find(search, "gridMessages").Controls[0];
-					AttachmentTextPair attachment = OutlookHost.Wait(() => OutlookHost.All(search).OfType<AttachmentTextPair>().FirstOrDefault());
+					Program.Find(search, "txtMessageSearchString").Text = _Host.Word;
+					((Button)Program.Find(search, "cmdMessageSearch")).PerformClick();
+					DataGridView messages = (DataGridView)Program.Find(search, "gridMessages").Controls[0];
+					AttachmentTextPair attachment = OutlookHost.Wait(() => Program.All(search).OfType<AttachmentTextPair>().FirstOrDefault());
 					Assert.Empty(_Host.MessageBoxes);
 					typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
 						.Invoke(attachment, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0) });
@@ -95,16 +96,16 @@ namespace ValvoLio.OL.Addin.Tests
 				{
 					((CommandBarButton)Bar.Controls[3]).Execute();
 					Form binder = OutlookHost.Window(" - Project Binder");
-					OutlookHost.Find(binder, "txtProjectName").Text = project;
-					((Button)OutlookHost.Find(binder, "cmdNewProject")).PerformClick();
-					TreeView tree = (TreeView)OutlookHost.Find(binder, "treeProjects");
+					Program.Find(binder, "txtProjectName").Text = project;
+					((Button)Program.Find(binder, "cmdNewProject")).PerformClick();
+					TreeView tree = (TreeView)Program.Find(binder, "treeProjects");
 					tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text.StartsWith(project));
-					((Button)OutlookHost.Find(binder, "cmdAddToFavorites")).PerformClick();
-					((Button)OutlookHost.Find(binder, "cmdSendItems")).PerformClick();
+					((Button)Program.Find(binder, "cmdAddToFavorites")).PerformClick();
+					((Button)Program.Find(binder, "cmdSendItems")).PerformClick();
 					((CommandBarButton)Bar.Controls[2]).Execute();
-					ListBox favorites = OutlookHost.All(OutlookHost.Window(" - Favorites")).OfType<ListBox>().Single();
+					ListBox favorites = Program.All(OutlookHost.Window(" - Favorites")).OfType<ListBox>().Single();
 					OutlookHost.Wait(() => favorites.Items.Count > 0 ? favorites : null);
-					string[] result = { OutlookHost.Find(binder, "statusProjects").Text, tree.SelectedNode.Text, string.Join(", ", favorites.Items.Cast<object>()) };
+					string[] result = { Program.Find(binder, "statusProjects").Text, tree.SelectedNode.Text, string.Join(", ", favorites.Items.Cast<object>()) };
 					binder.Close();
 					return result;
 				}

@@ -98,30 +98,12 @@ namespace ValvoLio.OL.Addin.Tests
 			get { return File.Exists(Path.Combine(Root, "opened")) ? File.ReadAllLines(Path.Combine(Root, "opened")) : new string[0]; }
 		}
 
-		public static IEnumerable<Control> All(Control control)
-		{
-			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-		}
-
-		public static Control Find(Control window, string name)
-		{
-			return window.Controls.Find(name, true)[0];
-		}
-
 		/// <summary>
 		/// Lets the windows work until the value is there or 20 seconds are up.
 		/// </summary>
 		public static T Wait<T>(Func<T> value) where T : class
 		{
-			Stopwatch watch = Stopwatch.StartNew();
-			T result = value();
-			while (result == null && watch.ElapsedMilliseconds < 20000)
-			{
-				Application.DoEvents();
-				Thread.Sleep(50);
-				result = value();
-			}
-			return result;
+			return global::Outlook.Program.Wait(value, 20000);
 		}
 
 		public static Form Window(string title)
