@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
-using System.IO.Compression;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -26,6 +25,7 @@ using Vision.MAPI.XML;
 using Vision.Tiers.Business;
 using Vision.Tiers.Business.Management;
 using Vision.Tiers.Business.Subscriptions;
+using Vision.Tiers.Presentation.Messages;
 
 namespace Vision.Service.ESM
 {
@@ -667,41 +667,25 @@ namespace Vision.Service.ESM
 		/// <param name="entryID"></param>
 		private void CollectSubscribtions(MessageEntryID entryID)
 		{
-			using (BTMessage msg = new BTMessage(true))
+			PTMessagePart[] parts = PTMessagePart.GetParts(entryID, new MessagePart[] { MessagePart.MAPIRecipientsPart }).ToArray();
+			if (parts.Length == 0)
 			{
-				DataTable components = msg.GetMAPIMessageComponents(entryID);
-				if (components.Rows.Count == 0 || components.Rows[0]["MAPIRecipientsPart"] == DBNull.Value)
+				return;
+			}
+			using (XMLMessage message = PTMAPIMessage.AssempleXMLMAPIParts(parts))
+			using (BTExternalSubscriber subscriber = new BTExternalSubscriber())
+			{
+				IIMAPITable table;
+				SSRowSet rows;
+				message.GetRecipientTable(0, out table);
+				table.SetColumns(new SSPropTagArray(new PropTag[] { PropTag.SMTP_ADDRESS_W }), 0);
+				table.QueryRows(Int32.MaxValue, TBL.NONE, out rows);
+				foreach (SSRow row in rows.aRow)
 				{
-					return;
-				}
-				byte[] part = msg.GetMessagePartData(new ItemPrimaryKey2(Convert.ToInt64(components.Rows[0]["MAPIRecipientsPart"])));
-
-				// A part is one compressed section; it reads as a message document of its own
-				MemoryStream document = new MemoryStream();
-				byte[] start = Encoding.UTF8.GetBytes("<ValvoLio>"), end = Encoding.UTF8.GetBytes("</ValvoLio>");
-				document.Write(start, 0, start.Length);
-				using (GZipStream zip = new GZipStream(new MemoryStream(part), CompressionMode.Decompress))
-				{
-					ToolBox.CopyStream(zip, document);
-				}
-				document.Write(end, 0, end.Length);
-				document.Position = 0;
-
-				using (XMLMessage message = new XMLMessage(document))
-				using (BTExternalSubscriber subscriber = new BTExternalSubscriber())
-				{
-					IIMAPITable table;
-					SSRowSet rows;
-					message.GetRecipientTable(0, out table);
-					table.SetColumns(new SSPropTagArray(new PropTag[] { PropTag.SMTP_ADDRESS_W }), 0);
-					table.QueryRows(Int32.MaxValue, TBL.NONE, out rows);
-					foreach (SSRow row in rows.aRow)
+					string address = row.lpProps[0].TagValue as string;
+					if (address != null)
 					{
-						string address = row.lpProps[0].TagValue as string;
-						if (address != null)
-						{
-							subscriber.Add(this.ObjectGuid, (int)PropTag.SMTP_ADDRESS_W, Encoding.Unicode.GetBytes(address.ToLower()), entryID);
-						}
+						subscriber.Add(this.ObjectGuid, (int)PropTag.SMTP_ADDRESS_W, Encoding.Unicode.GetBytes(address.ToLower()), entryID);
 					}
 				}
 			}
