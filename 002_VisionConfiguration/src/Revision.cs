@@ -43,7 +43,10 @@ namespace Vision.Configuration.Revision
 			Requests.RevisionSessionLoggedOn += delegate { if (RevisionSessionLoggedOn != null) RevisionSessionLoggedOn(); };
 			Requests.RevisionSessionLoggedOff += delegate { if (RevisionSessionLoggedOff != null) RevisionSessionLoggedOff(); };
 			Uncomitted.Committed += delegate { Requests.RefreshRequests(); };
-			RevisionControl = RevisionControlEnum.Requests;
+			// The requests are read when the view is chosen, not while the console starts.
+			_RevisionControl = RevisionControlEnum.Requests;
+			_Split.Dock = DockStyle.Fill;
+			Controls.Add(_Split);
 		}
 
 		public RevisionControlEnum RevisionControl
