@@ -82,9 +82,10 @@ namespace Vision.Configuration
 						}
 					}
 				}
-				table.DefaultView.Sort = "Date DESC";
 				DataSet ds = new DataSet("ValvoLio_" + _Source.Replace(' ', '_'));
 				ds.Tables.Add(table);
+				// The grid shows the data set's view of the table, not the table's own default view.
+				ds.DefaultViewManager.DataViewSettings[table].Sort = "Date DESC";
 				gridLog.DataSource = ds;
 				gridLog.DataMember = "1";
 				if (RowCountChangedEvent != null)

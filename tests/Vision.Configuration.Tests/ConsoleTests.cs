@@ -251,6 +251,27 @@ namespace Vision.Configuration.Tests
 		}
 
 		[Fact]
+		public void GeneralLog_ShowsNewestFirst()
+		{
+			Connected();
+			string type = Environment.GetEnvironmentVariable("MONO_EVENTLOG_TYPE");
+			Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+			try
+			{
+				System.Diagnostics.EventLog.WriteEntry("ValvoLio", "older");
+				System.Threading.Thread.Sleep(50);
+				System.Diagnostics.EventLog.WriteEntry("ValvoLio", "newer");
+				Logs logs = Host(new Logs());
+				logs.GeneralLog.RefreshLog();
+				Assert.Equal("newer", logs.GeneralLog.gridViewLog.GetDataRow(0)["Message"]);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", type);
+			}
+		}
+
+		[Fact]
 		public void DirectoryLog_RefreshesAndExports()
 		{
 			Connected();
