@@ -211,6 +211,7 @@ namespace ValvoLio.Web.Tests
 		/// </summary>
 		public class Browser
 		{
+			public static readonly XNamespace Ns = "http://valvolio.example/webservices/valvolio";
 			private readonly CookieContainer _Cookies = new CookieContainer();
 			private readonly string _Url;
 			private string _Page;
@@ -290,7 +291,7 @@ namespace ValvoLio.Web.Tests
 			/// </summary>
 			public XElement Soap(string method, string parameters)
 			{
-				XNamespace ns = "http://valvolio.example/webservices/valvolio";
+				XNamespace ns = Ns;
 				string envelope = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><" +
 					method + " xmlns=\"" + ns + "\">" + parameters + "</" + method + "></soap:Body></soap:Envelope>";
 				XDocument response = XDocument.Parse(Encoding.UTF8.GetString(Bytes(Request("Service.asmx", "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(envelope),
@@ -302,12 +303,19 @@ namespace ValvoLio.Web.Tests
 			}
 
 			/// <summary>
+			/// The data of a result's gzip-compressed Page element.
+			/// </summary>
+			public static Stream Unzip(XElement result)
+			{
+				return new GZipStream(new MemoryStream(Convert.FromBase64String(result.Element(Ns + "Page").Value)), CompressionMode.Decompress);
+			}
+
+			/// <summary>
 			/// The XML of a page's gzip-compressed Page element.
 			/// </summary>
 			public static XDocument Page(XElement result)
 			{
-				XNamespace ns = "http://valvolio.example/webservices/valvolio";
-				using (GZipStream data = new GZipStream(new MemoryStream(Convert.FromBase64String(result.Element(ns + "Page").Value)), CompressionMode.Decompress))
+				using (Stream data = Unzip(result))
 					return XDocument.Load(data);
 			}
 		}

@@ -20,7 +20,7 @@ namespace ValvoLio.Web.Tests
 {
 	public class WebApplicationTests : IClassFixture<Site>
 	{
-		private static readonly XNamespace Ns = "http://valvolio.example/webservices/valvolio";
+		private static readonly XNamespace Ns = Site.Browser.Ns;
 		private readonly Site _Site;
 		private readonly string _Message, _Attachment, _Token, _AttachmentToken;
 
@@ -130,7 +130,7 @@ namespace ValvoLio.Web.Tests
 			browser.Soap("OpenAttachment", _AttachmentToken);
 			XElement read = browser.Soap("ReadAttachment", _AttachmentToken + "<size>100</size>");
 			Assert.Equal("28", read.Element(Ns + "Read").Value);
-			using (GZipStream unzipped = new GZipStream(new MemoryStream(Convert.FromBase64String(read.Element(Ns + "Page").Value)), CompressionMode.Decompress))
+			using (Stream unzipped = Site.Browser.Unzip(read))
 				Assert.Equal("Notes about Budget " + _Site.Word, new StreamReader(unzipped).ReadToEnd());
 			XElement related = Site.Browser.Page(browser.Soap("GetReleatedMessages1", _AttachmentToken)).Root.Elements().First();
 			Assert.Equal(_Site.Budget.MesssageID.Identifier.ToString(), related.Elements().Single(e => e.Name.LocalName == "Identifier").Value);
@@ -159,7 +159,7 @@ namespace ValvoLio.Web.Tests
 			string body = "<tag>" + 0x1000001E + "</tag>" + _Token;
 			browser.Soap("OpenMessageStream", body);
 			XElement text = browser.Soap("ReadMessageStream", body + "<size>1000</size>");
-			using (GZipStream unzipped = new GZipStream(new MemoryStream(Convert.FromBase64String(text.Element(Ns + "Page").Value)), CompressionMode.Decompress))
+			using (Stream unzipped = Site.Browser.Unzip(text))
 				Assert.Equal("The budget " + _Site.Word + " is approved.", new StreamReader(unzipped, Encoding.Unicode).ReadToEnd());
 			browser.Soap("ClearMessageStreams", "");
 			Assert.Contains("Not found", Assert.ThrowsAny<Exception>(() => browser.Soap("ReadMessageStream", body + "<size>1000</size>")).Message);
