@@ -5,13 +5,15 @@
 // and its group SIDs (primary and nested groups, as in a token) are the ones that the directory named by
 // the setting DIRECTORY_SERVER ("host:port", stubs/Directory) holds; an account the directory does not
 // hold is the Unix user S-1-22-1-<uid>, in no group.
-// Settings are environment variables or appSettings keys.
+// Settings are environment variables or appSettings keys. The directory is read through one connection
+// that stays open for the process: Mono's LDAP client may end the process when a connection is closed
+// just as its reader thread has handed on a reply.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.DirectoryServices;
 using System.Security.Principal;
 using System.Text;
+using Novell.Directory.Ldap;
 
 namespace WindowsSignIn
 {
@@ -27,18 +29,23 @@ namespace WindowsSignIn
 		/// </summary>
 		internal static readonly IntPtr ProcessToken = new IntPtr(-4);
 
+		private static readonly object _Lock = new object();
+		private static LdapConnection _Connection;
+		private static string _Server;
+		private static string _Domain;
+
 		/// <summary>
 		/// "DOMAIN\name" of the account signed in with the token.
 		/// </summary>
 		public static string AccountName(IntPtr token)
 		{
-			SearchResult account = Find(token);
+			LdapEntry account = Find(token);
 			return account != null ? Name(account) : Account(token);
 		}
 
 		public static SecurityIdentifier User(IntPtr token)
 		{
-			SearchResult account = Find(token);
+			LdapEntry account = Find(token);
 			return account != null ? Sid(account) : new SecurityIdentifier(UnixUser + Unix(token).ToInt64());
 		}
 
@@ -51,23 +58,23 @@ namespace WindowsSignIn
 		{
 			List<SecurityIdentifier> groups = new List<SecurityIdentifier>();
 			Queue<string> members = new Queue<string>();
-			SearchResult account = Find(token);
+			LdapEntry account = Find(token);
 			if (account != null)
 			{
 				string user = Sid(account).Value;
-				groups.Add(new SecurityIdentifier(user.Substring(0, user.LastIndexOf('-') + 1) + account.Properties["primaryGroupID"][0]));
-				foreach (SearchResult primary in Search("(objectSid=" + Escape(Binary(groups[0])) + ")"))
-					members.Enqueue(DN(primary));
-				members.Enqueue(DN(account));
+				groups.Add(new SecurityIdentifier(user.Substring(0, user.LastIndexOf('-') + 1) + account.getAttribute("primaryGroupID").StringValue));
+				foreach (LdapEntry primary in Search("(objectSid=" + Escape(Binary(groups[0])) + ")"))
+					members.Enqueue(primary.DN);
+				members.Enqueue(account.DN);
 			}
 			while (members.Count > 0)
 			{
-				foreach (SearchResult group in Search("(&(objectClass=group)(member=" + Escape(members.Dequeue()) + "))"))
+				foreach (LdapEntry group in Search("(&(objectClass=group)(member=" + Escape(members.Dequeue()) + "))"))
 				{
 					if (!groups.Contains(Sid(group)))
 					{
 						groups.Add(Sid(group));
-						members.Enqueue(DN(group));
+						members.Enqueue(group.DN);
 					}
 				}
 			}
@@ -87,7 +94,7 @@ namespace WindowsSignIn
 				domain = "Unix User";
 				return true;
 			}
-			foreach (SearchResult found in Search("(objectSid=" + Escape(Binary(sid)) + ")"))
+			foreach (LdapEntry found in Search("(objectSid=" + Escape(Binary(sid)) + ")"))
 			{
 				string[] account = Name(found).Split('\\');
 				domain = account[0];
@@ -116,10 +123,10 @@ namespace WindowsSignIn
 			return token == ProcessToken ? WindowsIdentity.GetCurrent().Token : token;
 		}
 
-		private static SearchResult Find(IntPtr token)
+		private static LdapEntry Find(IntPtr token)
 		{
 			string account = Account(token);
-			foreach (SearchResult found in Search("(&(objectClass=user)(sAMAccountName=" + Escape(account.Substring(account.IndexOf('\\') + 1)) + "))"))
+			foreach (LdapEntry found in Search("(&(objectClass=user)(sAMAccountName=" + Escape(account.Substring(account.IndexOf('\\') + 1)) + "))"))
 				return found;
 			return null;
 		}
@@ -132,51 +139,48 @@ namespace WindowsSignIn
 		/// <summary>
 		/// Subtree search of the directory's default domain; nothing without a directory.
 		/// </summary>
-		private static List<SearchResult> Search(string filter)
+		private static List<LdapEntry> Search(string filter)
 		{
-			List<SearchResult> found = new List<SearchResult>();
+			List<LdapEntry> found = new List<LdapEntry>();
 			string server = Setting(DirectorySetting);
 			if (String.IsNullOrEmpty(server))
 				return found;
-			using (DirectoryEntry rootDse = new DirectoryEntry("LDAP://" + server))
-			using (DirectoryEntry root = new DirectoryEntry("LDAP://" + server + "/" + rootDse.Properties["defaultNamingContext"].Value))
-			using (DirectorySearcher searcher = new DirectorySearcher(root, filter))
+			lock (_Lock)
 			{
-				foreach (SearchResult result in searcher.FindAll())
-					found.Add(result);
+				if (_Connection == null || !_Connection.Connected || server != _Server)
+				{
+					_Connection = new LdapConnection();
+					_Connection.Connect(server.Split(':')[0], server.Contains(":") ? int.Parse(server.Split(':')[1]) : LdapConnection.DEFAULT_PORT);
+					_Server = server;
+					_Domain = _Connection.Read("").getAttribute("defaultNamingContext").StringValue;
+				}
+				LdapSearchResults results = _Connection.Search(_Domain, LdapConnection.SCOPE_SUB, filter, null, false);
+				while (results.hasMore())
+					found.Add(results.next());
 			}
 			return found;
-		}
-
-		private static string DN(SearchResult result)
-		{
-			return result.Path.Substring(result.Path.IndexOf('/', result.Path.IndexOf("://") + 3) + 1);
 		}
 
 		/// <summary>
 		/// "DOMAIN\sAMAccountName", the domain's NetBIOS name being the first label of its DNS name.
 		/// </summary>
-		private static string Name(SearchResult result)
+		private static string Name(LdapEntry result)
 		{
-			string dn = DN(result);
+			string dn = result.DN;
 			string domain = dn.Substring(dn.IndexOf("DC=", StringComparison.OrdinalIgnoreCase) + 3).Split(',')[0];
-			return domain.ToUpperInvariant() + "\\" + result.Properties["sAMAccountName"][0];
+			return domain.ToUpperInvariant() + "\\" + result.getAttribute("sAMAccountName").StringValue;
 		}
 
-		/// <summary>
-		/// Mono's LDAP client hands octet strings on as text decoded from UTF-8.
-		/// </summary>
-		private static SecurityIdentifier Sid(SearchResult result)
+		private static SecurityIdentifier Sid(LdapEntry result)
 		{
-			object value = result.Properties["objectSid"][0];
-			return new SecurityIdentifier(value as byte[] ?? Encoding.UTF8.GetBytes((string)value), 0);
+			return new SecurityIdentifier((byte[])(Array)result.getAttribute("objectSid").ByteValue, 0);
 		}
 
-		private static List<string> Classes(SearchResult result)
+		private static List<string> Classes(LdapEntry result)
 		{
 			List<string> classes = new List<string>();
-			foreach (object value in result.Properties["objectClass"])
-				classes.Add(value.ToString().ToLowerInvariant());
+			foreach (string value in result.getAttribute("objectClass").StringValueArray)
+				classes.Add(value.ToLowerInvariant());
 			return classes;
 		}
 
