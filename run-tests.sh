@@ -6,6 +6,8 @@ export MONO_IOMAP=all
 dotnet build Vision.sln -nologo -v q -clp:ErrorsOnly
 RUNNER="$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)"
 TESTS="$(sed -n 's/.*"tests\\\([^\\]*\)\\.*/bin\/\1\/\1.dll/p' Vision.sln)"
+# The IFilter stand-in's filters, installed on the machine for every program that indexes.
+mono bin/IFilter/IFilter.exe
 # The archive database (MariaDB standing in for SQL Server), created empty from the schema.
 service mariadb status >/dev/null 2>&1 || service mariadb start >/dev/null
 bash 025_VisionTiersData/db/create.sh

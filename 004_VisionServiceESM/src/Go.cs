@@ -374,7 +374,7 @@ namespace Vision.Service.ESM
 			}
 			catch( Exception ex )
 			{
-				ESM.Common.LogException( ex, "" );
+				IndexJob.LogException( ex );
 			}
 		}
 

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Threading;
 using Vision.Common;
 using Vision.Content.Indexing;
 using Vision.Content.Indexing.IndexTags;
+using Vision.Tiers.Business;
 using Vision.Tiers.Presentation;
 using Vision.Tiers.Presentation.Messages;
 using Vision.Tiers.Presentation.Stores;
@@ -19,6 +21,15 @@ namespace Vision.Service.ESM
 		private static readonly object _LockCheck = new object();
 		private static bool _Running = false;
 		private static bool _StopRequested = false;
+
+		/// <summary>
+		/// Errors go to the indexing service's event source, which the console's Content Indexing log
+		/// reads.
+		/// </summary>
+		internal static void LogException(Exception ex)
+		{
+			BTApllication.WriteToEventLog("ValvoLio Indexing Service", ex, EventLogEntryType.Error);
+		}
 
 		public static bool IsRunning
 		{
@@ -72,7 +83,7 @@ namespace Vision.Service.ESM
 			}
 			catch (Exception ex)
 			{
-				Common.LogException(ex, "Indexing");
+				LogException(ex);
 			}
 			finally
 			{

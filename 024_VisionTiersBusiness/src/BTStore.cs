@@ -112,9 +112,13 @@ namespace Vision.Tiers.Business
 				out lastMessageImport, out lastMessageIndexed);
 		}
 
+		/// <summary>
+		/// Guid.Empty when no store has the record key.
+		/// </summary>
 		public Guid TranslateExchangeRecordKey(byte[] recordKey)
 		{
-			return (Guid)FirstRow(Get(null, null, recordKey))["StoreKey"];
+			DataRow row = FirstRow(Get(null, null, recordKey));
+			return row == null ? Guid.Empty : (Guid)row["StoreKey"];
 		}
 
 		public ItemPrimaryKey2 TranslateGuidKeyToIdentifier(Guid storeKey)

@@ -202,18 +202,18 @@ namespace Outlook
 				message.Save(SAVE.KEEP_OPEN_READWRITE);
 			}
 
-			Filters.TextFilter.Register();
 			PTConfiguration configuration = new PTConfiguration();
 			configuration.SetTagValue(ConfigurationTags.AppAttachmentDataLocation, root);
 			configuration.SetTagValue(ConfigurationTags.FTIndexDataLocation, Path.Combine(root, "Index"));
 			configuration.SetTagValue(ConfigurationTags.SearchUseSearchService, "0");
-			SecurityIdentifier alice = new SecurityIdentifier(ADUser.Initalize("sAMAccountName", "alice").ObjectSid, 0);
+			ADUser user = ADUser.Initalize("sAMAccountName", "alice");
+			SecurityIdentifier alice = new SecurityIdentifier(user.ObjectSid, 0);
 			byte[] sid = new byte[alice.BinaryLength];
 			alice.GetBinaryForm(sid, 0);
 			ItemPrimaryKey2 storeID, rootID, inboxID;
 			using (BTStore stores = new BTStore())
 			{
-				stores.AddExchangeStore(sid, LoginOrigin.Windows, "VISION\\alice", "Alice Archer", Guid.NewGuid().ToByteArray(), recordKey, null,
+				stores.AddExchangeStore(sid, LoginOrigin.Windows, "VISION\\alice", "Alice Archer", user.ExchangeMailboxGUID, recordKey, null,
 					StoreSource.Exchange, LoginAssociation.Sender, out storeID);
 				stores.Commit();
 			}

@@ -3,6 +3,8 @@
 // last cn= of the user's legacyExchangeDN), "Public Folders" is the public store; below them each
 // sub-folder is a mail folder ("Inbox" is the mailbox's own) and each .eml file a message. A MIME part
 // of type application/x-ole-storage becomes an OLE attachment, a message/rfc822 part an embedded one.
+// As Exchange does, an HTML mail's body is also served as PR_RTF_COMPRESSED: RTF that wraps the HTML
+// (\fromhtml1), in the uncompressed ("MELA") form.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -103,7 +105,10 @@ namespace ExchangeMAPI
 			if (text != null)
 				m[PR_BODY_W] = text;
 			if (html != null)
+			{
 				m[PR_HTML] = Encoding.UTF8.GetBytes(html);
+				m[PR_RTF_COMPRESSED] = RtfWrappingHtml(html);
+			}
 			m[PR_MSG_EDITOR_FORMAT] = html == null ? 1 : 2;
 			foreach (Header header in mime.Headers.Where(h => h.Field.StartsWith("X-", StringComparison.OrdinalIgnoreCase)))
 				m.SetNamed(PS_INTERNET_HEADERS, header.Field.ToLowerInvariant(), header.Value);
@@ -115,6 +120,24 @@ namespace ExchangeMAPI
 			m[PR_HASATTACH] = m.Attachments.Count > 0;
 			m[PR_MESSAGE_FLAGS] = m.Attachments.Count > 0 ? 0x11 : 0x01;
 			return m;
+		}
+
+		/// <summary>
+		/// The HTML as one \*\htmltag destination of a \fromhtml1 document: RTF's special characters
+		/// escaped, line breaks as \par, other characters as \uN; behind the 16-byte header of an
+		/// uncompressed PR_RTF_COMPRESSED stream (sizes, "MELA", no CRC).
+		/// </summary>
+		private static byte[] RtfWrappingHtml(string html)
+		{
+			StringBuilder rtf = new StringBuilder(@"{\rtf1\ansi\fromhtml1 {\*\htmltag64 ");
+			foreach (char c in html.Replace("\r\n", "\n"))
+				rtf.Append(c == '\\' || c == '{' || c == '}' ? "\\" + c : c == '\n' ? "\\par\r\n" : c > 127 ? "\\u" + (short)c + "?" : c.ToString());
+			byte[] data = Encoding.ASCII.GetBytes(rtf.Append("}}").ToString());
+			MemoryStream stream = new MemoryStream();
+			foreach (uint value in new uint[] { (uint)data.Length + 12, (uint)data.Length, 0x414C454D, 0 })
+				stream.Write(BitConverter.GetBytes(value), 0, 4);
+			stream.Write(data, 0, data.Length);
+			return stream.ToArray();
 		}
 
 		private static void AddRecipients(Message m, InternetAddressList list, int type)

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Vision.Common.Enums;
@@ -89,8 +90,8 @@ namespace ExchangeMAPI
 			this[PR_ENTRYID] = EntryID(server.ServerDN, name == null ? "" : DN);
 			this[PR_STORE_ENTRYID] = this[PR_ENTRYID];
 			this[PR_DISPLAY_NAME_W] = name == null ? "Public Folders" : "Mailbox - " + name;
-			this[PR_RECORD_KEY] = Guid;
-			this[PR_STORE_RECORD_KEY] = Guid;
+			// The server keeps a store's record key: every process that opens the store sees the same.
+			this[PR_RECORD_KEY] = this[PR_STORE_RECORD_KEY] = MD5.Create().ComputeHash((byte[])this[PR_ENTRYID]);
 			this[PR_OBJECT_TYPE] = 1;
 			this[PR_STORE_SUPPORT_MASK] = name == null ? STORE_SUPPORT | 0x4000 : STORE_SUPPORT;
 			this[PR_DEFAULT_STORE] = name != null;

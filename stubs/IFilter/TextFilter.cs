@@ -1,7 +1,9 @@
 // Stand-in for the Windows IFilter document filters (not on this machine): plain text and HTML only.
-// Register() records them in the registry as a .NET filter is recorded (persistent handler, filter
-// class, InprocServer32 Class/Assembly), so Vision.Content.Indexing's IFilterReader finds and reads
-// them through the same IFilter and IPersistFile interfaces.
+// Installing them is a step of setting up the machine, as Windows has its filters installed: the
+// command `mono bin/IFilter/IFilter.exe` records them in the registry as a .NET filter is recorded
+// (persistent handler, filter class, InprocServer32 Class/Assembly/CodeBase), so that every program
+// that indexes (Vision.Content.Indexing's IFilterReader) finds, loads and reads them through the same
+// IFilter and IPersistFile interfaces.
 using System;
 using System.IO;
 using System.Net;
@@ -91,7 +93,7 @@ namespace Filters
 		/// Makes each filter the persistent handler of its extensions, with itself as the registered
 		/// filter class.
 		/// </summary>
-		public static void Register()
+		public static void Main()
 		{
 			Register(typeof(TextFilter), ".txt");
 			Register(typeof(HtmlFilter), ".htm", ".html");
@@ -112,6 +114,7 @@ namespace Filters
 				key.SetValue("", "mscoree.dll");
 				key.SetValue("Class", filter.FullName);
 				key.SetValue("Assembly", filter.Assembly.FullName);
+				key.SetValue("CodeBase", new Uri(filter.Assembly.Location).AbsoluteUri);
 				key.SetValue("ThreadingModel", "Both");
 			}
 		}

@@ -1,44 +1,41 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Security.AccessControl;
-using System.Security.Principal;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Xml;
+using System.Threading;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using Vision.Common;
 using Vision.Common.ActiveDirectory;
-using Vision.Common.Enums;
+using Vision.Common.MBXManagement;
 using Vision.Common.Storage;
-using Vision.Content.Indexing;
-using Vision.MAPI.Wrap.Common;
-using Vision.MAPI.XML;
+using Vision.Service.ESM;
 using Vision.Tiers.Business;
-using Vision.Tiers.Presentation;
-using Vision.Tiers.Presentation.Logins;
-using Vision.Tiers.Presentation.Messages;
-using Vision.Tiers.Presentation.Stores;
+using Vision.Tiers.Business.Management;
 
 namespace ValvoLio.Web.Tests
 {
 	/// <summary>
-	/// Alice's archived mailbox (two indexed messages, the first with an attachment), added through
-	/// the business tier, and the site started on it by the host script (stubs/WebHost/start.sh) on
-	/// its own loopback ports; the site signs Alice in (web.config).
+	/// Alice's mailbox on the Exchange stand-in (an HTML mail with an attachment and a plain-text mail),
+	/// archived by the archiving service's mailbox job and indexed by its indexing start, and the site
+	/// started on that archive by the host script (stubs/WebHost/start.sh) on its own loopback ports;
+	/// the site signs Alice in (web.config).
 	/// </summary>
 	public class Site : IDisposable
 	{
+		private static readonly Guid Domain = new Guid("0c652652-1812-0e5d-3609-166f6b113d17");
 		public readonly string Url = "http://127.0.0.1:8188/";
 		public readonly string Word = "w" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		public readonly Guid StoreKey = Guid.NewGuid();
-		public readonly ItemPrimaryKey2 StoreID, InboxID;
+		public readonly Guid StoreKey;
+		public readonly byte[] RecordKey;
+		public readonly ItemPrimaryKey2 StoreID;
 		public readonly MessageEntryID Budget, Minutes;
-		private readonly SecurityIdentifier _Alice;
 		private readonly string _State = Path.Combine(Path.GetTempPath(), "vision-web-tests");
 
 		public Site()
@@ -46,41 +43,40 @@ namespace ValvoLio.Web.Tests
 			// The index searchers write to the console when finalized, which fails once the test
 			// domain's console stream is finalized before them.
 			Console.SetOut(TextWriter.Null);
-			// Attachments are indexed through the text filter stand-in.
-			Filters.TextFilter.Register();
-			string root = Path.Combine(Path.GetTempPath(), "vision-web-" + StoreKey.ToString("N"));
-			PTConfiguration configuration = new PTConfiguration();
-			configuration.SetTagValue(ConfigurationTags.AppAttachmentDataLocation, root);
-			configuration.SetTagValue(ConfigurationTags.FTIndexDataLocation, Path.Combine(root, "Index"));
-			configuration.SetTagValue(ConfigurationTags.SearchUseSearchService, "0");
-			_Alice = new SecurityIdentifier(ADUser.Initalize("sAMAccountName", "alice").ObjectSid, 0);
-			using (BTStore store = new BTStore())
+			string root = Path.Combine(Path.GetTempPath(), "vision-web-" + Word), inbox = Path.Combine(root, "Seed", "alice", "Inbox");
+			Directory.CreateDirectory(inbox);
+			File.WriteAllText(Path.Combine(inbox, "budget.eml"), Mail("Budget " + Word, "text/html", "<html><body><p>The budget " + Word + " is approved.</p></body></html>",
+				"--b\r\nContent-Type: text/plain\r\nContent-Disposition: attachment; filename=\"notes.txt\"\r\n\r\n" + Encoding.UTF8.GetString(AttachmentData("Budget " + Word)) + "\r\n"));
+			File.WriteAllText(Path.Combine(inbox, "minutes.eml"), Mail("Minutes " + Word, "text/plain", "Minutes of " + Word + " follow.", ""));
+			Environment.SetEnvironmentVariable("EXCHANGE_MAPI_SEED", Path.Combine(root, "Seed"));
+			using (BTConfiguration configuration = new BTConfiguration(true))
 			{
-				store.AddExchangeStore(Binary(_Alice), LoginOrigin.Windows, "VISION\\alice", "Alice Archer", StoreKey.ToByteArray(), StoreKey.ToByteArray(), null,
-					StoreSource.Exchange, LoginAssociation.Sender, out StoreID);
-				store.Commit();
+				configuration.SetTagValue(ConfigurationTags.AppAttachmentDataLocation, root);
+				configuration.SetTagValue(ConfigurationTags.FTIndexDataLocation, Path.Combine(root, "Index"));
+				configuration.SetTagValue(ConfigurationTags.SearchUseSearchService, "0");
 			}
-			using (BTFolder folder = new BTFolder())
-			{
-				ItemPrimaryKey2 rootID;
-				folder.AddExchangeFolder(null, StoreID, new byte[] { 1 }, null, null, "Root", null, null, FolderFlags.Root, "", out rootID);
-				folder.AddExchangeFolder(rootID, StoreID, new byte[] { 2 }, new byte[] { 1 }, null, "Inbox", null, null, FolderFlags.None, "IPF.Note", out InboxID);
-				folder.Commit();
-			}
-			Budget = AddMessage("Budget " + Word, "The budget " + Word + " is approved.", "notes.txt");
-			Minutes = AddMessage("Minutes " + Word, "Minutes of " + Word + " follow.", null);
+			// As the console sets them: the directory's Exchange server archived with user log-on, Alice managed.
+			foreach (ADExchangeServer server in new ADRoot("vision.local", "vision.local", "LDAP://").ExchangeServers)
+				new BTExchangeServer().Insert(server, true, ADExchangeServerLogOnType.User);
+			ADUser alice = ADUser.Initalize("sAMAccountName", "alice");
+			new BTMBXManagement().Manage(new ADMBXManagementObject(alice, CheckState.Checked), Domain);
+			Run(MBXJob.Start, () => MBXJob.IsRunning, MBXJob.WaitUntilStopped);
+			Run(IndexJob.Start, () => IndexJob.IsRunning, IndexJob.WaitUntilStopped);
 
+			StoreKey = new Guid(alice.ExchangeMailboxGUID);
+			DataRow store = new BTStore(true).GetStore(StoreKey).Rows[0];
+			StoreID = new ItemPrimaryKey2(Convert.ToInt32(store["Identifier"]));
+			RecordKey = (byte[])store["RecordKey"];
+			MessageEntryID[] archived = new BTFolder(true).GetExchangeMessageIdentifiersOnStore(StoreID, 0, int.MaxValue).Rows.Cast<DataRow>()
+				.Select(r => new MessageEntryID(Convert.ToInt64(r["Identifier"]), (int)StoreID.Identifier)).ToArray();
+			DataTable messages = new BTMessage(true).GetMessages(archived, StoreSource.Exchange);
+			Func<string, MessageEntryID> subject = s => archived.Single(m => messages.Rows.Cast<DataRow>().Any(r =>
+				Convert.ToInt64(r["Identifier"]) == m.MesssageID.Identifier && (string)r["Subject"] == s + " " + Word));
+			Budget = subject("Budget");
+			Minutes = subject("Minutes");
+			// Sessions made here sign Alice in, as the site does.
 			Environment.SetEnvironmentVariable("WINDOWS_SIGNIN_ACCOUNT", "alice");
-			PTSession alice = PTSession.Login();
-			PTMessage[] pending = { alice.OpenMessage(Budget, true), alice.OpenMessage(Minutes, true) };
-			FileIndexIndexStatus[] statuses;
-			using (CompundWriter writer = new CompundWriter(configuration))
-			{
-				MessageIndexParser parser = new MessageIndexParser(configuration, writer);
-				parser.Add(pending.Select(m => new MessageDefinition(m, new Vision.Content.Indexing.IndexTags.TextField[0])).ToArray());
-				statuses = parser.FileIndexIndexStatus;
-			}
-			PTStore.SetItemIndexedStatus(pending.Select(m => m.EntryID2).ToArray(), statuses);
+
 			// The site's searcher keeps the index location it first read, so a site left running on
 			// another archive's index is started afresh.
 			Host("stop");
@@ -92,93 +88,30 @@ namespace ValvoLio.Web.Tests
 			return Encoding.UTF8.GetBytes("Notes about " + subject);
 		}
 
-		private static byte[] Binary(SecurityIdentifier sid)
+		/// <summary>
+		/// A mail from Alice to Bob: its body part, then the other parts given.
+		/// </summary>
+		private static string Mail(string subject, string type, string body, string parts)
 		{
-			byte[] data = new byte[sid.BinaryLength];
-			sid.GetBinaryForm(data, 0);
-			return data;
+			return "From: Alice Archer <alice@exchange.local>\r\nTo: Bob Baker <bob@exchange.local>\r\nSubject: " + subject +
+				"\r\nDate: Mon, 07 Dec 2026 10:00:00 +0000\r\nContent-Type: multipart/mixed; boundary=\"b\"\r\n\r\n--b\r\nContent-Type: " + type +
+				"\r\n\r\n" + body + "\r\n" + parts + "--b--\r\n";
+		}
+
+		/// <summary>
+		/// Starts the job as the service's timer does and waits until its run is over.
+		/// </summary>
+		private static void Run(Action start, Func<bool> isRunning, Action waitUntilStopped)
+		{
+			start();
+			SpinWait.SpinUntil(isRunning, 2000);
+			waitUntilStopped();
 		}
 
 		private static void Assert(bool condition, string message)
 		{
 			if (!condition)
 				throw new InvalidOperationException(message);
-		}
-
-		/// <summary>
-		/// A message from Alice to Bob with a text body, an HTML body (RTF that wraps HTML) and maybe
-		/// an attachment, readable by Alice, as the archiving service adds one.
-		/// </summary>
-		private MessageEntryID AddMessage(string subject, string body, string attachmentName)
-		{
-			XMLMessage xml = new XMLMessage();
-			SSPropProblemArray problems = new SSPropProblemArray();
-			xml.SetProps(new[] { new SSPropValue(PropTag.PR_SUBJECT_W, subject), new SSPropValue(PropTag.DisplayToW, "Bob Baker"),
-				new SSPropValue(PropTag.SENDER_NAME_W, "Alice Archer"), new SSPropValue(PropTag.SENDER_EMAIL_ADDRESS_W, "alice@exchange.local"),
-				new SSPropValue(PropTag.SENDER_ADDRTYPE_W, "SMTP") }, ref problems);
-			xml.ModifyRecipients((uint)MODRECIP.MODRECIP_ADD, new AADRLIST { aEntries = new[] { new AADRENTRY { rgPropVals = new[] {
-				new SSPropValue(PropTag.DISPLAY_NAME_W, "Bob Baker"), new SSPropValue(PropTag.SMTP_ADDRESS_W, "bob@exchange.local"),
-				new SSPropValue(PropTag.RECIPIENT_TYPE, (int)RECIPIENT.MAPI_TO) } } } });
-			uint number = 0;
-			if (attachmentName != null)
-			{
-				IIAttach attach;
-				xml.CreateAttach(Guid.Empty, 0, out number, out attach);
-				attach.SetProps(new[] { new SSPropValue(PropTag.PR_ATTACH_METHOD, (int)ATTACH.ATTACH_BYVALUE), new SSPropValue(PropTag.PR_DISPLAY_NAME_W, attachmentName) },
-					ref problems);
-			}
-			xml.SaveChanges(0);
-
-			byte[] text = Encoding.Unicode.GetBytes(body);
-			byte[] rtf = Encoding.ASCII.GetBytes(@"{\rtf1\ansi\fromhtml1 {\*\htmltag <html><body><p>}" + body + @"{\*\htmltag </p></body></html>}}");
-			MemoryStream compressedRtf = new MemoryStream();
-			foreach (uint value in new uint[] { (uint)rtf.Length + 12, (uint)rtf.Length, 0x414C454D, 0 })
-				compressedRtf.Write(BitConverter.GetBytes(value), 0, 4);
-			compressedRtf.Write(rtf, 0, rtf.Length);
-
-			ItemPrimaryKey2 messageID, bodyID, rtfID, dataID;
-			using (BTMessage message = new BTMessage())
-			{
-				message.Add(StoreID, InboxID, DateTime.UtcNow, DateTime.UtcNow, DateTime.UtcNow, subject, IMPORTANCE.IMPORTANCE_NORMAL, attachmentName != null,
-					EDITORFORMAT.cfHTML, false, true, text.Length, "Alice Archer", "IPM.Note", out messageID);
-				MessageEntryID entryID = new MessageEntryID(messageID, StoreID);
-				ItemPrimaryKey2[] parts = message.AddExchangeXMLMessageParts(new XmlNode[] { xml.Message.Section, xml.NamedID, xml.Receivers.Section,
-					xml.Senders.Section, xml.Attachments.Section, xml.Recipients.Section, xml.NamedProperties.Section, xml.Binaries })
-					.Select(p => p.PartID).ToArray();
-				message.AddData(new MemoryStream(text), PropTag.PR_BODY_W, ToolBox.GetChecksum(text), 0, out bodyID);
-				message.AddData(new MemoryStream(compressedRtf.ToArray()), PropTag.PR_RTF_COMPRESSED, ToolBox.GetChecksum(compressedRtf.ToArray()), 0, out rtfID);
-				message.AddExchangeData(entryID, Guid.NewGuid().ToByteArray(), new byte[] { 1 }, DateTime.UtcNow, Descriptor());
-				message.LinkMAPIComponents(entryID, null, parts[0], parts[1], parts[2], parts[3], parts[4], parts[5], parts[6], parts[7], bodyID,
-					DataType.PT_UNICODE, null, DataType.PT_UNSPECIFIED, rtfID);
-				if (attachmentName != null)
-				{
-					byte[] data = AttachmentData(subject);
-					using (BTAttachment attachment = new BTAttachment(message))
-					{
-						attachment.AddData(ToolBox.GetChecksum(data), new MemoryStream(data), ".txt", out dataID);
-						attachment.Add(new AttachmentEntryID(new ItemPrimaryKey2((int)number), messageID, StoreID), dataID, attachmentName, ".txt",
-							(uint)ATTACH.ATTACH_BYVALUE, "text/plain", "", "", -1, 0);
-					}
-				}
-				message.IncrementMessageCounters(StoreID, 1, 1, false);
-				message.Commit();
-				return entryID;
-			}
-		}
-
-		/// <summary>
-		/// As Exchange keeps it: a header whose first word is its length, then a descriptor that lets
-		/// Alice read.
-		/// </summary>
-		private byte[] Descriptor()
-		{
-			RawAcl dacl = new RawAcl(GenericAcl.AclRevision, 1);
-			dacl.InsertAce(0, new CommonAce(AceFlags.None, AceQualifier.AccessAllowed, 0x1fffff, _Alice, false, null));
-			RawSecurityDescriptor sd = new RawSecurityDescriptor(ControlFlags.DiscretionaryAclPresent, _Alice, _Alice, null, dacl);
-			byte[] data = new byte[8 + sd.BinaryLength];
-			data[0] = 8;
-			sd.GetBinaryForm(data, 8);
-			return data;
 		}
 
 		/// <summary>

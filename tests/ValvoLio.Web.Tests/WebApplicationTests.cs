@@ -96,7 +96,7 @@ namespace ValvoLio.Web.Tests
 		public void StatusPagesListMailboxesAndDrawPies()
 		{
 			Site.Browser browser = new Site.Browser(_Site.Url);
-			Assert.Contains("<td><font size=\"2\">VISION\\alice</font></td>", browser.Get("AppStatus/MailBoxStatus.aspx"));
+			Assert.Contains("<td><font size=\"2\">alice@vision.local</font></td>", browser.Get("AppStatus/MailBoxStatus.aspx"));
 			foreach (string pie in new[] { "MessagePieChart.aspx?Total=10&Indexed=6&TotalColor=Red&IndexedColor=Green", "AttachmentStat.aspx?Total=10&Real=4&TotalColor=Red&RealColor=Blue" })
 			{
 				HttpWebResponse response = browser.Request("AppStatus/" + pie);
@@ -117,8 +117,9 @@ namespace ValvoLio.Web.Tests
 			Assert.Contains(Site.Browser.Page(stores).Root.Elements().Select(s => s.Elements().First().Value), id => id == _Site.StoreID.ToString());
 			Assert.Equal(Site.Browser.Page(stores).Root.Elements().Count().ToString(), stores.Element(Ns + "TotalCount").Value);
 
-			XElement first = browser.Soap("SearchMessages", "<search><SearchBodyText>" + _Site.Word + "</SearchBodyText></search><id>" +
-				Convert.ToBase64String(_Site.StoreKey.ToByteArray()) + "</id><storeType>Exchange</storeType><pageSize>1</pageSize>");
+			Func<byte[], string> search = id => "<search><SearchBodyText>" + _Site.Word + "</SearchBodyText></search><id>" + Convert.ToBase64String(id) +
+				"</id><storeType>Exchange</storeType><pageSize>1</pageSize>";
+			XElement first = browser.Soap("SearchMessages", search(_Site.RecordKey));
 			Assert.Equal(new[] { "2", "1" }, new[] { first.Element(Ns + "TotalCount").Value, first.Element(Ns + "PageCount").Value });
 			XElement second = browser.Soap("NextMessageSearchPage", "");
 			Assert.Equal(new[] { _Site.Budget.MesssageID.Identifier.ToString(), _Site.Minutes.MesssageID.Identifier.ToString() },
@@ -135,6 +136,8 @@ namespace ValvoLio.Web.Tests
 			XElement related = Site.Browser.Page(browser.Soap("GetReleatedMessages1", _AttachmentToken)).Root.Elements().First();
 			Assert.Equal(_Site.Budget.MesssageID.Identifier.ToString(), related.Elements().Single(e => e.Name.LocalName == "Identifier").Value);
 			Assert.Equal(Environment.UserName, browser.Soap("WhoAmi", "").Value);
+			// The store is named by its Exchange record key, not by the archive's store key.
+			Assert.Contains("Store not found", Assert.ThrowsAny<Exception>(() => browser.Soap("SearchMessages", search(_Site.StoreKey.ToByteArray()))).Message);
 		}
 
 		/// <summary>

@@ -7,8 +7,12 @@ namespace Vision.Common.Tests
 {
 	public class TimerTests
 	{
+		/// <summary>
+		/// As the service's remoting start and the index searcher use it: AutoStart off, then Set; it
+		/// ticks again until the handler puts its next time far off.
+		/// </summary>
 		[Fact]
-		public void AutoStartSetsTheTimerAgainUntilTurnedOff()
+		public void TimerTicksAgainAfterSetTakingTheHandlersNextTime()
 		{
 			int fired = 0;
 			using (ManualResetEvent third = new ManualResetEvent(false))
@@ -18,10 +22,11 @@ namespace Vision.Common.Tests
 				{
 					if (++fired == 3)
 					{
-						timer.AutoStart = false;
+						timer.NextTime = TimeSpan.FromHours(1);
 						third.Set();
 					}
 				};
+				timer.AutoStart = false;
 				timer.Set();
 
 				Assert.True(third.WaitOne(5000));

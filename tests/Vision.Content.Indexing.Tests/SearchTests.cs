@@ -30,7 +30,6 @@ namespace Vision.Content.Indexing.Tests
 			System.IO.Directory.CreateDirectory(root);
 			Config = new MemoryConfiguration(root);
 			Config.SetTagValue(ConfigurationTags.SearchUseSearchService, "0");
-			Filters.TextFilter.Register();
 
 			Address alice = new Address("Alice", "alice@example.com"), bob = new Address("Bob", "bob@example.com");
 			Address carol = new Address("Carol", "carol@example.org"), dave = new Address("Dave", "dave@example.org");

@@ -225,7 +225,6 @@ namespace Vision.Exchange.Archiving.Tests
 				PTConfiguration configuration = new PTConfiguration();
 				configuration.SetTagValue(ConfigurationTags.FTIndexDataLocation, Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
 				configuration.SetTagValue(ConfigurationTags.SearchUseSearchService, "0");
-				Filters.TextFilter.Register();
 				Run(IndexJob.Start, () => IndexJob.IsRunning, IndexJob.WaitUntilStopped);
 				Assert.Empty(Sql("SELECT * FROM Messages WHERE Identifier > @p0 AND IndexVersion IS NULL", last).Rows);
 				Guid storeKey = new Guid(ADUser.Initalize("sAMAccountName", "alice").ExchangeMailboxGUID);
@@ -239,6 +238,20 @@ namespace Vision.Exchange.Archiving.Tests
 				Run(MBXJob.Start, () => MBXJob.IsRunning, MBXJob.WaitUntilStopped);
 				Assert.Equal(new[] { "Late news" }, Messages(storeID, last).Rows.Cast<DataRow>().Select(r => (string)r["Subject"]));
 			}
+		}
+
+		/// <summary>
+		/// An indexing start that fails (its index folder is a file) logs under the indexing service's
+		/// source, which the console's Content Indexing log reads.
+		/// </summary>
+		[Fact]
+		public void IndexingErrorsGoToTheIndexingServicesLog()
+		{
+			string file = Path.GetTempFileName();
+			Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+			new PTConfiguration().SetTagValue(ConfigurationTags.FTIndexDataLocation, file);
+			Run(IndexJob.Start, () => IndexJob.IsRunning, IndexJob.WaitUntilStopped);
+			Assert.Contains(new EventLog("Application").Entries.Cast<EventLogEntry>(), e => e.Source == "ValvoLio Indexing Service" && e.Message.Contains(file));
 		}
 
 		/// <summary>

@@ -3,8 +3,9 @@ using System;
 namespace Vision.Common.Timers
 {
 	/// <summary>
-	/// Fires NextTime after Set. With AutoStart (the default) it sets itself again after each
-	/// TimeReached, taking the NextTime that the handler may have changed; without, it fires once.
+	/// Fires NextTime after Set, and sets itself again after each TimeReached, taking the NextTime
+	/// that the handler may have changed. It never starts before Set, whatever AutoStart says: its
+	/// callers turn AutoStart off and then Set it.
 	/// </summary>
 	public class CustomTimer : SpecialTimer
 	{
@@ -41,8 +42,7 @@ namespace Vision.Common.Timers
 			}
 			finally
 			{
-				if (_AutoStart)
-					Set();
+				Set();
 			}
 		}
 	}

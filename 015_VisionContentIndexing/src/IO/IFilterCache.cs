@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
@@ -193,7 +194,8 @@ namespace Vision.Content.Indexing.IO
 
 		/// <summary>
 		/// A filter written in .NET is registered with its class and assembly under InprocServer32,
-		/// and is created from them. Null for any other filter, which COM creates.
+		/// and is created from them, its assembly loaded from its CodeBase when it is not found by
+		/// name. Null for any other filter, which COM creates.
 		/// </summary>
 		private static Type ManagedServerType (Guid clsid)
 		{
@@ -203,7 +205,9 @@ namespace Vision.Content.Indexing.IO
 					return null;
 				}
 
-				return Type.GetType (curKey.GetValue ("Class") + ", " + curKey.GetValue ("Assembly"));
+				object codeBase = curKey.GetValue ("CodeBase");
+				return Type.GetType (curKey.GetValue ("Class") + ", " + curKey.GetValue ("Assembly"), codeBase == null)
+					?? Assembly.LoadFrom (new Uri ((string)codeBase).LocalPath).GetType ((string)curKey.GetValue ("Class"), true);
 			}
 		}
 
