@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Vision.Common.Storage;
 
 namespace Vision.Configuration
 {
@@ -27,6 +28,8 @@ namespace Vision.Configuration
 
 		public Logs()
 		{
+			// The helper without a store: the log of every Exchange store, with each entry's owner.
+			_MailboxLog.StoreHelper = new StoreHelper(StoreSource.Exchange);
 			_MailboxLog.ShowOwnerColumn = true;
 			ControlLogs = LogsControl.General;
 		}

@@ -202,6 +202,9 @@ namespace Vision.Tiers.Business
 				attachment.SetIndexed(status.EntryID, status.Status == (int)FileIndexStatusFlag.ok);
 		}
 
+		/// <summary>
+		/// A null store clears the log of every store.
+		/// </summary>
 		public void ClearExceptionLogs(ItemPrimaryKey2 storeID)
 		{
 			Data.ClearExceptions(storeID);
@@ -212,6 +215,10 @@ namespace Vision.Tiers.Business
 			return GetExceptionLog(storeID, StoreException);
 		}
 
+		/// <summary>
+		/// The entries of the source (store, folder or message) with their StoreID; a null store reads
+		/// those of every store.
+		/// </summary>
 		internal static DataTable GetExceptionLog(ItemPrimaryKey2 storeID, int exceptionSource)
 		{
 			using (BTStore store = new BTStore(true))

@@ -20,7 +20,7 @@ CREATE TABLE StoreLog (Identifier INT AUTO_INCREMENT PRIMARY KEY, StoreID INT NO
 
 CREATE TABLE ExceptionLog (Identifier INT AUTO_INCREMENT PRIMARY KEY, StoreID INT, StoreKey CHAR(36), Source SMALLINT NOT NULL,
 	Type VARCHAR(256), Message TEXT, Date DATETIME(3) NOT NULL, FolderPath VARCHAR(2048), Subject VARCHAR(1024),
-	SourceKey VARBINARY(255), FolderSourceKey VARBINARY(255), KEY (StoreID));
+	SourceKey VARBINARY(255), FolderSourceKey VARBINARY(255), StackTrace BLOB, KEY (StoreID));
 
 CREATE TABLE ExcludedMessages (StoreID INT NOT NULL, SourceKey VARBINARY(255) NOT NULL, MessageClass VARCHAR(255), DateCreated DATETIME(3),
 	PRIMARY KEY (StoreID, SourceKey));
@@ -238,16 +238,16 @@ CREATE PROCEDURE Store_SyncIndexCounters()
 			WHERE a.StoreID = s.Identifier AND d.Indexed),
 		s.LastMessageIndexed = (SELECT MAX(m.DateIndexed) FROM Messages m WHERE m.StoreID = s.Identifier)$$
 
--- Import errors of stores (Source 0), folders (1) and messages (2)
+-- Import errors of stores (Source 0), folders (1) and messages (2); a NULL store means every store
 CREATE PROCEDURE ExceptionLog_Add(IN StoreID INT, IN StoreKey CHAR(36), IN Source SMALLINT, IN Type VARCHAR(256), IN Message TEXT,
-	IN FolderPath VARCHAR(2048), IN Subject VARCHAR(1024), IN SourceKey VARBINARY(255), IN FolderSourceKey VARBINARY(255))
-	INSERT INTO ExceptionLog (StoreID, StoreKey, Source, Type, Message, Date, FolderPath, Subject, SourceKey, FolderSourceKey)
-	VALUES (StoreID, StoreKey, Source, Type, Message, UTC_TIMESTAMP(3), FolderPath, Subject, SourceKey, FolderSourceKey)$$
+	IN FolderPath VARCHAR(2048), IN Subject VARCHAR(1024), IN SourceKey VARBINARY(255), IN FolderSourceKey VARBINARY(255), IN StackTrace BLOB)
+	INSERT INTO ExceptionLog (StoreID, StoreKey, Source, Type, Message, Date, FolderPath, Subject, SourceKey, FolderSourceKey, StackTrace)
+	VALUES (StoreID, StoreKey, Source, Type, Message, UTC_TIMESTAMP(3), FolderPath, Subject, SourceKey, FolderSourceKey, StackTrace)$$
 CREATE PROCEDURE ExceptionLog_Get(IN StoreID INT, IN Source SMALLINT)
-	SELECT e.Date, e.StoreID, e.Message, e.Type, e.FolderPath, e.Subject, e.SourceKey, e.FolderSourceKey
-	FROM ExceptionLog e WHERE e.StoreID = StoreID AND e.Source = Source ORDER BY e.Date DESC$$
+	SELECT e.Date, e.StoreID, e.Message, e.Type, e.FolderPath, e.Subject, e.SourceKey, e.FolderSourceKey, e.StackTrace
+	FROM ExceptionLog e WHERE (StoreID IS NULL OR e.StoreID = StoreID) AND e.Source = Source ORDER BY e.Date DESC$$
 CREATE PROCEDURE ExceptionLog_Clear(IN StoreID INT)
-	DELETE FROM ExceptionLog WHERE ExceptionLog.StoreID = StoreID$$
+	DELETE FROM ExceptionLog WHERE StoreID IS NULL OR ExceptionLog.StoreID = StoreID$$
 CREATE PROCEDURE ExceptionLog_Remove(IN StoreID INT, IN SourceKey VARBINARY(255))
 	DELETE FROM ExceptionLog WHERE ExceptionLog.StoreID = StoreID AND ExceptionLog.SourceKey = SourceKey$$
 

@@ -3,6 +3,7 @@ namespace Vision.Tiers.Data
     using System;
     using System.Data;
     using System.Data.SqlClient;
+    using System.Text;
     using Vision.Common;
 
     public class DTStore : DTBase
@@ -159,7 +160,8 @@ namespace Vision.Tiers.Data
         }
 
         /// <summary>
-        /// Logs an import error of a store (source 0), folder (1) or message (2).
+        /// Logs an import error of a store (source 0), folder (1) or message (2): its message, and the
+        /// whole exception as UTF-8 text in StackTrace, which the console shows under the log.
         /// </summary>
         public void AddException(ItemPrimaryKey2 storeID, object storeKey, int source, Exception exception, string folderPath,
             string subject, byte[] sourceKey, byte[] folderSourceKey)
@@ -168,9 +170,10 @@ namespace Vision.Tiers.Data
             {
                 P("@StoreID", SqlDbType.Int, Key(storeID)), P("@StoreKey", SqlDbType.UniqueIdentifier, storeKey),
                 P("@Source", SqlDbType.SmallInt, source), P("@Type", SqlDbType.NVarChar, exception.GetType().FullName),
-                P("@Message", SqlDbType.NText, exception.ToString()), P("@FolderPath", SqlDbType.NVarChar, folderPath),
+                P("@Message", SqlDbType.NText, exception.Message), P("@FolderPath", SqlDbType.NVarChar, folderPath),
                 P("@Subject", SqlDbType.NVarChar, subject), P("@SourceKey", SqlDbType.VarBinary, sourceKey),
-                P("@FolderSourceKey", SqlDbType.VarBinary, folderSourceKey)
+                P("@FolderSourceKey", SqlDbType.VarBinary, folderSourceKey),
+                P("@StackTrace", SqlDbType.VarBinary, Encoding.UTF8.GetBytes(exception.ToString()))
             };
             Execute(StoredProcAddException, parameters);
         }

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
 using Vision.Common;
 using Vision.Common.ActiveDirectory;
 using Vision.Common.MBXManagement;
@@ -269,6 +273,38 @@ namespace Vision.Configuration.Tests
 			{
 				Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", type);
 			}
+		}
+
+		/// <summary>
+		/// Import errors of two stores, written as the mailbox job writes them, show in Logs > Mailboxes
+		/// with their owners (as the grid draws the owner column); Clear empties the log.
+		/// </summary>
+		[Fact]
+		public void MailboxLog_ShowsEveryStoresErrorsWithOwners_AndClears()
+		{
+			Connected();
+			string dora = "Dora " + Guid.NewGuid().ToString("N").Substring(0, 8), eve = "Eve " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			ItemPrimaryKey2 doraID = AddStore(dora), eveID = AddStore(eve);
+			BTMessage errors = new BTMessage(true);
+			errors.ExchangeStoreLogImportError(Guid.NewGuid(), doraID, new Exception("store"));
+			errors.ExchangeFolderLogImportError(eveID, new byte[] { 1 }, "\\Inbox", new Exception("folder"));
+			errors.ExchangeMessageLogImportError(doraID, new byte[] { 2 }, new byte[] { 1 }, "\\Inbox", new Exception("message"), "Offer");
+			Logs logs = Host(new Logs());
+			logs.ControlLogs = Logs.LogsControl.MailBoxLog;
+			LogMailboxExceptions log = logs.MailboxLog;
+			Func<GridView, string, string[]> owners = (view, column) => Enumerable.Range(0, view.RowCount).Select(row =>
+			{
+				RowCellCustomDrawEventArgs cell = (RowCellCustomDrawEventArgs)Activator.CreateInstance(typeof(RowCellCustomDrawEventArgs), BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new object[] { row, Field<GridColumn>(log, column), null, Rectangle.Empty, view.GetDataRow(row)["StoreID"], "" }, null);
+				log.GetType().GetMethod("gridViewLog_CustomDrawCell", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(log, new object[] { view, cell });
+				return cell.DisplayText;
+			}).ToArray();
+			Assert.Contains(dora, owners(log.gridViewMailBoxLog, "gridColMailboxLogOwner"));
+			Assert.Contains(eve, owners(log.gridViewFolderLog, "gridColFolderLogOwner"));
+			Assert.Contains(dora, owners(log.gridViewMessageLog, "gridColMessageLogOwner"));
+
+			log.ClearLogs(true);
+			Assert.Equal(new[] { 0, 0, 0 }, new[] { log.gridViewMailBoxLog, log.gridViewFolderLog, log.gridViewMessageLog }.Select(v => v.RowCount));
 		}
 
 		[Fact]
