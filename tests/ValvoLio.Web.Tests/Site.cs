@@ -70,8 +70,8 @@ namespace ValvoLio.Web.Tests
 			MessageEntryID[] archived = new BTFolder(true).GetExchangeMessageIdentifiersOnStore(StoreID, 0, int.MaxValue).Rows.Cast<DataRow>()
 				.Select(r => new MessageEntryID(Convert.ToInt64(r["Identifier"]), (int)StoreID.Identifier)).ToArray();
 			DataTable messages = new BTMessage(true).GetMessages(archived, StoreSource.Exchange);
-			Func<string, MessageEntryID> subject = s => archived.Single(m => messages.Rows.Cast<DataRow>().Any(r =>
-				Convert.ToInt64(r["Identifier"]) == m.MesssageID.Identifier && (string)r["Subject"] == s + " " + Word));
+			Func<string, MessageEntryID> subject = s => new MessageEntryID(Convert.ToInt64(messages.Rows.Cast<DataRow>()
+				.Single(r => (string)r["Subject"] == s + " " + Word)["Identifier"]), (int)StoreID.Identifier);
 			Budget = subject("Budget");
 			Minutes = subject("Minutes");
 			// Sessions made here sign Alice in, as the site does.
