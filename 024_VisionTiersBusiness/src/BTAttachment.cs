@@ -81,7 +81,7 @@ namespace Vision.Tiers.Business
 		public DataTable GetAttachments(AttachmentEntryID[] attachmentIDs, StoreSource source)
 		{
 			DataTable table = new DataTable();
-			foreach (AttachmentEntryID attachmentID in attachmentIDs)
+			foreach (AttachmentEntryID attachmentID in KeysOrNone(attachmentIDs, new AttachmentEntryID(null, null, null)))
 				Data.Get(table, attachmentID.AttachmentID, attachmentID.MesssageID, attachmentID.StoreID, null);
 			return table;
 		}
@@ -115,7 +115,7 @@ namespace Vision.Tiers.Business
 		public DataTable GetRelatedMessages(ItemPrimaryKey2[] attachmentDataIDs, ItemPrimaryKey2 storeID)
 		{
 			DataTable table = new DataTable();
-			foreach (ItemPrimaryKey2 attachmentDataID in attachmentDataIDs)
+			foreach (ItemPrimaryKey2 attachmentDataID in KeysOrNone(attachmentDataIDs, null))
 				Data.GetRelatedMessages(table, attachmentDataID, storeID);
 			return table;
 		}

@@ -226,7 +226,7 @@ namespace Vision.Tiers.Business
 		public DataTable GetMessages(MessageEntryID[] messageIDs, StoreSource source)
 		{
 			DataTable table = new DataTable();
-			foreach (MessageEntryID messageID in messageIDs)
+			foreach (MessageEntryID messageID in KeysOrNone(messageIDs, new MessageEntryID(null, null)))
 				Data.Get(table, messageID.MesssageID, messageID.StoreID, null);
 			return table;
 		}
@@ -331,7 +331,7 @@ namespace Vision.Tiers.Business
 		public DataTable GetExchangeMessageKeys(MessageEntryID[] messageIDs)
 		{
 			DataTable table = new DataTable();
-			foreach (MessageEntryID messageID in messageIDs)
+			foreach (MessageEntryID messageID in KeysOrNone(messageIDs, new MessageEntryID(null, null)))
 				Data.GetExchangeKeys(table, messageID);
 			return table;
 		}
@@ -349,7 +349,7 @@ namespace Vision.Tiers.Business
 		public DataTable GetExchangeSecurityDescriptors(Guid[] checksums)
 		{
 			DataTable table = new DataTable();
-			foreach (Guid checksum in checksums)
+			foreach (Guid checksum in KeysOrNone(checksums, Guid.Empty))
 				Data.GetSecurityDescriptor(table, checksum);
 			return table;
 		}
@@ -364,7 +364,7 @@ namespace Vision.Tiers.Business
 		public DataTable GetMAPIMessageComponents(MessageEntryID[] messageIDs)
 		{
 			DataTable table = new DataTable();
-			foreach (MessageEntryID messageID in messageIDs)
+			foreach (MessageEntryID messageID in KeysOrNone(messageIDs, new MessageEntryID(null, null)))
 				Data.GetComponents(table, messageID);
 			return table;
 		}

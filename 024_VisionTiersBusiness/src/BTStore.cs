@@ -169,9 +169,11 @@ namespace Vision.Tiers.Business
 		public void AddLogEntry(BTLogMetaData metaData)
 		{
 			WindowsIdentifier user = new WindowsIdentifier(metaData.Login);
-			string name = user.AccountName;
-			ItemPrimaryKey2 loginID;
-			new DTLogin(DataLayerTransaction, ConnectionString).Add(user.Data, (int)user.Origin, name, name, out loginID);
+			// A login the archive holds keeps its names; an account new to it is added under its account name.
+			DataRow login = new BTLogin().Get(user);
+			ItemPrimaryKey2 loginID = login != null ? new ItemPrimaryKey2((int)login["Identifier"]) : null;
+			if (loginID == null)
+				new DTLogin(DataLayerTransaction, ConnectionString).Add(user.Data, (int)user.Origin, user.AccountName, user.AccountName, out loginID);
 			ShortTermIdentifier item = metaData.Data as ShortTermIdentifier;
 			byte[] data = item != null ? item.ToByteArray() : Encoding.UTF8.GetBytes(Convert.ToString(metaData.Data));
 			Data.AddLogEntry(metaData.StoreID, loginID, (int)metaData.Type, data);

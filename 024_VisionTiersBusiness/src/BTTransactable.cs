@@ -56,5 +56,14 @@ namespace Vision.Tiers.Business
 		{
 			return table.Rows.Count > 0 ? table.Rows[0] : null;
 		}
+
+		/// <summary>
+		/// The keys to fill a table for, one data-tier call each; with none, the given key that no row holds, so
+		/// that the table still gets the columns that its callers read and key on.
+		/// </summary>
+		internal static T[] KeysOrNone<T>(T[] keys, T none)
+		{
+			return keys.Length > 0 ? keys : new T[] { none };
+		}
 	}
 }

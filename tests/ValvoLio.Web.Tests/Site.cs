@@ -22,8 +22,8 @@ using Vision.Tiers.Business.Management;
 namespace ValvoLio.Web.Tests
 {
 	/// <summary>
-	/// Alice's mailbox on the Exchange stand-in (an HTML mail with an attachment and a plain-text mail),
-	/// archived by the archiving service's mailbox job and indexed by its indexing start, and the site
+	/// Alice's mailbox on the Exchange stand-in (an HTML mail with an attachment and a plain-text mail)
+	/// and Bob's (a plain-text mail with the same word), archived by the archiving service's mailbox job and indexed by its indexing start, and the site
 	/// started on that archive by the host script (stubs/WebHost/start.sh) on its own loopback ports;
 	/// the site signs Alice in (web.config).
 	/// </summary>
@@ -33,7 +33,7 @@ namespace ValvoLio.Web.Tests
 		public readonly string Url = "http://127.0.0.1:8188/";
 		public readonly string Word = "w" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		public readonly Guid StoreKey;
-		public readonly byte[] RecordKey;
+		public readonly byte[] RecordKey, BobRecordKey;
 		public readonly ItemPrimaryKey2 StoreID;
 		public readonly MessageEntryID Budget, Minutes;
 		private readonly string _State = Path.Combine(Path.GetTempPath(), "vision-web-tests");
@@ -45,6 +45,8 @@ namespace ValvoLio.Web.Tests
 			Console.SetOut(TextWriter.Null);
 			string root = Path.Combine(Path.GetTempPath(), "vision-web-" + Word), inbox = Path.Combine(root, "Seed", "alice", "Inbox");
 			Directory.CreateDirectory(inbox);
+			Directory.CreateDirectory(Path.Combine(root, "Seed", "bob", "Inbox"));
+			File.WriteAllText(Path.Combine(root, "Seed", "bob", "Inbox", "agenda.eml"), Mail("Agenda " + Word, "text/plain", "Agenda of " + Word + ".", ""));
 			File.WriteAllText(Path.Combine(inbox, "budget.eml"), Mail("Budget " + Word, "text/html", "<html><body><p>The budget " + Word + " is approved.</p></body></html>",
 				"--b\r\nContent-Type: text/plain\r\nContent-Disposition: attachment; filename=\"notes.txt\"\r\n\r\n" + Encoding.UTF8.GetString(AttachmentData("Budget " + Word)) + "\r\n"));
 			File.WriteAllText(Path.Combine(inbox, "minutes.eml"), Mail("Minutes " + Word, "text/plain", "Minutes of " + Word + " follow.", ""));
@@ -55,11 +57,12 @@ namespace ValvoLio.Web.Tests
 				configuration.SetTagValue(ConfigurationTags.FTIndexDataLocation, Path.Combine(root, "Index"));
 				configuration.SetTagValue(ConfigurationTags.SearchUseSearchService, "0");
 			}
-			// As the console sets them: the directory's Exchange server archived with user log-on, Alice managed.
+			// As the console sets them: the directory's Exchange server archived with user log-on, Alice and Bob managed.
 			foreach (ADExchangeServer server in new ADRoot("vision.local", "vision.local", "LDAP://").ExchangeServers)
 				new BTExchangeServer().Insert(server, true, ADExchangeServerLogOnType.User);
-			ADUser alice = ADUser.Initalize("sAMAccountName", "alice");
+			ADUser alice = ADUser.Initalize("sAMAccountName", "alice"), bob = ADUser.Initalize("sAMAccountName", "bob");
 			new BTMBXManagement().Manage(new ADMBXManagementObject(alice, CheckState.Checked), Domain);
+			new BTMBXManagement().Manage(new ADMBXManagementObject(bob, CheckState.Checked), Domain);
 			Run(MBXJob.Start, () => MBXJob.IsRunning, MBXJob.WaitUntilStopped);
 			Run(IndexJob.Start, () => IndexJob.IsRunning, IndexJob.WaitUntilStopped);
 
@@ -67,6 +70,7 @@ namespace ValvoLio.Web.Tests
 			DataRow store = new BTStore(true).GetStore(StoreKey).Rows[0];
 			StoreID = new ItemPrimaryKey2(Convert.ToInt32(store["Identifier"]));
 			RecordKey = (byte[])store["RecordKey"];
+			BobRecordKey = (byte[])new BTStore(true).GetStore(new Guid(bob.ExchangeMailboxGUID)).Rows[0]["RecordKey"];
 			MessageEntryID[] archived = new BTFolder(true).GetExchangeMessageIdentifiersOnStore(StoreID, 0, int.MaxValue).Rows.Cast<DataRow>()
 				.Select(r => new MessageEntryID(Convert.ToInt64(r["Identifier"]), (int)StoreID.Identifier)).ToArray();
 			DataTable messages = new BTMessage(true).GetMessages(archived, StoreSource.Exchange);

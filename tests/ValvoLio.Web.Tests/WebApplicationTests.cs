@@ -141,6 +141,17 @@ namespace ValvoLio.Web.Tests
 		}
 
 		/// <summary>
+		/// Bob's mail with the word is not Alice's to read: searching his store gives her no message.
+		/// </summary>
+		[Fact]
+		public void WebServiceSearchOfAnotherUsersStoreFindsNoMessage()
+		{
+			XElement found = new Site.Browser(_Site.Url).Soap("SearchMessages", "<search><SearchBodyText>" + _Site.Word + "</SearchBodyText></search><id>" +
+				Convert.ToBase64String(_Site.BobRecordKey) + "</id><storeType>Exchange</storeType><pageSize>5</pageSize>");
+			Assert.Equal("0", found.Element(Ns + "TotalCount").Value);
+		}
+
+		/// <summary>
 		/// An attachment or message property stream is read only after it was opened, and is gone
 		/// after its end was read or the streams were cleared.
 		/// </summary>
