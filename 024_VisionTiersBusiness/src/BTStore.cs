@@ -170,10 +170,17 @@ namespace Vision.Tiers.Business
 		{
 			WindowsIdentifier user = new WindowsIdentifier(metaData.Login);
 			// A login the archive holds keeps its names; an account new to it is added under its account name.
-			DataRow login = new BTLogin().Get(user);
-			ItemPrimaryKey2 loginID = login != null ? new ItemPrimaryKey2((int)login["Identifier"]) : null;
-			if (loginID == null)
-				new DTLogin(DataLayerTransaction, ConnectionString).Add(user.Data, (int)user.Origin, user.AccountName, user.AccountName, out loginID);
+			DTLogin logins = new DTLogin(DataLayerTransaction, ConnectionString);
+			DataTable login = new DataTable();
+			logins.Get(login, user.Data, (int)user.Origin);
+			ItemPrimaryKey2 loginID;
+			if (login.Rows.Count > 0)
+				loginID = new ItemPrimaryKey2((int)login.Rows[0]["Identifier"]);
+			else
+			{
+				string name = user.AccountName;
+				logins.Add(user.Data, (int)user.Origin, name, name, out loginID);
+			}
 			ShortTermIdentifier item = metaData.Data as ShortTermIdentifier;
 			byte[] data = item != null ? item.ToByteArray() : Encoding.UTF8.GetBytes(Convert.ToString(metaData.Data));
 			Data.AddLogEntry(metaData.StoreID, loginID, (int)metaData.Type, data);

@@ -23,8 +23,8 @@ namespace ValvoLio.Web.Tests
 {
 	/// <summary>
 	/// Alice's mailbox on the Exchange stand-in (an HTML mail with an attachment and a plain-text mail)
-	/// and Bob's (a plain-text mail with the same word), archived by the archiving service's mailbox job and indexed by its indexing start, and the site
-	/// started on that archive by the host script (stubs/WebHost/start.sh) on its own loopback ports;
+	/// and Bob's (a plain-text mail with the same word), archived by the archiving service's mailbox job
+	/// and indexed by its indexing start, and the site started on that archive by the host script (stubs/WebHost/start.sh) on its own loopback ports;
 	/// the site signs Alice in (web.config).
 	/// </summary>
 	public class Site : IDisposable

@@ -45,6 +45,15 @@ namespace ValvoLio.Web.Tests
 			return browser.Post("Default.aspx", new[] { "ddSearchIn", store, "btnSearch_msg", "Search" }.Concat(fields).ToArray());
 		}
 
+		/// <summary>
+		/// SearchMessages' parameters: the fixture's word in the store with the Exchange record key.
+		/// </summary>
+		private string SearchWord(byte[] id, int pageSize)
+		{
+			return "<search><SearchBodyText>" + _Site.Word + "</SearchBodyText></search><id>" + Convert.ToBase64String(id) +
+				"</id><storeType>Exchange</storeType><pageSize>" + pageSize + "</pageSize>";
+		}
+
 		private static string Text(HttpWebResponse response)
 		{
 			return Encoding.UTF8.GetString(Site.Browser.Bytes(response));
@@ -117,9 +126,7 @@ namespace ValvoLio.Web.Tests
 			Assert.Contains(Site.Browser.Page(stores).Root.Elements().Select(s => s.Elements().First().Value), id => id == _Site.StoreID.ToString());
 			Assert.Equal(Site.Browser.Page(stores).Root.Elements().Count().ToString(), stores.Element(Ns + "TotalCount").Value);
 
-			Func<byte[], string> search = id => "<search><SearchBodyText>" + _Site.Word + "</SearchBodyText></search><id>" + Convert.ToBase64String(id) +
-				"</id><storeType>Exchange</storeType><pageSize>1</pageSize>";
-			XElement first = browser.Soap("SearchMessages", search(_Site.RecordKey));
+			XElement first = browser.Soap("SearchMessages", SearchWord(_Site.RecordKey, 1));
 			Assert.Equal(new[] { "2", "1" }, new[] { first.Element(Ns + "TotalCount").Value, first.Element(Ns + "PageCount").Value });
 			XElement second = browser.Soap("NextMessageSearchPage", "");
 			Assert.Equal(new[] { _Site.Budget.MesssageID.Identifier.ToString(), _Site.Minutes.MesssageID.Identifier.ToString() },
@@ -137,7 +144,7 @@ namespace ValvoLio.Web.Tests
 			Assert.Equal(_Site.Budget.MesssageID.Identifier.ToString(), related.Elements().Single(e => e.Name.LocalName == "Identifier").Value);
 			Assert.Equal(Environment.UserName, browser.Soap("WhoAmi", "").Value);
 			// The store is named by its Exchange record key, not by the archive's store key.
-			Assert.Contains("Store not found", Assert.ThrowsAny<Exception>(() => browser.Soap("SearchMessages", search(_Site.StoreKey.ToByteArray()))).Message);
+			Assert.Contains("Store not found", Assert.ThrowsAny<Exception>(() => browser.Soap("SearchMessages", SearchWord(_Site.StoreKey.ToByteArray(), 1))).Message);
 		}
 
 		/// <summary>
@@ -146,8 +153,7 @@ namespace ValvoLio.Web.Tests
 		[Fact]
 		public void WebServiceSearchOfAnotherUsersStoreFindsNoMessage()
 		{
-			XElement found = new Site.Browser(_Site.Url).Soap("SearchMessages", "<search><SearchBodyText>" + _Site.Word + "</SearchBodyText></search><id>" +
-				Convert.ToBase64String(_Site.BobRecordKey) + "</id><storeType>Exchange</storeType><pageSize>5</pageSize>");
+			XElement found = new Site.Browser(_Site.Url).Soap("SearchMessages", SearchWord(_Site.BobRecordKey, 5));
 			Assert.Equal("0", found.Element(Ns + "TotalCount").Value);
 		}
 
