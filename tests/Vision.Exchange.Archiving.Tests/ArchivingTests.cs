@@ -386,8 +386,9 @@ namespace Vision.Exchange.Archiving.Tests
 			}
 			finally
 			{
+				// The service's domain stays up: Mono fails now and then when a domain is unloaded
+				// while the remoting server and the threads that the service started still run in it.
 				Environment.SetEnvironmentVariable("WINDOWS_SIGNIN_ACCOUNT", null);
-				AppDomain.Unload(service);
 			}
 		}
 	}

@@ -220,14 +220,15 @@ namespace Vision.Tiers.Presentation.Tests
 			using (Stream data = SignIn("bob").OpenAttachment(attachment.EntryID, true).OpenStream())
 				Assert.Equal("Notes about Budget " + _Archive.Word, new StreamReader(data).ReadToEnd());
 
-			// The entries are written on threads of their own.
-			string[] expected = { (int)StoreLogEntryType.OpenMessage + " " + message.EntryID + " VISION\\bob",
-				(int)StoreLogEntryType.OpenAttachment + " " + attachment.EntryID + " VISION\\bob" };
+			// The entries are written on threads of their own, under bob's login however the archive names it.
+			string bob = BitConverter.ToString(ADUser.Initalize("sAMAccountName", "bob").ObjectSid);
+			string[] expected = { (int)StoreLogEntryType.OpenMessage + " " + message.EntryID + " " + bob,
+				(int)StoreLogEntryType.OpenAttachment + " " + attachment.EntryID + " " + bob };
 			string[] log = null;
 			for (int i = 0; i < 50 && (log == null || log.Length < 2); i++, Thread.Sleep(100))
 				using (BTStore store = new BTStore(true))
 					log = store.GetLogEntries(_Archive.StoreID).Rows.Cast<DataRow>()
-						.Select(r => r["Type"] + " " + BitConverter.ToString((byte[])r["Data"]).Replace("-", "") + " " + r["AccountName"]).Intersect(expected).ToArray();
+						.Select(r => r["Type"] + " " + BitConverter.ToString((byte[])r["Data"]).Replace("-", "") + " " + BitConverter.ToString((byte[])r["SID"])).Intersect(expected).ToArray();
 			Assert.Equal(expected.OrderBy(e => e), log.OrderBy(e => e));
 		}
 
