@@ -228,15 +228,14 @@ namespace ValvoLio.Web.Tests
 			/// </summary>
 			public XElement Soap(string method, string parameters)
 			{
-				XNamespace ns = Ns;
 				string envelope = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><" +
-					method + " xmlns=\"" + ns + "\">" + parameters + "</" + method + "></soap:Body></soap:Envelope>";
+					method + " xmlns=\"" + Ns + "\">" + parameters + "</" + method + "></soap:Body></soap:Envelope>";
 				XDocument response = XDocument.Parse(Encoding.UTF8.GetString(Bytes(Request("Service.asmx", "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(envelope),
-					"\"" + ns + "/" + method + "\""))));
+					"\"" + Ns + "/" + method + "\""))));
 				XElement fault = response.Descendants("faultstring").FirstOrDefault();
 				if (fault != null)
 					throw new Exception(fault.Value);
-				return response.Descendants(ns + method + "Result").FirstOrDefault();
+				return response.Descendants(Ns + method + "Result").FirstOrDefault();
 			}
 
 			/// <summary>
