@@ -213,6 +213,7 @@ namespace Vision.Configuration {
 
 		private void FillJournalAccounts(string domain) {
 			listJournalAccounts.Items.Clear();
+			_JournalAccounts.Clear();
 
             BTMBXManagement mbm = new BTMBXManagement();
 
