@@ -79,8 +79,8 @@ namespace Vision.Configuration
         }
 
         /// <summary>
-        /// This setter goes through Dirty, which tolerates a missing directory object; the other
-        /// setters write to it directly.
+        /// This setter goes through Dirty, which tolerates a missing directory object, as do the
+        /// other setters.
         /// </summary>
         internal bool Enabled 
         {
@@ -100,7 +100,7 @@ namespace Vision.Configuration
             set
             {
                 if (_LogonType != value)
-                    _ADObject.Dirty = true;
+                    Dirty = true;
 
                 _LogonType = value;
             }
@@ -112,7 +112,7 @@ namespace Vision.Configuration
             set
             {
                 if(_LowPriorityStart != value)
-                    _ADObject.Dirty = true;
+                    Dirty = true;
 
                 _LowPriorityStart = value;
             }
@@ -124,7 +124,7 @@ namespace Vision.Configuration
             set
             {
                 if(_LowPriorityEnd != value)
-                    _ADObject.Dirty = true;
+                    Dirty = true;
 
                 _LowPriorityEnd = value;
             }
@@ -136,7 +136,7 @@ namespace Vision.Configuration
             set
             {
                 if(_DisabledStart != value)
-                    _ADObject.Dirty = true;
+                    Dirty = true;
 
                 _DisabledStart = value;
             }
@@ -148,7 +148,7 @@ namespace Vision.Configuration
             set
             {
                 if(_DisabledEnd != value)
-                    _ADObject.Dirty = true;
+                    Dirty = true;
 
                 _DisabledEnd = value;
             }
@@ -160,7 +160,7 @@ namespace Vision.Configuration
             set
             {
                 if(_DeleteItemsAfterImport != value)
-                    _ADObject.Dirty = true;
+                    Dirty = true;
 
                 _DeleteItemsAfterImport = value;
             }
@@ -172,7 +172,7 @@ namespace Vision.Configuration
             set
             {
                 if(_LastProcessed != value)
-                    _ADObject.Dirty = true;
+                    Dirty = true;
 
                 _LastProcessed = value;
             }
@@ -822,9 +822,9 @@ namespace Vision.Configuration
         {
             // The name in the management tree gets an "(Enabled)" suffix when archiving is on.
             if(Enabled)
-                return _ADObject.ADObject.DN + " (Enabled)";
+                return this.DN + " (Enabled)";
             else
-                return this._ADObject.ADObject.DN;
+                return this.DN;
         }
 
         /// <summary>
