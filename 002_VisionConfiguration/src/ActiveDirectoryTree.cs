@@ -218,6 +218,8 @@ namespace Vision.Configuration
 
 						//Look for Ad Objects (child)
 						bool				isJournalAccount;
+						try
+						{
 						foreach ( ADObject adObj in ((ADChildContainer)mbxObj.ADObject).UsersAndGroupsAndOrgUnits )
 						{
 							if ( adObj != null )
@@ -252,6 +254,15 @@ namespace Vision.Configuration
 									}
 								}
 							}
+						}
+						}
+						catch
+						{
+							// Partial children are dropped and the dummy restored, so a later
+							// expand queries the directory again.
+							node.Nodes.Clear();
+							AddDummyObject( node );
+							throw;
 						}
 					}
 				}
