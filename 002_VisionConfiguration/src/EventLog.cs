@@ -239,7 +239,7 @@ namespace Vision.Configuration
 			{
 				// "." is the local machine.
 				myLog.MachineName=".";
-				myLog.Source="Application";
+				myLog.Log="Application";
 				DataRow row;
 				foreach(System.Diagnostics.EventLogEntry entry in myLog.Entries)
 				{
