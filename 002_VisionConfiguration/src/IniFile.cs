@@ -56,7 +56,11 @@ namespace Vision.Configuration {
                 return;
             }
             
-            ReadData(); // Stellt sicher, daß die ini-File aktuell gelesen wird.
+            if (File.Exists(inifile)) {
+                ReadData(); // Stellt sicher, daß die ini-File aktuell gelesen wird.
+            } else {
+                data = new Dictionary<string, Dictionary<string, string>>();
+            }
 
             if (data.ContainsKey(Section) && data[Section].ContainsKey(Key)) {
                 data[Section][Key] = Value;
