@@ -698,7 +698,7 @@ namespace Vision.Configuration
 
 		private void gridViewMailBoxLog_TopRowChanged(object sender, System.EventArgs e)
 		{
-			DataRow row = ((DevExpress.XtraGrid.Views.Grid.GridView)sender).GetDataRow(this.gridViewMailBoxLog.TopRowIndex);
+			DataRow row = ((DevExpress.XtraGrid.Views.Grid.GridView)sender).GetDataRow(this.gridViewMailBoxLog.FocusedRowHandle);
 			this.SetStackTrace(row);
 		}
 	}
