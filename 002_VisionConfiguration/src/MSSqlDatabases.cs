@@ -15,12 +15,23 @@ namespace Vision.Configuration
 
 		public static string GetConnectionStrings(string server, string username, string password, string database, int timeout)
 		{			
-			return string.Format("Data Source={0};User Id={1};Password={2};Initial Catalog={3};Connect Timeout={4};", server, username, password, database, timeout);
+			SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+			builder.DataSource = server ?? "";
+			builder.UserID = username ?? "";
+			builder.Password = password ?? "";
+			builder.InitialCatalog = database ?? "";
+			builder.ConnectTimeout = timeout;
+			return builder.ConnectionString;
 		}
 
 		public static string GetConnectionStrings(string server,  string database, int timeout)
 		{			
-			return string.Format("Server={0};Database={1};Integrated Security=SSPI;Connect Timeout={2};", server,  database, timeout);
+			SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+			builder.DataSource = server ?? "";
+			builder.InitialCatalog = database ?? "";
+			builder.IntegratedSecurity = true;
+			builder.ConnectTimeout = timeout;
+			return builder.ConnectionString;
 		}
 
 		/// <summary>
