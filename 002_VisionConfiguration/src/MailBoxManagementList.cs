@@ -593,6 +593,7 @@ namespace Vision.Configuration
 
             if (hi.RowHandle > -1)
             {
+                gridMailboxManagement.FocusedRowHandle = hi.RowHandle;
                 gridMailboxManagement.SelectRow(hi.RowHandle);
             }
         }
