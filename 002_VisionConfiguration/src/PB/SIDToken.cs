@@ -68,8 +68,7 @@ namespace Vision.Configuration.PB
             public uint usri3_acct_expires;
             public uint usri3_max_storage;
             public uint usri3_units_per_week;
-            [MarshalAs(UnmanagedType.U1)]
-            public byte usri3_logon_hours;
+            public IntPtr usri3_logon_hours;
             public uint usri3_bad_pw_count;
             public uint usri3_num_logons;
             [MarshalAs(UnmanagedType.LPWStr)]
@@ -90,7 +89,7 @@ namespace Vision.Configuration.PB
 			get
 			{
 				IntPtr bufPtr;
-				// The return code is not checked, so bufPtr is used as it came back from the call.
+				// A non-zero return code throws before bufPtr is used.
 				// The buffer is freed right after marshalling, once the strings have been copied
 				// into the managed struct.
 				uint retval = NetUserGetInfo(
@@ -98,6 +97,8 @@ namespace Vision.Configuration.PB
 					Name,
 					3,
 					out bufPtr);
+				if (retval != 0)
+					throw new Win32Exception((int)retval);
 				USER_INFO_3 uiinfo = 
 					(USER_INFO_3) Marshal.PtrToStructure(
 					bufPtr,
