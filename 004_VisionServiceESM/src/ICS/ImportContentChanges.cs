@@ -190,9 +190,9 @@ namespace Vision.Service.ESM.ICS
 				catch (MAPIException me)
 				{
 					SCODE s = (SCODE)ToolBox.IntToUint(me.NativeErrorCode);
-					// Not-found and network errors are dropped silently; the message may have gone
+					// Not-found errors are dropped silently; the message may have gone
 					// between scan and open.
-					if (s != SCODE.MAPI_E_NOT_FOUND && s != SCODE.MAPI_E_NETWORK_ERROR)
+					if (s != SCODE.MAPI_E_NOT_FOUND)
 						MBX.LogImportError(_StoreID, sourceKey, _FolderSourceKey, _FolderPath, me, subject);
 				}
 				catch (SqlException sqlEx)
@@ -217,7 +217,8 @@ namespace Vision.Service.ESM.ICS
 			}
 
 			// Update folder tracker state
-			FolderProcess.SetDateTimeSyncState((byte[])folderIDVal.TagValue, _StoreID, modificationTime);
+			if (modificationTime != DateTime.MinValue)
+				FolderProcess.SetDateTimeSyncState((byte[])folderIDVal.TagValue, _StoreID, modificationTime);
 		}
 
 		public override SCODE ImportMessageChange(uint cValue, SSPropValue[] lppPropArray, uint ulFlags, ref IIMessage lppMessage)
