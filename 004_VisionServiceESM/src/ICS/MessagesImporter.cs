@@ -172,7 +172,8 @@ namespace Vision.Service.ESM.ICS
             }
 
             // Set the last modification date in the folder     
-            Vision.Exchange.Archiving.FolderProcess.SetDateTimeSyncState(syncProcessTracker, storeID, lastModificationTime);
+            if (lastModificationTime != DateTime.MinValue)
+                Vision.Exchange.Archiving.FolderProcess.SetDateTimeSyncState(syncProcessTracker, storeID, lastModificationTime);
         }
 
         /// <summary>
@@ -300,8 +301,8 @@ namespace Vision.Service.ESM.ICS
                     // add message class to the excluded list
                     byte[] sourceKey = (byte[])message.GetTagValue(Vision.Common.Enums.PropTag.IPM_ATTACHMENT_E_2, new byte[0]);
                     DateTime creationDate = (DateTime)message.GetTagValue(Vision.Common.Enums.PropTag.PR_CREATION_TIME, DateTime.MaxValue);
-                    Vision.Tiers.Business.BTMessage btMessage = new Vision.Tiers.Business.BTMessage(true);
-                    btMessage.ExchangeMessageAddToExcludedList(storeID, sourceKey, messageClass, creationDate);
+                    using (Vision.Tiers.Business.BTMessage btMessage = new Vision.Tiers.Business.BTMessage(true))
+                        btMessage.ExchangeMessageAddToExcludedList(storeID, sourceKey, messageClass, creationDate);
 
                     boolAllowed = false;
                     break;
