@@ -29,6 +29,7 @@ namespace Vision.Service.ESM
 
 		private static void Run()
 		{
+			bool started = false;
 			try
 			{
 				// The check and set of _Running happen under the lock so only one run can start; a
@@ -39,6 +40,7 @@ namespace Vision.Service.ESM
 					if (_Running)
 						return;
 					_Running = true;
+					started = true;
 					LastRunError = false;
 				}
 				finally
@@ -72,7 +74,8 @@ namespace Vision.Service.ESM
 			finally
 			{
 				// Reset in finally so Start can run again even after a failure.
-				_Running = false;
+				if (started)
+					_Running = false;
 				GC.Collect();
 			}
 		}
