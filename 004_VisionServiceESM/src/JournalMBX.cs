@@ -212,10 +212,16 @@ namespace Vision.Service.ESM
 			// but overlap is better than no overlap 
 			DateTime lastDateTimeProcessed = fromDateTime >= new DateTime(1754, 1, 1) ? fromDateTime.AddMinutes(-1) : fromDateTime;
 			// Each pass reprocesses from the last creation time it reached, and the loop stops
-			// only when a pass ends without a severe store error or a stop is requested.
+			// when a pass ends without a severe store error, when a failed pass made no
+			// progress, or when a stop is requested.
 			do
 			{
+				DateTime previousDateTimeProcessed = lastDateTimeProcessed;
 				lastDateTimeProcessed = ProcessJournaledStore(lastDateTimeProcessed, exchangestore, storeID, out done);	
+				if (!done && lastDateTimeProcessed == previousDateTimeProcessed)
+				{
+					break;
+				}
 			}
 			while (!done && !Go.StopRequested);
 			// When stopped, the original start date is returned, so the next run starts again from
