@@ -39,6 +39,7 @@ namespace Vision.Service.ESM
 
 		static private void Run()
 		{
+			bool acquired = false;
 			try
 			{
 				lock (_LockCheck)
@@ -52,6 +53,7 @@ namespace Vision.Service.ESM
 					else
 					{
 						_Running = true;
+						acquired = true;
 					}
 					LastRunError = false;
 				}
@@ -122,7 +124,10 @@ namespace Vision.Service.ESM
 			}
 			finally
 			{
-				_Running = false;
+				if (acquired)
+				{
+					_Running = false;
+				}
 				GC.Collect();
 			}
 		}
