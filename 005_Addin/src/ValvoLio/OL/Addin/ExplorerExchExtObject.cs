@@ -20,6 +20,7 @@ namespace ValvoLio.OL.Addin
         private OutlookExtCallback _ExchangeCallback = null;
         private ExplorerCommandBarWrap _CommandBar = null;
         private BackgroundWorker _BackGroundWorker = new BackgroundWorker();
+        private System.Threading.SynchronizationContext _UiContext = null;
 
         //---------------------------------------
         //        Constructor      
@@ -28,6 +29,7 @@ namespace ValvoLio.OL.Addin
             : base(explorer)
         {
             this._ExchangeCallback = exchangeCallback;
+            this._UiContext = System.Threading.SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
             // Handlers are attached before Initialize starts the worker, so no worker event is
             // missed.
             _BackGroundWorker.DoWork += new DoWorkEventHandler(BackGroundWorker_DoWork);
@@ -100,38 +102,41 @@ namespace ValvoLio.OL.Addin
         }
         private void BackGroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            try
+            _UiContext.Post(delegate(object state)
             {
-                // Builds and closes two throwaway search windows on the worker thread so later
-                // opens are faster; any failure is ignored.
-                SearchWindow searchWindow = new SearchWindow((Outlook.Explorer)this.ComObject, this._ExchangeCallback);
                 try
                 {
-                    searchWindow.Close();
-                }
-                finally
-                {
-                    if (searchWindow != null)
+                    // Builds and closes two throwaway search windows on the UI thread so later
+                    // opens are faster; any failure is ignored.
+                    SearchWindow searchWindow = new SearchWindow((Outlook.Explorer)this.ComObject, this._ExchangeCallback);
+                    try
                     {
-                        ((IDisposable)searchWindow).Dispose();
+                        searchWindow.Close();
+                    }
+                    finally
+                    {
+                        if (searchWindow != null)
+                        {
+                            ((IDisposable)searchWindow).Dispose();
+                        }
+                    }
+                    searchWindow = new SearchWindow((Outlook.Explorer)this.ComObject, this._ExchangeCallback);
+                    try
+                    {
+                        searchWindow.Close();
+                    }
+                    finally
+                    {
+                        if (searchWindow != null)
+                        {
+                            ((IDisposable)searchWindow).Dispose();
+                        }
                     }
                 }
-                searchWindow = new SearchWindow((Outlook.Explorer)this.ComObject, this._ExchangeCallback);
-                try
+                catch
                 {
-                    searchWindow.Close();
                 }
-                finally
-                {
-                    if (searchWindow != null)
-                    {
-                        ((IDisposable)searchWindow).Dispose();
-                    }
-                }
-            }
-            catch
-            {
-            }
+            }, null);
         }
         /// <summary>
         /// The toolbar position is saved before disposal, while the COM bar is still valid.
