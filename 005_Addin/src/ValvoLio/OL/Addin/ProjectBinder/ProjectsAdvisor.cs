@@ -189,9 +189,9 @@ namespace ValvoLio.OL.Addin.ProjectBinder
                 p.AttachmentData = temp.AttachmentData;
                 p.AttachmentDataFetched = temp.AttachmentDataFetched;
 
-                // The cached favourite flag wins over whatever the fresh instance carries, so a
+                // A favourite flag on either the cached or the fresh instance is kept, so a
                 // flag set through the announce methods survives a reload.
-                p.Favorite = temp.Favorite;
+                p.Favorite = p.Favorite || temp.Favorite;
 
                 // Listeners only hear of a reload when the name differs from the cached copy;
                 // other changed fields raise no event.
