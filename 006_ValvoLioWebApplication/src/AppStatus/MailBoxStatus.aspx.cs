@@ -57,9 +57,8 @@ namespace ValvoLio.WebApplication.AppStatus
                     table += string.Format("<tr><td width=\"255\"><font size=\"{0}\"><b>Mailbox</font></td><td width=\"255\"><font size=\"{0}\"><b>Account</font></td><td width=\"50\" align=\"right\"><font size=\"{0}\"><b>Messages</font></td><td width=\"50\" align=\"right\"><font size=\"{0}\"><b>Indexed</font></td></tr>", _FontSize);
                     foreach (Vision.Tiers.Presentation.Application.PTMailboxStatus s in app.MailBoxStatus)
                     {
-                        // Owner and account are inserted into the markup as they are, with no HTML
-                        // encoding.
-                        table += string.Format("<tr><td><font size=\"{0}\">{1}</font></td><td><font size=\"{0}\">{2}</font></td><td align=\"right\"><font size=\"{0}\">{3}</font></td><td align=\"right\"><font size=\"{0}\">{4}</font></td></tr>", _FontSize, s.Owner, s.Account, s.MessageCount, s.IndexedMessageCountRatioTextual);
+                        // Owner and account are HTML encoded before being inserted into the markup.
+                        table += string.Format("<tr><td><font size=\"{0}\">{1}</font></td><td><font size=\"{0}\">{2}</font></td><td align=\"right\"><font size=\"{0}\">{3}</font></td><td align=\"right\"><font size=\"{0}\">{4}</font></td></tr>", _FontSize, HttpUtility.HtmlEncode(Convert.ToString(s.Owner)), HttpUtility.HtmlEncode(Convert.ToString(s.Account)), s.MessageCount, s.IndexedMessageCountRatioTextual);
                     }
                     table += "</table>";
 
