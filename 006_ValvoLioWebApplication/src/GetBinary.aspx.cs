@@ -25,6 +25,10 @@ namespace ValvoLio.WebApplication
         {
             base.OnInit(e);
 
+            // the binary is written once the page load, including the authentication, has completed
+            LoadComplete += delegate(object sender, EventArgs args)
+            {
+
             AttachmentShortTermIdentifier attShortTerm = new AttachmentShortTermIdentifier(UID);
 
             if (Type == "1")
@@ -61,6 +65,7 @@ namespace ValvoLio.WebApplication
             }
             // Ends the request here, so the page's markup is not written after the file.
             Response.End();
+            };
         }
 
 
