@@ -154,7 +154,7 @@ namespace ValvoLio.WebApplication
                     foreach (string lang in _Page.Request.UserLanguages)
                     {
                         // Getting the preferred language
-                        Success = SetLanguage(lang);
+                        Success = SetLanguage(lang.Split(';')[0].Trim());
 
                         // if it is valid we will continue using it.
                         if (Success)
