@@ -301,7 +301,6 @@ namespace ValvoLio.WebApplication.WS
                                     case "0":
                                         using (Stream body = message.GetStreamedProperty(Convert.ToUInt32(Tag)))
                                         {
-                                            Response.AddHeader("compressed", "1");
                                             this.CopyStream(body, false);
                                         }
                                         break;
