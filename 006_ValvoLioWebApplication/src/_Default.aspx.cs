@@ -318,9 +318,12 @@ namespace ValvoLio.WebApplication
                 );
 
             PTAttachment att = PTAttachment.Initialize(attShTerm);
-            foreach (GridColumn column in this.gridMsg.Columns)
+            if (e.DetailTableView.Columns.Count == 0)
             {
-                e.DetailTableView.Columns.Add(column);
+                foreach (GridColumn column in this.gridMsg.Columns)
+                {
+                    e.DetailTableView.Columns.Add(column.Clone());
+                }
             }
 
             PTMessageEnumerator messages = PTAttachments.GetRelatedMessages(

@@ -59,6 +59,11 @@ namespace Telerik.Web.UI
 
 		public string HeaderText { get; set; }
 
+		public virtual GridColumn Clone()
+		{
+			return (GridColumn)MemberwiseClone();
+		}
+
 		internal abstract string CellHtml(object dataItem, Control owner);
 
 		internal static string Format(string format, object value)
