@@ -40,7 +40,7 @@ namespace ValvoLio.Web.Serializer
 			{ 
 				// WriteString throws on characters that are not allowed in XML, which lands in the
 				// catch below.
-				writer.WriteString(SecurityElement.Escape(data));
+				writer.WriteString(data);
 			}
 			catch (Exception)
 			{
@@ -51,7 +51,7 @@ namespace ValvoLio.Web.Serializer
 
 				try
 				{
-					string tempData = SecurityElement.Escape(sr.ReadToEnd());
+					string tempData = sr.ReadToEnd();
 					writer.WriteString(tempData);
 				}
 				finally
