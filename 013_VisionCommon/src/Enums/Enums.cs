@@ -109,7 +109,7 @@ namespace Vision.Common.Enums {
 		// The MAPI name is SYNC_W_PROGRESS: a warning, returned while a synchronization step has
 		// more work to do.
 		SYNC_E_PROGRESS					=		0x00040820,
-		MAPI_E_CALL_FAILED			=			0x80000008,	
+		MAPI_E_CALL_FAILED			=			0x80004005,	
 		MAPI_E_NOT_ENOUGH_MEMORY	=			0x8007000E,	
 		MAPI_E_INVALID_PARAMETER	=			0x80070057,	
 		MAPI_E_INTERFACE_NOT_SUPPORTED =		0x80004002,	
