@@ -105,7 +105,8 @@ namespace Vision.Content.Indexing.IO
 
 		public override int Read()
 		{
-			return base.Read ();
+			char [] one = new char [1];
+			return Extract (one, 0, 1, 0) > 0 ? one [0] : -1;
 		}
 
 		public override int ReadBlock(char[] buffer, int index, int count)
