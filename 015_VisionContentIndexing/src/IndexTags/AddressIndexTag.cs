@@ -57,7 +57,7 @@ namespace Vision.Content.Indexing.IndexTags
 
 						int atIndex = address.IndexOf ("@");
 						if (atIndex > -1) {
-							string removeDomain = address.Substring (atIndex).Replace ("@", "");
+							string removeDomain = address.Substring (0, atIndex);
 							ret.Add (IndexTag.FieldUnStored (fieldName, removeDomain));
 						}
 					}
