@@ -154,7 +154,8 @@ namespace Vision.Content.Indexing.Keys
         /// <returns></returns>
         public IEnumerator<Key> GetEnumerator()
         {
-            // Returns itself, so every enumeration shares one position and does not start over.
+            // Returns itself after a reset, so every enumeration starts over from the first key.
+            Reset();
             return this;
         }
 
@@ -164,6 +165,7 @@ namespace Vision.Content.Indexing.Keys
         /// <returns></returns>
         IEnumerator IEnumerable.GetEnumerator()
         {
+            Reset();
             return this;
         }
     }
