@@ -45,7 +45,11 @@ namespace Vision.Content.Indexing.Searches
 		{
 			get
 			{
-				String[] temp = _CachedSearches.ToArray();
+				String[] temp;
+				lock( _CachedSearches )
+				{
+					temp = _CachedSearches.ToArray();
+				}
 				Array.Reverse(temp);
 				return temp;
 			}
@@ -81,23 +85,29 @@ namespace Vision.Content.Indexing.Searches
 		/// </summary>
 		internal void AddToCache( String key )
 		{
-			if( _CachedSearchesController.ContainsKey( key ) == false )
+			lock( _CachedSearches )
 			{
-				_CachedSearchesController[ key ] = key;
-				_CachedSearches.Enqueue( key );
-			}
-			if( _CachedSearches.Count > _CacheCount )
-			{
-				String deQuedKey = _CachedSearches.Dequeue();
-				if( deQuedKey != null && _CachedSearchesController.ContainsKey( deQuedKey ) == true )
+				if( _CachedSearchesController.ContainsKey( key ) == false )
 				{
-					_CachedSearchesController.Remove( deQuedKey );
+					_CachedSearchesController[ key ] = key;
+					_CachedSearches.Enqueue( key );
+				}
+				if( _CachedSearches.Count > _CacheCount )
+				{
+					String deQuedKey = _CachedSearches.Dequeue();
+					if( deQuedKey != null && _CachedSearchesController.ContainsKey( deQuedKey ) == true )
+					{
+						_CachedSearchesController.Remove( deQuedKey );
+					}
 				}
 			}
 		}
 		internal void Remove( String key )
 		{
-			_CachedSearchesController.Remove( key );
+			lock( _CachedSearches )
+			{
+				_CachedSearchesController.Remove( key );
+			}
 		}
 
 		/// <summary>
@@ -432,8 +442,8 @@ namespace Vision.Content.Indexing.Searches
 			}
 			catch( Exception eX )
 			{
-				// After a failure the check backs off to ten minutes. The exception is rethrown
-				// only when nobody is subscribed.
+				// After a failure the check backs off to ten minutes. The exception is written to
+				// the console when nobody is subscribed.
 				_Timer.Change( new TimeSpan( 0, 10, 0 ), new TimeSpan( 0, 10, 0 ) );
 				if(SearchEngineNotification_Event != null )
 				{
@@ -441,7 +451,7 @@ namespace Vision.Content.Indexing.Searches
 				}
 				else
 				{
-					throw;
+					System.Console.WriteLine( eX.ToString() );
 				}
 			}
 		}
@@ -468,7 +478,10 @@ namespace Vision.Content.Indexing.Searches
 				{
 					SimpleIndexSearcher oldSearcher = _SearcherQueues.Dequeue();
 
-					oldSearcher.RefCount -= 1;
+					lock( oldSearcher )
+					{
+						oldSearcher.RefCount -= 1;
+					}
 
                     while( oldSearcher.RefCount > 0 )
                     { /*wait!*/ }
@@ -503,7 +516,10 @@ namespace Vision.Content.Indexing.Searches
 			SearchResult[] retval = new SearchResult[ 0 ];
 			try
 			{
-				searcher.RefCount++;
+				lock( searcher )
+				{
+					searcher.RefCount++;
+				}
 
 				retval = searcher.Search( q, index, length, sorted, acsending, sortField, out hits, extraFields );
 
@@ -515,7 +531,10 @@ namespace Vision.Content.Indexing.Searches
 			}
 			finally
 			{
-				searcher.RefCount--;
+				lock( searcher )
+				{
+					searcher.RefCount--;
+				}
 			}
 
             return retval;
