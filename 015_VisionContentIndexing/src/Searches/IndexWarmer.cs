@@ -40,7 +40,7 @@ namespace Vision.Content.Indexing.Searches
 			{
 				// Join(5) waits at most 5 ms. A thread that ends in that window counts as not
 				// busy.
-				if (this._Thread.ThreadState != ThreadState.Running)
+				if (!this._Thread.IsAlive)
 				{
 					return false;
 				}
