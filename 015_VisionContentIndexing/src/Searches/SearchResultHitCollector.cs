@@ -27,6 +27,7 @@ namespace Vision.Content.Indexing.Searches
 
                 if (_Sorted)
                 {
+                    _List.Clear();
                     int count = 0;                    
                     // DataTable sorts the Date column as text, so dates must be fixed-width for
                     // text order to match time order.
