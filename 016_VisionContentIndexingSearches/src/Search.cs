@@ -488,8 +488,8 @@ namespace Vision.Content.Indexing.Searches
         }
 
         // Every branch yields a bracketed range such as "datesent:[20200101 TO 20200131]". When
-        // neither tick value reaches 1970, v stays empty and the result is "datesent:[]".
-        return String.Format("{0}:{1}{2}{3}", FieldName, "[", v, "]");
+        // neither tick value reaches 1970, v stays empty and the result is "".
+        return v.Length > 0 ? String.Format("{0}:{1}{2}{3}", FieldName, "[", v, "]") : "";
       }
     }
     #endregion
