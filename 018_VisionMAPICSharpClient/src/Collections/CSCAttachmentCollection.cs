@@ -163,13 +163,13 @@ namespace Vision.MAPI.CSharp.Client.Collections
             return item;
         }
         /// <summary>
-        /// The row search starts from BOOKMARK.BEGINNING. Returns null when no row matches.
+        /// The row search starts from BOOKMARK.BOOKMARK_CURRENT. Returns null when no row matches.
         /// </summary>
         public override CSCUnknown FindNext(Vision.MAPI.CSharp.Client.Filters.CSCFilter filter)
         {
             SSRow set = null;
             CSCAttachment item = null;
-            var sCode = this.FindRow(filter, BOOKMARK.BEGINNING, out set);
+            var sCode = this.FindRow(filter, BOOKMARK.BOOKMARK_CURRENT, out set);
             if (sCode == SCODE.SUCCESS)
             {
                 item = new CSCAttachment(set, this.Parent, this.Store, this.CSCSession);
