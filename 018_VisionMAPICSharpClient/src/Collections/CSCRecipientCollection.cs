@@ -62,14 +62,14 @@ namespace Vision.MAPI.CSharp.Client.Collections
             return item;
         }
         /// <summary>
-        /// The row search starts from BOOKMARK.BEGINNING. Returns null when no row matches.
+        /// The row search starts from BOOKMARK.BOOKMARK_CURRENT. Returns null when no row matches.
         /// </summary>
         public override CSCUnknown FindNext(CSCFilter filter)
         {
             SSRow row = null;
             CSCRecipient item = null;
 
-            var sCode = this.FindRow(filter, BOOKMARK.BEGINNING, out row);
+            var sCode = this.FindRow(filter, BOOKMARK.BOOKMARK_CURRENT, out row);
             if (sCode == SCODE.SUCCESS)
             {
                 item = new CSCRecipient(row, this.Parent, this.Store, this.CSCSession, false);
