@@ -362,9 +362,11 @@ namespace Vision.MAPI.CSharp.Client.Collections
       {
         // Start from the begining
         int offsetActuallyMoved;
-        // Only the table cursor is moved; the row buffer keeps its rows and its index.
+        // The table cursor is moved and the row buffer is emptied with its index set to 0.
         _Table.SeekRow(BOOKMARK.BOOKMARK_BEGINNING, 0,
           out offsetActuallyMoved);
+        _RowsBuffer = null;
+        _RowsBufferIndex = 0;
       }
     }
 
