@@ -527,7 +527,7 @@ namespace Vision.MAPI.CSharp.Client.Items
 										switch(type)
 										{
 											case DataType.PT_STRING8:
-												StreamReader reader0 = new StreamReader((Stream)stream);
+												StreamReader reader0 = new StreamReader((Stream)stream, Encoding.Default);
 												value = reader0.ReadToEnd();
 												break;
 											case DataType.PT_UNICODE:
