@@ -9,8 +9,8 @@ using Vision.MAPI.Wrap.Common;
 namespace Vision.MAPI.CSharp.Client.Items
 {
     /// <summary>
-    /// A recipient row held in memory; reads and writes go to the row, and Save pushes only the
-    /// written values to the parent message.
+    /// A recipient row held in memory; reads and writes go to the row, and Save pushes the
+    /// written values of a new recipient, or the whole row of an existing one, to the parent message.
     /// </summary>
     public class CSCRecipient : CSCProperties
     {
@@ -19,8 +19,8 @@ namespace Vision.MAPI.CSharp.Client.Items
         public static Guid IID = Vision.MAPI.Wrap.Client.CCMAPIProp.IID;
         bool _NewRecipient;
         /// <summary>
-        /// Holds only the values set since construction, so Save sends changed properties and not
-        /// the whole row.
+        /// Holds only the values set since construction, so Save of a new recipient sends changed
+        /// properties and not the whole row.
         /// </summary>
         CSCRow _WriteCache = new CSCRow();
         const uint MODRECIP_ADD = 0x2;
@@ -101,11 +101,11 @@ namespace Vision.MAPI.CSharp.Client.Items
         {
             IIMessage msg = (IIMessage)Parent.COMObject;
 
-            PropTag[] tags = _WriteCache.Tags;
+            PropTag[] tags = _NewRecipient ? _WriteCache.Tags : Row.Tags;
             SSPropValue[] spa = new SSPropValue[tags.Length];
 
             for (int i = 0; i < tags.Length; i++)
-                spa[i] = new SSPropValue(tags[i], _WriteCache[tags[i]].TagValue);
+                spa[i] = new SSPropValue(tags[i], (_NewRecipient ? _WriteCache[tags[i]] : Row[tags[i]]).TagValue);
             AADRLIST rec = new AADRLIST();
             // Always one entry: each recipient saves itself alone.
             rec.aEntries = new AADRENTRY[] { new AADRENTRY() };
@@ -126,6 +126,7 @@ namespace Vision.MAPI.CSharp.Client.Items
             {
                 this.ThrowException("Saving recipients", sc);
             }
+            _NewRecipient = false;
         }
 
 
