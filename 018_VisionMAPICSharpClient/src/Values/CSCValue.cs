@@ -355,7 +355,7 @@ namespace Vision.MAPI.CSharp.Client.Values
                 result = sqlThisDateTime.Equals(sqlOtherDateTime);
             }
             else if (obj != null && this.TagValue != null &&
-                obj is CSCSysTimeValue)
+                obj is CSCSysTimeValue && ((CSCSysTimeValue)obj).TagValue != null)
             {
                 CSCSysTimeValue other = (CSCSysTimeValue)obj;
                 System.Data.SqlTypes.SqlDateTime sqlThisDateTime =
