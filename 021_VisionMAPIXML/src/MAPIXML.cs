@@ -34,7 +34,10 @@ namespace Vision.MAPI.XML
             MAPIDEF flags = 0;
             error = iProps.GetProps(new SSPropTagArray(new PropTag[] { PropTag.PR_ACCESS_LEVEL }), MAPIDEF.None, out row);
             if ((error == SCODE.Success) && (((int)row[0].TagValue & 1) == 0))
+            {
                 error = SCODE.NoAccess;
+                throw new Exception(error.ToString());
+            }
             row = null;
             iProps = (IIMAPIProp)dest;
             error = iProps.GetProps(new SSPropTagArray(new PropTag[] { PropTag.PR_STORE_SUPPORT_MASK }), 0, out row);
@@ -120,6 +123,8 @@ namespace Vision.MAPI.XML
                                 error = (SCODE)tbl.QueryRows(50, 0, out prows);
                                 if (error == SCODE.Success)
                                 {
+                                    if (prows.cRows == 0)
+                                        break;
                                     rowsRead += prows.cRows;
                                     AADRLIST modlist = new AADRLIST();
                                     modlist.aEntries = new AADRENTRY[prows.cRows];
@@ -169,13 +174,15 @@ namespace Vision.MAPI.XML
                     uint rowCount = 0;
                     uint attachNum = 0, rowsRead = 0;
                     error = (SCODE)tbl.GetRowCount(0, out rowCount);
-                    while (rowsRead < rowCount)
+                    while ((rowsRead < rowCount) && (error == SCODE.Success))
                     {
                         error = (SCODE)tbl.QueryRows(50, 0, out SSRowSet prows);
                         if (error == SCODE.Success)
                         {
+                            if (prows.cRows == 0)
+                                break;
                             rowsRead += prows.cRows;
-                            for (uint i = 0; i < prows.cRows; i++)
+                            for (uint i = 0; (i < prows.cRows) && (error == SCODE.Success); i++)
                             {
                                 object attachNumValue = this.GetValue(prows.aRow[i].lpProps, PropTag.PR_ATTACH_NUM, null);
                                 object attachMethod = this.GetValue(prows.aRow[i].lpProps, PropTag.PR_ATTACH_METHOD, 0);
@@ -676,7 +683,7 @@ namespace Vision.MAPI.XML
                     props.Add(value);//添加Props
                 }
             }
-            if (props.Count > 0)
+            if ((success == SCODE.Success) && (props.Count > 0))
             {
                 SSPropValue[] realProps = (SSPropValue[])props.ToArray(typeof(SSPropValue));
                 SSPropProblemArray problems = new SSPropProblemArray();
