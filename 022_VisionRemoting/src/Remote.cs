@@ -55,7 +55,7 @@ namespace Vision.Remoting
             properties.Add("port", port);
 
             var providerServer = new BinaryServerFormatterSinkProvider();
-            providerServer.TypeFilterLevel = TypeFilterLevel.Full;
+            providerServer.TypeFilterLevel = TypeFilterLevel.Low;
 
             _Channnel = new TcpChannel(properties, null, providerServer);
             ChannelServices.RegisterChannel(_Channnel, Type.GetType("Mono.Runtime") == null);
