@@ -21,7 +21,30 @@ namespace Vision.Text.RTF.IO
 		}
 		public override int Read(char[] buffer, int index, int count)
 		{
+			if (_Peeked >= 0 && count > 0)
+			{
+				buffer[index] = (char)_Peeked;
+				_Peeked = -1;
+				return count == 1 ? 1 : 1 + Math.Max(0, this._TextFile.Read(buffer,index+1,count-1));
+			}
 			return this._TextFile.Read(buffer,index,count);
+		}
+		public override int Read()
+		{
+			if (_Peeked >= 0)
+			{
+				int c = _Peeked;
+				_Peeked = -1;
+				return c;
+			}
+			char[] one = new char[1];
+			return this._TextFile.Read(one,0,1) > 0 ? one[0] : -1;
+		}
+		public override int Peek()
+		{
+			if (_Peeked < 0)
+				_Peeked = Read();
+			return _Peeked;
 		}
 		public override void Close()
 		{
@@ -39,5 +62,6 @@ namespace Vision.Text.RTF.IO
 		}
 		TextFile _TextFile;
 		Stream _Source = null;
+		int _Peeked = -1;
 	}
 }
