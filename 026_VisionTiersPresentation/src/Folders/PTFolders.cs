@@ -45,6 +45,7 @@ namespace Vision.Tiers.Presentation.Folders {
     /// Returns this instance, so every foreach over the collection shares one position.
     /// </summary>
     public IEnumerator GetEnumerator() {
+      Reset();
       return this;
     }
     public bool MoveNext() {
