@@ -76,6 +76,11 @@ namespace Vision.Tiers.Presentation.Log.Revision
 				{
 					foreach(PTRevisionRequest r in _ReqList)
 					{
+						if(backgroundWorker1.CancellationPending)
+						{
+							e.Cancel = true;
+							break;
+						}
 						r.Delete(_Rejection, _AllInChain, _Log, _Description);
 					}
 				}
@@ -100,7 +105,7 @@ namespace Vision.Tiers.Presentation.Log.Revision
 
 		private void Cancel_Click(object sender, EventArgs e)
 		{
-			// CancelAsync only sets the flag. Work stops only where Req_Deleted reads it.
+			// CancelAsync only sets the flag. Work stops only where the flag is read.
 			if(!backgroundWorker1.CancellationPending)
 			{
 				backgroundWorker1.CancelAsync();
