@@ -359,6 +359,11 @@ namespace Vision.Tiers.Presentation.Log.Revision
 						{
 							MessageEntryID entryID = new MessageEntryID(req.MessageID, req.StoreID);
 							this.Process(rejection, entryID, log, description);
+							using (BTTransactable batch = new BTTransactable())
+							{
+								BTRevisionRequest.Delete(req.Identifier, batch);
+								batch.Commit();
+							}
 
 							//trigger event
 							if (Deleted != null)
