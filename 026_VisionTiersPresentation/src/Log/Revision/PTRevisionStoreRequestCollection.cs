@@ -124,7 +124,7 @@ namespace Vision.Tiers.Presentation.Log.Revision
                 }
                 else if (storeId != null)
                 {
-                    Add(new PTRevisionMessageRequest(request));
+                    Add(new PTRevisionRequest(request));
                 }
             }
 
