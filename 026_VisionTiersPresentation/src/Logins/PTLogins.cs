@@ -33,6 +33,7 @@ namespace Vision.Tiers.Presentation.Logins
 
 		public IEnumerator GetEnumerator()
 		{
+			Reset();
 			return this;
 		}
 
