@@ -237,10 +237,9 @@ namespace Vision.Tiers.Presentation.Logins
 
 				search.Sort = new SortOption("name", SortDirection.Ascending);
 
-				foreach(object o in search.FindAll())
+				using(SearchResultCollection results = search.FindAll())
 				{
-					SearchResult result = (SearchResult)o;
-					Add(search.FindAll());
+					Add(results);
 				}
 			}
 			PreInitDataSource();
@@ -502,7 +501,7 @@ namespace Vision.Tiers.Presentation.Logins
 			{
 				// Works on a detached copy so the background thread does not write into the grid's
 				// bound table. FinalInit copies the result back on the UI thread.
-				DataRow row = _DataSource.NewRow();
+				DataRow row = _DataSource.Clone().NewRow();
 				row.ItemArray = r.ItemArray;
 
 				try
