@@ -29,7 +29,7 @@ namespace Vision.Tiers.Presentation.Logins
             get
             {
                 // A DBNull Origin is read as System.
-                if (base.Row["Origin"] != DBNull.Value)
+                if (base.Row != null && base.Row["Origin"] != DBNull.Value)
                     return (LoginOrigin)Convert.ToInt32(base.Row["Origin"]);
                 return LoginOrigin.System;
             }
