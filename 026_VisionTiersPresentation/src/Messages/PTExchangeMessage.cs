@@ -22,7 +22,7 @@ namespace Vision.Tiers.Presentation.Messages
         {
             get
             {
-                return _ExchangeData[this];
+                return _ExchangeData != null ? _ExchangeData[this] : null;
             }
         }
 
