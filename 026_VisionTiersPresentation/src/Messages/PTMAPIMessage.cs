@@ -290,6 +290,7 @@ namespace Vision.Tiers.Presentation.Messages
                             // collection.
                             PTRTFHTMLMarker source = new PTRTFHTMLMarker(markers, new RTFComressedReader(data));
                             ToolBox.CopyStream(source, rtfStream, 0x800);
+                            data.Close();
                             rtfStream.Position = 0L;
                             Aspose.Words.Document document = new Aspose.Words.Document(rtfStream);
                             MemoryStream htmlStream = new MemoryStream();
@@ -323,6 +324,7 @@ namespace Vision.Tiers.Presentation.Messages
                         using (RichTextBox box = new RichTextBox())
                         {
                             box.Text = textBody.ReadToEnd();
+                            textBody.Close();
                             StreamWriter writer = new StreamWriter(textRtfStream);
                             writer.Write(box.Rtf);
                             writer.Flush();
