@@ -86,8 +86,10 @@ namespace Vision.Tiers.Presentation.Messages
 			get
 			{
 				PTMessagePart ret = null;
+				lock (this)
+				{
 				System.Data.DataRow row = this._Table.Rows.Find(identifier.Identifier);
-				// The lookup runs outside the lock; only the server fetch and add are locked.
+				// The lookup, the server fetch and the add all run under the lock.
 				if (row == null)
 				{
 					lock (this)
@@ -111,6 +113,7 @@ namespace Vision.Tiers.Presentation.Messages
 				else
 				{
 					ret = new PTMessagePart(row);
+				}
 				}
 				return ret;
 			}
