@@ -265,13 +265,15 @@ namespace Vision.Tiers.Presentation.Messages
 				// missing is queried again on every read.
 				if (retval == "")
 				{
-					BTFolder btFolder = new BTFolder(true);
-					DataTable table = btFolder.GetFolderPath(this.FolderIdentifier, this.StoreIdentifier);
-					if (table.Rows.Count > 0)
+					using (BTFolder btFolder = new BTFolder(true))
 					{
-						if (table.Rows[0]["Path"] != DBNull.Value)
+						DataTable table = btFolder.GetFolderPath(this.FolderIdentifier, this.StoreIdentifier);
+						if (table.Rows.Count > 0)
 						{
-							retval = table.Rows[0]["Path"].ToString();
+							if (table.Rows[0]["Path"] != DBNull.Value)
+							{
+								retval = table.Rows[0]["Path"].ToString();
+							}
 						}
 					}
 				}
