@@ -25,8 +25,10 @@ namespace Vision.Tiers.Presentation.Messages
         internal PTTableEnumurator Cache
         {
             get { return _Cache; }
-            set { _Cache = value; }
+            set { _Cache = value; _Table = null; }
         }
+
+        private DataTable _Table;
 
         private string _SortColumn = "";
 
@@ -84,6 +86,7 @@ namespace Vision.Tiers.Presentation.Messages
             // The row cursor is replaced even when the table is empty, so an empty source still
             // enumerates as zero items.
             _Cache = new PTTableEnumurator(table);
+            _Table = table;
 
             System.Collections.ArrayList al = new ArrayList();
             if (table.Rows.Count > 0)
@@ -204,8 +207,12 @@ namespace Vision.Tiers.Presentation.Messages
 
         public void Reset()
         {
-            // After Reset, _Cache is null and MoveNext fails until FillBuffer runs again.
-            _Cache = null;
+            // Reset rebuilds the row cursor over the last filled table so enumeration restarts.
+            _Current = null;
+            if (_Table != null)
+            {
+                _Cache = new PTTableEnumurator(_Table);
+            }
         }
 
         public virtual object Current
