@@ -20,6 +20,7 @@ namespace Vision.Tiers.Presentation.Messages
 		private int _AttachmentIndex;
 		private Queue<byte> _OutPutBuffer = new Queue<byte>();
 		private Queue<byte> _InputBuffer = new Queue<byte>();
+		private int _PendingChar = -1;
 		internal PTRTFHTMLMarker(PTMAPIAttachmentHTMLMarkerCollection htmlMarkers, Stream rtfStream)
 		{
 			foreach (PTAttachmentHTMLMarker marker in htmlMarkers)
@@ -51,6 +52,12 @@ namespace Vision.Tiers.Presentation.Messages
 		}
 		private int GetNextInputChar()
 		{
+			if (this._PendingChar > -1)
+			{
+				int pending = this._PendingChar;
+				this._PendingChar = -1;
+				return pending;
+			}
 			if (this._InputBuffer.Count == 0)
 			{
 				this.FillInputPutBuffer(1024);
@@ -81,6 +88,11 @@ namespace Vision.Tiers.Presentation.Messages
 						do
 						{
 							ch = GetNextInputChar();
+							if ((ch == '\\') && (groupSeg.Length > 1))
+							{
+								this._PendingChar = ch;
+								break;
+							}
 							if (ch > -1)
 							{
 								i++;
