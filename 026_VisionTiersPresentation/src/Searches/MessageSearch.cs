@@ -266,6 +266,9 @@ namespace Vision.Tiers.Presentation.Searches
 		//used to filter redundancy
 		private DataTable _RedundacyCheck;
 
+		//number of index hits returned by the last GetChunk call, before filtering
+		private int _LastChunkHitCount;
+
 		public override PagerType Type
 		{
 			get
@@ -361,9 +364,9 @@ namespace Vision.Tiers.Presentation.Searches
 							}
 
 							//break from while chunk.lenght > 0 
-							if (chunk.Length < pageSize || cancelLoop)
+							if (_LastChunkHitCount < pageSize || cancelLoop)
 							{
-								// A chunk shorter than the page size means the results are used
+								// Fewer index hits than the page size means the results are used
 								// up.
 								break;
 							}
@@ -388,6 +391,7 @@ namespace Vision.Tiers.Presentation.Searches
 			List<MessageEntryID> identifiers = new List<MessageEntryID>();
 
 			ShortTermIdentifier[] chunk = this.Results.Search(start, stop);
+			_LastChunkHitCount = chunk.Length;
 			foreach (ShortTermIdentifier id in chunk)
 			{
 				// Hits that are not message identifiers are dropped, so a chunk can be shorter
