@@ -509,6 +509,7 @@ namespace Vision.Tiers.Presentation.Searches
         internal PTStoreSearch(Guid storeKey, TextSearch search, PTSession session, Boolean checkSecurity, Boolean sorted, Boolean acsending, Vision.Content.Indexing.Searches.SortFieldEnum sortField)
         {
             _StoreKey = storeKey;
+            _CheckSecurity = checkSecurity;
 
             _SearchDef = search;
 
@@ -897,8 +898,11 @@ namespace Vision.Tiers.Presentation.Searches
         internal PTExchangeAttachmentSearch(Guid storeKey, AttachmentSearch search, PTSession session, Boolean checkSecurity, uint pageSize, Boolean sorted, Boolean acsending, Vision.Content.Indexing.Searches.SortFieldEnum sortField)
             : base(storeKey, search, session, checkSecurity, pageSize, sorted, acsending, sortField)
         {
-            // The cast requires a Windows identity, even when checkSecurity is false.
-            _SecurityCheckCache = new PTSDSecurityCheckCache((PTWindowsIdentifier)(Session.Identity));
+            // The cast requires a Windows identity when checkSecurity is true.
+            if ((checkSecurity == true) || (Session.Identity is PTWindowsIdentifier))
+            {
+                _SecurityCheckCache = new PTSDSecurityCheckCache((PTWindowsIdentifier)(Session.Identity));
+            }
         }
 
         internal override bool CanRead(PTRow row)
