@@ -75,6 +75,7 @@ namespace Vision.Tiers.Presentation.Security
 			byte[] sidBytes = new byte[sid.BinaryLength];
 			sid.GetBinaryForm(sidBytes, 0);
 
+			GCHandle sidHandle = GCHandle.Alloc(sidBytes, GCHandleType.Pinned);
 			TRUSTEE trustee = new TRUSTEE();
 			BuildTrusteeWithSid( ref trustee, sidBytes );
 
@@ -83,7 +84,7 @@ namespace Vision.Tiers.Presentation.Security
 			uint status = GetEffectiveRightsFromAcl(daclBytes, ref trustee, ref accessRights);
 
 			// The trustee name field holds the SID pointer set by BuildTrusteeWithSid.
-			Marshal.Release(trustee.ptstrName);
+			sidHandle.Free();
 
 			// A failed call counts as no access rather than an error.
 			if (status != 0)
@@ -111,6 +112,7 @@ namespace Vision.Tiers.Presentation.Security
 			byte[] sidBytes = new byte[sid.BinaryLength];
 			sid.GetBinaryForm(sidBytes, 0);
 
+			GCHandle sidHandle = GCHandle.Alloc(sidBytes, GCHandleType.Pinned);
 			TRUSTEE trustee = new TRUSTEE();
 			BuildTrusteeWithSid( ref trustee, sidBytes );
 
@@ -118,7 +120,7 @@ namespace Vision.Tiers.Presentation.Security
 
 			uint status = GetEffectiveRightsFromAcl(daclBytes, ref trustee, ref accessRights);
 
-			Marshal.Release(trustee.ptstrName);
+			sidHandle.Free();
 
 			if (status != 0)
 			{
