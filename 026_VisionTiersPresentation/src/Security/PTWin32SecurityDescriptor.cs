@@ -153,7 +153,7 @@ namespace Vision.Tiers.Presentation.Security
 		{
 			string ret = CollectPreTabs(tabCount);
 
-			if(CheckFlag(flags, check))
+			if(flags == check)
 				ret += check.ToString() + " | ";
 			else
 				ret = "";
@@ -344,9 +344,19 @@ namespace Vision.Tiers.Presentation.Security
 					// copy relevent SDs into DACL into object SD.
 					if(effectiveSD.Dacl != null)
 					{
-						// The new DACL puts the folder's inheritable ACEs first and the message's
-						// own explicit ACEs after them.
+						// The new DACL puts the message's own explicit ACEs first and the folder's
+						// inheritable ACEs after them.
 						Dacl dacl = new Dacl();
+
+						// Loop throught message SD DACLs and apply.
+						foreach(AceAccess ace in effectiveSD.Dacl)
+						{
+							// Inherited ACEs already in the message descriptor are dropped, so the
+							// folder's current DACL replaces them rather than being added twice.
+							if(!ace.IsInherited)
+								dacl.AddAce(ace);
+						}
+
 						Vision.Tiers.Presentation.Folders.PTExchangeFolder pfolder = (Vision.Tiers.Presentation.Folders.PTExchangeFolder)parent;
 						if(pfolder != null)
 						{
@@ -358,8 +368,7 @@ namespace Vision.Tiers.Presentation.Security
 							{
 								foreach(AceAccess ace in cSD.SecurityDescriptorObject.Dacl)
 								{
-									// Skip any ACEs that do not propagate inheritance.
-									if((ace.Flags & AceFlags.NO_PROPAGATE_INHERIT_ACE) != AceFlags.NO_PROPAGATE_INHERIT_ACE)
+									// No-propagate ACEs still apply to immediate children such as this message.
 									{
 										// Only object-inherit ACEs apply to messages;
 										// container-only ACEs are skipped.
@@ -383,15 +392,6 @@ namespace Vision.Tiers.Presentation.Security
 									}
 								}
 							}
-						}
-
-						// Loop throught message SD DACLs and apply.
-						foreach(AceAccess ace in effectiveSD.Dacl)
-						{
-							// Inherited ACEs already in the message descriptor are dropped, so the
-							// folder's current DACL replaces them rather than being added twice.
-							if(!ace.IsInherited)
-								dacl.AddAce(ace);
 						}
 
 						// Reset DACL to effective DACL.
