@@ -351,14 +351,18 @@ namespace Vision.Tiers.Presentation.Stores
 
 		public static Guid TranslateIdentifierToGuidKey(ItemPrimaryKey2 id)
 		{
-			BTStore store = new BTStore(true);
-			return store.TranslateIdentifierToGuidKey(id);
+			using(BTStore store = new BTStore(true))
+			{
+				return store.TranslateIdentifierToGuidKey(id);
+			}
 		}
 
 		public static ItemPrimaryKey2 TranslateGuidKeyToIdentifier(Guid key)
 		{
-			BTStore store = new Vision.Tiers.Business.BTStore(true);
-			return store.TranslateGuidKeyToIdentifier(key);
+			using(BTStore store = new Vision.Tiers.Business.BTStore(true))
+			{
+				return store.TranslateGuidKeyToIdentifier(key);
+			}
 		}
 
 		#endregion
