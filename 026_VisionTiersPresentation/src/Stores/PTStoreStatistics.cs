@@ -58,11 +58,13 @@ namespace Vision.Tiers.Presentation.Stores
         #region | Constructors |
         internal PTStoreStatistics(PTStore store)
         {
-            BTStore s = new BTStore(true);
-            // All fields are filled as out parameters by a single business-tier call at
-            // construction.
-            s.GetStatics(store.StoreID, out _MessageCount, out _MessageIndexedCount, out _AttachmentCount, out _AttachmentIndexedCount,
-                out _LastMessageImport, out _LastMessageIndexed);
+            using (BTStore s = new BTStore(true))
+            {
+                // All fields are filled as out parameters by a single business-tier call at
+                // construction.
+                s.GetStatics(store.StoreID, out _MessageCount, out _MessageIndexedCount, out _AttachmentCount, out _AttachmentIndexedCount,
+                    out _LastMessageImport, out _LastMessageIndexed);
+            }
         }
         #endregion
     }
