@@ -83,6 +83,9 @@ namespace Vision.Tiers.Presentation.Stores
 		
 		public virtual IEnumerator GetEnumerator()
 		{
+			if(_Cache != null)
+				_Cache = new PTTableEnumurator(_Cache.Table);
+			_Current = null;
 			return this;
 		}
 
