@@ -207,6 +207,9 @@ namespace Vision.Tiers.Presentation.Searches
         /// </summary>
         private DataTable _RedundacyCheck;
 
+        //number of index hits returned by the last GetChunk call, before filtering
+        private int _LastChunkHitCount;
+
         public override PagerType Type
         {
             get { return PagerType.Attachments; }
@@ -279,8 +282,8 @@ namespace Vision.Tiers.Presentation.Searches
                         }
 
                     }
-                    // A chunk shorter than a full page means the results are exhausted.
-                    if ((chunk.Length < pageSize) || pageFull)
+                    // Fewer index hits than a full page means the results are exhausted.
+                    if ((_LastChunkHitCount < pageSize) || pageFull)
                     {
                         break;
                     }
@@ -302,6 +305,7 @@ namespace Vision.Tiers.Presentation.Searches
         {
             List<AttachmentEntryID> entryIDs = new List<AttachmentEntryID>();
             ShortTermIdentifier[] results = Results.Search(start, stop);
+            _LastChunkHitCount = results.Length;
             foreach (Vision.Common.Identifiers.ShortTermIdentifier temp in results)
             {
                 if (temp is AttachmentShortTermIdentifier)
