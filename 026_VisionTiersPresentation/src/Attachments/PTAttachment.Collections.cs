@@ -147,7 +147,9 @@ namespace Vision.Tiers.Presentation.Attachments
 		}		
 		public void Reset()
 		{
-			_Cache = null;
+			_Current = null;
+			if (_Cache != null)
+				_Cache.Reset();
 		}
 
 		/// <summary>
