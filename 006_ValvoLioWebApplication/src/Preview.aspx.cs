@@ -167,6 +167,8 @@ namespace ValvoLio.WebApplication
 
             if (Request["download"] != null)
             {
+                // the attachment is written here, before Page_Load, so the caller is checked first
+                CheckAuthentication();
                 Tools.DownloadAttachment(this, Request["download"]);
             }
 
