@@ -93,10 +93,10 @@ namespace Vision.Tiers.Presentation.Tests
 		/// <summary>
 		/// As Exchange keeps it: a header whose first word is its length, then the descriptor.
 		/// </summary>
-		private byte[] Descriptor(AceFlags flags, SecurityIdentifier reader)
+		internal byte[] Descriptor(AceFlags flags, SecurityIdentifier reader, AceQualifier qualifier = AceQualifier.AccessAllowed)
 		{
 			RawAcl dacl = new RawAcl(GenericAcl.AclRevision, 1);
-			dacl.InsertAce(0, new CommonAce(flags, AceQualifier.AccessAllowed, 0x1fffff, reader, false, null));
+			dacl.InsertAce(0, new CommonAce(flags, qualifier, 0x1fffff, reader, false, null));
 			RawSecurityDescriptor sd = new RawSecurityDescriptor(ControlFlags.DiscretionaryAclPresent, Alice, Alice, null, dacl);
 			byte[] data = new byte[8 + sd.BinaryLength];
 			data[0] = 8;
@@ -108,7 +108,8 @@ namespace Vision.Tiers.Presentation.Tests
 		/// A message from Alice to Bob with a text body, an HTML body (RTF that wraps HTML, stored
 		/// uncompressed) and an attachment, as the archiving service adds one.
 		/// </summary>
-		public MessageEntryID AddMessage(ItemPrimaryKey2 folderID, string subject, string body, SecurityIdentifier reader)
+		public MessageEntryID AddMessage(ItemPrimaryKey2 folderID, string subject, string body, SecurityIdentifier reader,
+			AceQualifier qualifier = AceQualifier.AccessAllowed)
 		{
 			XMLMessage xml = new XMLMessage();
 			SSPropProblemArray problems = new SSPropProblemArray();
@@ -143,7 +144,7 @@ namespace Vision.Tiers.Presentation.Tests
 				message.AddData(new MemoryStream(text), PropTag.PR_BODY_W, ToolBox.GetChecksum(text), 0, out bodyID);
 				message.AddData(new MemoryStream(compressedRtf.ToArray()), PropTag.PR_RTF_COMPRESSED, ToolBox.GetChecksum(compressedRtf.ToArray()), 0, out rtfID);
 				message.AddExchangeData(entryID, Guid.NewGuid().ToByteArray(), new byte[] { 1 }, DateTime.UtcNow,
-					Descriptor(AceFlags.None, reader));
+					Descriptor(AceFlags.None, reader, qualifier));
 				message.LinkMAPIComponents(entryID, null, parts[0], parts[1], parts[2], parts[3], parts[4], parts[5], parts[6], parts[7], bodyID,
 					DataType.PT_UNICODE, null, DataType.PT_UNSPECIFIED, rtfID);
 				using (BTAttachment attachment = new BTAttachment(message))
@@ -237,6 +238,26 @@ namespace Vision.Tiers.Presentation.Tests
 		{
 			Assert.Equal("No access.", Assert.Throws<Exception>(() => SignIn("bob").OpenMessage(_Archive.Private, true)).Message);
 			Assert.Equal("Salary " + _Archive.Word, SignIn("alice").OpenMessage(_Archive.Private, true).Subject);
+		}
+
+		/// <summary>
+		/// A folder's grant to Sales that its messages inherit, but not its subfolders' items, reaches
+		/// a message in it; a message's own deny to Sales outweighs that grant.
+		/// </summary>
+		[Fact]
+		public void FolderGrantReachesItsMessagesAndTheMessagesOwnDenyOutweighsIt()
+		{
+			ItemPrimaryKey2 teamID;
+			using (BTFolder folder = new BTFolder())
+			{
+				folder.AddExchangeFolder(_Archive.InboxID, _Archive.StoreID, new byte[] { 3 }, new byte[] { 2 }, null, "Team",
+					_Archive.Descriptor(AceFlags.ObjectInherit | AceFlags.NoPropagateInherit, _Archive.Sales), null, FolderFlags.None, "IPF.Note", out teamID);
+				folder.Commit();
+			}
+			MessageEntryID plan = _Archive.AddMessage(teamID, "Plan", "The plan", _Archive.Alice);
+			MessageEntryID review = _Archive.AddMessage(teamID, "Review", "The review", _Archive.Sales, AceQualifier.AccessDenied);
+			Assert.Equal("Plan", SignIn("bob").OpenMessage(plan, true).Subject);
+			Assert.Equal("No access.", Assert.Throws<Exception>(() => SignIn("bob").OpenMessage(review, true)).Message);
 		}
 
 		[Fact]
