@@ -136,6 +136,8 @@ namespace Vision.Content.Indexing.Tests
 			Assert.Equal("source:(1 OR 2) AND (text:(x) OR subject:(x))", new MessageSearch { SearchBodyText = "x", SearchSubjectText = "x" }.Query);
 			Assert.Equal("source:(1 OR 2) AND (text:(x) AND subject:(y))", new MessageSearch { SearchBodyText = "x", SearchSubjectText = "y" }.Query);
 			Assert.Equal("source:(1 OR 2) AND datesent:[20200201 TO 30001212]", new MessageSearch { DateSend = new DateSendSearch { DateAfterUTCTicks = new DateTime(2020, 2, 1).Ticks } }.Query);
+			// A date box ticked with no date given adds no date clause.
+			Assert.Equal(new MessageSearch { SearchBodyText = "x" }.Query, new MessageSearch { SearchBodyText = "x", DateSend = new DateSendSearch() }.Query);
 			Assert.Equal("source:(4) AND extension:(pdf)", new AttachmentSearch { Extension = ".pdf" }.Query);
 			Assert.Equal("", new MessageSearch().Query);
 			Assert.Equal(0, new SearchEngine().QueryMessages(new MessageSearch(), Archive.Store, _Archive.Config).Count);
