@@ -80,6 +80,7 @@ namespace ValvoLio.Web.Tests
 			Assert.Contains("<p>The budget " + _Site.Word + " is approved.</p>", preview);
 			Assert.Contains("href=\"Preview.aspx?download=" + _Attachment + "\"", preview);
 			Assert.Contains("notes.txt (28 Bytes)", preview);
+			Assert.Equal("Notes about Budget " + _Site.Word, browser.Get("Preview.aspx?download=" + _Attachment));
 		}
 
 		[Fact]
