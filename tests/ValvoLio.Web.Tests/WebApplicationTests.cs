@@ -131,7 +131,7 @@ namespace ValvoLio.Web.Tests
 			Assert.Equal(new[] { "2", "1" }, new[] { first.Element(Ns + "TotalCount").Value, first.Element(Ns + "PageCount").Value });
 			XElement second = browser.Soap("NextMessageSearchPage", "");
 			Assert.Equal(new[] { _Site.Budget.MesssageID.Identifier.ToString(), _Site.Minutes.MesssageID.Identifier.ToString() },
-				new[] { first, second }.Select(p => Site.Browser.Page(p).Root.Elements().First().Elements().First().Value).OrderBy(i => i));
+				new[] { first, second }.Select(p => Site.Browser.Page(p).Root.Elements().First().Elements().First().Value).OrderBy(long.Parse));
 
 			XElement data = Site.Browser.Page(browser.Soap("GetMessageData1", _Token)).Root.Elements().First();
 			Assert.Equal("Alice Archer", data.Elements().Single(e => e.Name.LocalName == "From").Value);
