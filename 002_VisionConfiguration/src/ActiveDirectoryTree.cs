@@ -574,15 +574,15 @@ namespace Vision.Configuration
 						ADMBXManagementObject mbxObj = (ADMBXManagementObject) treeADObjects.SelectedNode.Tag;
 						if ( MessageBox.Show(String.Format("Do you wish to promote {0} as journal account", mbxObj.ADObject.ToString()), "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 						{
-							JournalAccountEventArgs e2 = new JournalAccountEventArgs( mbxObj, true );
+							JournalAccountEventArgs change = new JournalAccountEventArgs( mbxObj, true );
 							// Listeners may set Cancel to veto the promotion; with no listener the
 							// promotion always goes ahead.
 							if ( JournalAccountChange != null )
 							{
-								JournalAccountChange(this, e2 );
+								JournalAccountChange(this, change );
 							}
 
-							if ( ! e2.Cancel )
+							if ( ! change.Cancel )
 							{
 								BTMBXManagement _BT = new BTMBXManagement();
 								ADMBXManagementObject mainObject = mbxObj;

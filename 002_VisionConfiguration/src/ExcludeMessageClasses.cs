@@ -137,13 +137,13 @@ namespace Vision.Configuration
         public override string ToString()
         {
             string str = "";
-            foreach (string str2 in this.lstExchangeMessageClassExlude.Items)
+            foreach (string messageClass in this.lstExchangeMessageClassExlude.Items)
             {
                 if (str.Length > 0)
                 {
                     str = str + ";";
                 }
-                str = str + str2;
+                str = str + messageClass;
             }
             return str;
         }

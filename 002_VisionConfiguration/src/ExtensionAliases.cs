@@ -174,13 +174,13 @@ namespace Vision.Configuration
         public override string ToString()
         {
             string str = "";
-            foreach (string str2 in this.lstIndexingAlternativeExtensions.Items)
+            foreach (string extension in this.lstIndexingAlternativeExtensions.Items)
             {
                 if (str.Length > 0)
                 {
                     str = str + ";";
                 }
-                str = str + str2;
+                str = str + extension;
             }
             return str;
         }

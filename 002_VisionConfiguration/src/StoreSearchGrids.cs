@@ -994,14 +994,14 @@ namespace Vision.Configuration
 				
 				// Only the current page's entry IDs are loaded into the grid. The rest of the
 				// results stay in the pager until the user moves to them.
-				Vision.Common.EntryID[] e1 =_CurrentMessageSearch.CurrentPage();
+				Vision.Common.EntryID[] page =_CurrentMessageSearch.CurrentPage();
 
 				// The navigator is bound to the pager's paging table, so one navigator row is one
 				// result page. Moving it raises PositionChanged, which loads that page.
 				this.dataMessagesNavigator.DataSource =_CurrentMessageSearch.PagingTable;
 				// The hit count is the size of the whole result set, not of the page shown.
 				this.txtMessageHits.Text= _CurrentMessageSearch.Results.Count.ToString();
-				FillMessagePage(e1);
+				FillMessagePage(page);
 				
 				
 			}
@@ -1038,11 +1038,11 @@ namespace Vision.Configuration
 
 				_CurrentValueCache=new PTValueCache();
 				
-				Vision.Common.EntryID[] e1 =_CurrentAttachmentSearch.CurrentPage();
+				Vision.Common.EntryID[] page =_CurrentAttachmentSearch.CurrentPage();
 
 				this.dataAttachmentsNavigator.DataSource =_CurrentAttachmentSearch.PagingTable;
 				this.txtAttachmentHits.Text= _CurrentAttachmentSearch.Results.Count.ToString();
-				FillAttachmentPage(e1);
+				FillAttachmentPage(page);
 				
 				
 			}
@@ -1195,8 +1195,8 @@ namespace Vision.Configuration
 				// asks the pager for page 1 and position 4 asks for page 5.
 				_CurrentMessageSearch.PageNumber = System.Convert.ToUInt32(this.dataMessagesNavigator.Position+1);
 
-				Vision.Common.EntryID[] e1 =_CurrentMessageSearch.CurrentPage();
-				FillMessagePage(e1);
+				Vision.Common.EntryID[] page =_CurrentMessageSearch.CurrentPage();
+				FillMessagePage(page);
 				
 			}
 			catch(Exception ex)

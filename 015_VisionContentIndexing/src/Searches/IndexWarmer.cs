@@ -55,10 +55,10 @@ namespace Vision.Content.Indexing.Searches
 			// they are lost.
 			try
 			{
-				SimpleIndexSearcher obj2 = this.WarmUpNewSearcher();
+				SimpleIndexSearcher searcher = this.WarmUpNewSearcher();
 				if (this.ThreadWorkerDone != null)
 				{
-					this.ThreadWorkerDone(new ThreadWorkerEventArgs(null, obj2));
+					this.ThreadWorkerDone(new ThreadWorkerEventArgs(null, searcher));
 				}
 			}
 			catch (Exception e)
@@ -146,16 +146,15 @@ namespace Vision.Content.Indexing.Searches
 		{
 			try
 			{
-				int num2;
+				int hitCount;
 				SimpleIndexSearcherCollection.GetQueryParser(this._Setup.Config);
 				foreach (string str in this._QueryCache.Queries)
 				{
 					try
 					{
-						num2 = 0;
 						// Only the top 500 hits per query are requested, and the hit count is
 						// discarded.
-						search.Search(SimpleIndexSearcherCollection.GetQueryParser(this._Setup.Config).Parse(str), 0, 500, false, false, SortFieldEnum.None, out num2, new string[0]);
+						search.Search(SimpleIndexSearcherCollection.GetQueryParser(this._Setup.Config).Parse(str), 0, 500, false, false, SortFieldEnum.None, out hitCount, new string[0]);
 					}
 					catch (ParseException)
 					{

@@ -527,12 +527,12 @@ namespace Vision.MAPI.CSharp.Client.Items
 										switch(type)
 										{
 											case DataType.PT_STRING8:
-												StreamReader reader0 = new StreamReader((Stream)stream, Encoding.Default);
-												value = reader0.ReadToEnd();
+												StreamReader ansiReader = new StreamReader((Stream)stream, Encoding.Default);
+												value = ansiReader.ReadToEnd();
 												break;
 											case DataType.PT_UNICODE:
-												StreamReader reader1 = new StreamReader((Stream)stream, Encoding.Unicode);
-												value = reader1.ReadToEnd();
+												StreamReader unicodeReader = new StreamReader((Stream)stream, Encoding.Unicode);
+												value = unicodeReader.ReadToEnd();
 												break;
 											case DataType.PT_BINARY:
 												byte[] data = new byte[((Stream)stream).Length];

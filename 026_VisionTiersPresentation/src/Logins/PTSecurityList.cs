@@ -173,38 +173,38 @@ namespace Vision.Tiers.Presentation.Logins
 			// An empty list skips the domain lookup entirely.
 			if(list.Count > 0)
 			{
-				List<SecurityIdentifier> l = new List<SecurityIdentifier>();
-				List<SecurityIdentifier> e = new List<SecurityIdentifier>();
+				List<SecurityIdentifier> domainSids = new List<SecurityIdentifier>();
+				List<SecurityIdentifier> otherSids = new List<SecurityIdentifier>();
 
-				using(Domain d = Domain.GetCurrentDomain())
+				using(Domain domain = Domain.GetCurrentDomain())
 				{
-					using(DirectoryEntry r = d.GetDirectoryEntry())
+					using(DirectoryEntry entry = domain.GetDirectoryEntry())
 					{
-						SecurityIdentifier c = new SecurityIdentifier((byte[])r.Properties["objectSID"].Value, 0);
+						SecurityIdentifier domainSid = new SecurityIdentifier((byte[])entry.Properties["objectSID"].Value, 0);
 
 						foreach(SecurityIdentifier s in list)
 						{
 							// SIDs of the current domain are added before all others.
-							if(c.IsEqualDomainSid(s))
+							if(domainSid.IsEqualDomainSid(s))
 							{
-								l.Add(s);
+								domainSids.Add(s);
 							}
 							else
 							{
-								e.Add(s);
+								otherSids.Add(s);
 							}
 						}
 					}
 				}
 
-				foreach(SecurityIdentifier l0 in l)
+				foreach(SecurityIdentifier sid in domainSids)
 				{
-					Add(l0);
+					Add(sid);
 				}
 
-				foreach(SecurityIdentifier e0 in e)
+				foreach(SecurityIdentifier sid in otherSids)
 				{
-					Add(e0);
+					Add(sid);
 				}
 			}
 
@@ -574,10 +574,10 @@ namespace Vision.Tiers.Presentation.Logins
 				row["DisplayName"] = row["SID"].ToString();
 			}
 
-			DataRow row0 = _DataSource.Rows.Find(row["SID"]);
-			if(row0 != null)
+			DataRow existing = _DataSource.Rows.Find(row["SID"]);
+			if(existing != null)
 			{
-				row0.ItemArray = row.ItemArray;
+				existing.ItemArray = row.ItemArray;
 			}
 		}
 
