@@ -10,7 +10,7 @@ TESTS="$(sed -n 's/.*"tests\\\([^\\]*\)\\.*/bin\/\1\/\1.dll/p' Vision.sln)"
 mono bin/IFilter/IFilter.exe
 # The archive database (MariaDB standing in for SQL Server), created empty from the schema.
 service mariadb status >/dev/null 2>&1 || service mariadb start >/dev/null
-bash 025_VisionTiersData/db/create.sh
+bash Vision.Tiers.Data/db/create.sh
 # The Active Directory stand-in that the directory tests and programs reach.
 stubs/Directory/start.sh >/dev/null
 # Each test project in a runtime of its own, so that one project's leftovers (threads, finalizers,

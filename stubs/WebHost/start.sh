@@ -2,7 +2,7 @@
 # Stand-in for IIS: serves the web application (006) with nginx (Debian package nginx) on
 # 127.0.0.1:$WEB_PORT (default 8088) in front of Mono's ASP.NET FastCGI server (Debian package
 # mono-fastcgi-server4) on 127.0.0.1:$WEB_FASTCGI_PORT (default 9088). The site is put together in
-# $WEB_STATE (default $TMPDIR/vision-web): the markup of 006_ValvoLioWebApplication/src linked in, its
+# $WEB_STATE (default $TMPDIR/vision-web): the markup of ValvoLio.WebApplication/src linked in, its
 # bin the build's bin/ValvoLio.WebApplication and this folder's Windows authentication module. A host
 # already serving the same build there on the same ports is left as it is; otherwise it is stopped and
 # started afresh. Prints the site's address: WEB_URL=http://127.0.0.1:port/. "start.sh stop" stops it.
@@ -39,7 +39,7 @@ if [ "${1:-}" = "stop" ]; then
     stop
     exit 0
 fi
-key="$(find "$build" "$root/bin/WebHost" "$root/006_ValvoLioWebApplication/src" -type f | sort | xargs cat | md5sum | cut -d' ' -f1):$port:$fastcgi"
+key="$(find "$build" "$root/bin/WebHost" "$root/ValvoLio.WebApplication/src" -type f | sort | xargs cat | md5sum | cut -d' ' -f1):$port:$fastcgi"
 if [ "$(cat "$state/key" 2>/dev/null)" = "$key" ] && answers; then
     echo "WEB_URL=http://127.0.0.1:$port/"
     exit 0
@@ -47,7 +47,7 @@ fi
 stop
 rm -rf "$state"
 mkdir -p "$state/site/bin" "$state/temp"
-cp -rs "$root/006_ValvoLioWebApplication/src/." "$state/site/"
+cp -rs "$root/ValvoLio.WebApplication/src/." "$state/site/"
 ln -s "$build"/* "$root/bin/WebHost/WebHost.dll" "$state/site/bin/"
 cat >"$state/nginx.conf" <<CONF
 daemon on;

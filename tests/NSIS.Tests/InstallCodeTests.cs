@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NSIS.Tests
 {
-    // The archive database is reached through the connection setting (025_VisionTiersData/db/create.sh);
+    // The archive database is reached through the connection setting (Vision.Tiers.Data/db/create.sh);
     // no SQL Server, service control manager or IIS is to be had here, so those steps fail and say why.
     public class InstallCodeTests
     {

@@ -40,7 +40,7 @@ namespace Vision.Exchange.Archiving.Tests
 {
 	/// <summary>
 	/// Runs the service's jobs (behind its licence gate) on mailboxes of the Exchange stand-in, seeded
-	/// here, into the archive database named by the connection setting (025_VisionTiersData/db/create.sh),
+	/// here, into the archive database named by the connection setting (Vision.Tiers.Data/db/create.sh),
 	/// with the directory stand-in (stubs/Directory/start.sh).
 	/// </summary>
 	public class ArchivingTests

@@ -18,7 +18,7 @@ using Xunit;
 namespace Vision.Tiers.Tests
 {
 	/// <summary>
-	/// Runs against the database named by the connection setting (025_VisionTiersData/db/create.sh).
+	/// Runs against the database named by the connection setting (Vision.Tiers.Data/db/create.sh).
 	/// </summary>
 	public class BusinessTierTests
 	{
