@@ -1,4 +1,4 @@
-// Plays Outlook's part for the Outlook add-in (005): logs on to Alice's mailbox on the Exchange
+// Plays Outlook's part for the Outlook add-in: logs on to Alice's mailbox on the Exchange
 // stand-in as Outlook's MAPI session, shows an explorer and installs the add-in in it through Connect,
 // as Outlook installs an Exchange client extension; then plays the user at the toolbar: searches the
 // archive and opens the attachment of the message found, creates a project, sends the message

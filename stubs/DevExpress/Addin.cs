@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms suite (not served on NuGet): the members the Outlook add-in
-// (005) names besides those of the other files: the look-up editor's repository item and the
+// names besides those of the other files: the look-up editor's repository item and the
 // localizers, whose active instance gives the texts of the editors and the grid.
 namespace DevExpress.XtraEditors.Repository
 {

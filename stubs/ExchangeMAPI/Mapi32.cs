@@ -1,5 +1,5 @@
 // Stand-in for mapi32.dll and the Exchange server behind it (neither exists on this machine): the
-// MAPI subsystem calls that Vision.MAPI.Wrap (019) made natively. Objects are handed out as
+// MAPI subsystem calls that Vision.MAPI.Wrap made natively. Objects are handed out as
 // "pointers" that are GCHandles: a reference is a handle, AddRef allocates another, Release frees it.
 // The mailboxes come from the folder named by the EXCHANGE_MAPI_SEED setting (see Server).
 using System;
@@ -71,7 +71,7 @@ namespace ExchangeMAPI
 
 		/// <summary>
 		/// A profile named like a seeded mailbox logs on to that mailbox; any other profile must exist in
-		/// the registry (017 writes them there) and opens mailboxes by their store entry ID.
+		/// the registry (Vision.Exchange.Archiving writes them there) and opens mailboxes by their store entry ID.
 		/// </summary>
 		public static SCODE MAPILogonEx(uint ulUIParam, string lpszProfileName, string lpszPassword, uint flFlags, out Session lppSession)
 		{

@@ -114,7 +114,7 @@ namespace ExchangeMAPI
 		}
 
 		/// <summary>
-		/// The layout of an Exchange (EMSMDB) store entry ID as 017 builds it: a 60-byte header, then the
+		/// The layout of an Exchange (EMSMDB) store entry ID as Vision.Exchange.Archiving builds it: a 60-byte header, then the
 		/// server DN and the mailbox DN, each ending in a nul; the public store has an empty mailbox DN.
 		/// </summary>
 		internal static byte[] EntryID(string serverDN, string mailboxDN)

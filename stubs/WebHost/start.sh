@@ -1,5 +1,5 @@
 #!/bin/bash
-# Stand-in for IIS: serves the web application (006) with nginx (Debian package nginx) on
+# Stand-in for IIS: serves the web application with nginx (Debian package nginx) on
 # 127.0.0.1:$WEB_PORT (default 8088) in front of Mono's ASP.NET FastCGI server (Debian package
 # mono-fastcgi-server4) on 127.0.0.1:$WEB_FASTCGI_PORT (default 9088). The site is put together in
 # $WEB_STATE (default $TMPDIR/vision-web): the markup of ValvoLio.WebApplication/src linked in, its

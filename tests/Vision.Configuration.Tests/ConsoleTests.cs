@@ -228,7 +228,7 @@ namespace Vision.Configuration.Tests
 		public void Search_FillsMessageAndAttachmentGrids_AndPreviews()
 		{
 			// The presentation tier's archive: two messages with an attachment each, and the index
-			// location set to a temp folder, indexed through 015's writer.
+			// location set to a temp folder, indexed through Vision.Content.Indexing's writer.
 			Vision.Tiers.Presentation.Tests.Archive archive = new Vision.Tiers.Presentation.Tests.Archive();
 			PTConfiguration configuration = new PTConfiguration();
 			MessageEntryID[] ours = { archive.Shared, archive.Private };

@@ -101,7 +101,7 @@ namespace Vision.MAPI.CSharp.Client.Tests
                 using (XMLMessage embedded = (XMLMessage)unk)
                     Assert.Equal("Inner", Get(embedded, PropTag.PR_SUBJECT_W));
 
-                // Built from the attachments part alone (as 026 reads it), data kept in Binaries is
+                // Built from the attachments part alone (as Vision.Tiers.Presentation reads it), data kept in Binaries is
                 // not found while inline values are.
                 using (XMLMessage part = new XMLMessage(new MemoryStream(Encoding.UTF8.GetBytes("<ValvoLio>" + message.Attachments.Section.OuterXml + "</ValvoLio>"))))
                 {
