@@ -70,7 +70,7 @@ namespace Vision.Common.StructuredStorage
             int res = _Handle.Next(1, _Current, out cFetched);
             // Next returns 0 only when the single requested element was fetched. Any other value,
             // including the end-of-list result, ends the loop.
-            if (res == (int)0)
+            if (res == 0)
                 return true;
             else
             {

@@ -71,7 +71,7 @@ namespace Vision.MAPI.CSharp.Client
 							if(scode ==SCODE.SUCCESS)
 							{
 								SSRowSet set = null;
-								scode = table.QueryRows(ToolBox.UIntToint(rowCount), (TBL)0, out set);
+								scode = table.QueryRows(ToolBox.UIntToint(rowCount), TBL.NONE, out set);
 								if(scode==SCODE.SUCCESS)
 								{
 									foreach(SSRow row in set.aRow)
@@ -79,8 +79,7 @@ namespace Vision.MAPI.CSharp.Client
 										// Only the row whose resource type equals 0x27 supplies
 										// the profile name; with no match the empty string is
 										// returned.
-										int val = 0x27;
-										if((int)row.lpProps[1].TagValue == val)
+										if((int)row.lpProps[1].TagValue == (int)RESSOURCETYPE.MAPI_SUBSYSTEM)
 										{
 											profileName = row.lpProps[0].TagValue.ToString();
 											break;
@@ -184,7 +183,7 @@ namespace Vision.MAPI.CSharp.Client
 						if((candidate.lpProps[1].ulPropTag == PropTag.PR_DEFAULT_STORE) && (bool)candidate.lpProps[1].TagValue)
 							row = candidate;
 					}
-					store_ = this.OpenMessageStore((CSCEntryID)new CSCEntryID(row.lpProps[0]));
+					store_ = this.OpenMessageStore(new CSCEntryID(row.lpProps[0]));
 				}
 			}
 			else
@@ -226,7 +225,7 @@ namespace Vision.MAPI.CSharp.Client
 			MAPILOGON flags = MAPILOGON.NT_SERVICE | MAPILOGON.NO_MAIL | MAPILOGON.EXTENDED | MAPILOGON.EXPLICIT_PROFILE | MAPILOGON.NEW_SESSION;
 			
 			// A new explicit session on the named profile, with no mail spooler and no dialogs.
-			int hr = Initialization.MMAPILogonEx((uint)0, profileName, "", (uint)flags, out this._MAPISession);
+			int hr = Initialization.MMAPILogonEx(0, profileName, "", (uint)flags, out this._MAPISession);
 
 			if(hr==0)
 			{

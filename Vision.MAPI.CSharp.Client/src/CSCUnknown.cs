@@ -120,11 +120,9 @@ namespace Vision.MAPI.CSharp.Client
 		/// <param name="hr">MAPI scode</param>
 		internal void ThrowException(string message, SCODE hr)
 		{
-			SCODE b = new SCODE();
-			b = hr;
 			// The SCODE is reinterpreted as unsigned and then handed to UIntToint, so failure
 			// codes with the high bit set reach the exception intact.
-			throw new MAPIException(message + " failed.", ToolBox.UIntToint((uint) b));
+			throw new MAPIException(message + " failed.", ToolBox.UIntToint((uint)hr));
 		}
 
     /// <summary>

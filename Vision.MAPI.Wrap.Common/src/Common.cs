@@ -44,8 +44,8 @@ namespace Vision.MAPI.Wrap.Common
         {
             get
             {
-                object b = null;
-                object[] t = null;
+                object value = null;
+                object[] values = null;
 
                 // The type comes from the tag, not from what was stored in Value, so a tag whose
                 // type does not match the stored data reads the wrong member.
@@ -55,80 +55,80 @@ namespace Vision.MAPI.Wrap.Common
                         // Multi-valued tags read the MV container, and an unset container yields
                         // null instead of throwing.
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.i;
+                            value = Value.i;
                         else if (Value.MVi != null)
-                            b = Value.MVi.lpi;
+                            value = Value.MVi.lpi;
                         break;
                     case PT_LONG:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.l;
+                            value = Value.l;
                         else if (Value.MVl != null)
-                            b = Value.MVl.lpl;
+                            value = Value.MVl.lpl;
                         break;
                     case PT_R4:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.flt;
+                            value = Value.flt;
                         else if (Value.MVflt != null)
-                            b = Value.MVflt.lpflt;
+                            value = Value.MVflt.lpflt;
                         break;
                     case PT_DOUBLE:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.dbl;
+                            value = Value.dbl;
                         else if (Value.MVdbl != null)
-                            b = Value.MVdbl.lpdbl;
+                            value = Value.MVdbl.lpdbl;
                         break;
                     case PT_CURRENCY:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.cur;
+                            value = Value.cur;
                         else if (Value.MVcur != null)
-                            b = Value.MVcur.lpcur;
+                            value = Value.MVcur.lpcur;
                         break;
                     case PT_APPTIME:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.at;
+                            value = Value.at;
                         else if (Value.MVat != null)
-                            b = Value.MVat.lpat;
+                            value = Value.MVat.lpat;
                         break;
                     // Error, boolean and object types are read as single values even when the tag
                     // carries the multi-value flag.
                     case PT_ERROR:
-                        b = Value.err;
+                        value = Value.err;
                         break;
                     case PT_BOOLEAN:
-                        b = Value.b;
+                        value = Value.b;
                         break;
                     case PT_OBJECT:
-                        b = Value.x;
+                        value = Value.x;
                         break;
                     case PT_I8:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.li;
+                            value = Value.li;
                         else if (Value.MVli != null)
-                            b = Value.MVli.lpli;
+                            value = Value.MVli.lpli;
                         break;
                     case PT_STRING8:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.lpszA;
+                            value = Value.lpszA;
                         else if (Value.MVszA != null)
-                            b = Value.MVszA.lppszA;
+                            value = Value.MVszA.lppszA;
                         break;
                     case PT_UNICODE:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.lpszW;
+                            value = Value.lpszW;
                         else if (Value.MVszW != null)
-                            b = Value.MVszW.lppszW;
+                            value = Value.MVszW.lppszW;
                         break;
                     case PT_SYSTIME:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.ft;
+                            value = Value.ft;
                         else if (Value.MVft != null)
-                            b = Value.MVft.lpft;
+                            value = Value.MVft.lpft;
                         break;
                     case PT_CLSID:
                         if (!ToolBox.IsMultiValue(ulPropTag))
-                            b = Value.lpguid;
+                            value = Value.lpguid;
                         else if (Value.MVguid != null)
-                            b = Value.MVguid.lpguid;
+                            value = Value.MVguid.lpguid;
                         break;
                     // Binary values are unwrapped to their raw byte arrays so callers see byte[]
                     // or object[] of byte[], never the wrapper type.
@@ -138,21 +138,21 @@ namespace Vision.MAPI.Wrap.Common
                             // A missing single binary value returns null rather than an empty
                             // array.
                             if (Value.bin != null)
-                                b = Value.bin.lpb;
+                                value = Value.bin.lpb;
                         }
                         else if (Value.MVbin != null)
                         {
                             // Each element of the result holds one value's byte array, in the same
                             // order as lpbin.
-                            t = new object[Value.MVbin.lpbin.Length];
+                            values = new object[Value.MVbin.lpbin.Length];
                             for (int i = 0; i < Value.MVbin.lpbin.Length; i++)
-                                t[i] = Value.MVbin.lpbin[i].lpb;
-                            b = t;
+                                values[i] = Value.MVbin.lpbin[i].lpb;
+                            value = values;
                         }
                         break;
                 }
 
-                return b;
+                return value;
             }
         }
 
@@ -315,8 +315,7 @@ namespace Vision.MAPI.Wrap.Common
         /// </summary>
         public virtual unsafe _SRestriction* ToUnmanaged()
         {
-            _SRestriction* b = null;
-            return b;
+            return null;
         }
 
         /// <summary>
@@ -344,7 +343,7 @@ namespace Vision.MAPI.Wrap.Common
         /// at zero.
         /// </summary>
         public SSExistRestriction(Vision.Common.Enums.PropTag tag)
-            : base(8u)
+            : base((uint)Vision.Common.Enums.RESTRICTION.RES_EXIST)
         {
             this.ulPropTag = tag;
         }
@@ -366,7 +365,7 @@ namespace Vision.MAPI.Wrap.Common
         /// Restriction kind 4 compares the tag's value with lpProp using the RELOP operand.
         /// </summary>
         public SSPropertyRestriction(Vision.Common.Enums.PropTag tag, Vision.Common.Enums.RELOP operand, SSPropValue prop)
-            : base(4u)
+            : base((uint)Vision.Common.Enums.RESTRICTION.RES_PROPERTY)
         {
             this.ulPropTag = tag;
             this.ulOperand = operand;
@@ -390,7 +389,7 @@ namespace Vision.MAPI.Wrap.Common
         /// Restriction kind 3 matches text or binary content at the given fuzzy level.
         /// </summary>
         public SSContentRestriction(Vision.Common.Enums.PropTag tag, SSPropValue prop, Vision.Common.Enums.FUZZYLEVEL preciseness)
-            : base(3u)
+            : base((uint)Vision.Common.Enums.RESTRICTION.RES_CONTENT)
         {
             this.ulFuzzyLevel = preciseness;
             this.ulPropTag = tag;
@@ -426,7 +425,7 @@ namespace Vision.MAPI.Wrap.Common
     public class SSAndRestriction : SSRestrictionCollBase
     {
         public SSAndRestriction(SSRestriction[] res)
-            : base(res, 0u)
+            : base(res, (uint)Vision.Common.Enums.RESTRICTION.RES_AND)
         {
         }
     }
@@ -437,7 +436,7 @@ namespace Vision.MAPI.Wrap.Common
     public class SSOrRestriction : SSRestrictionCollBase
     {
         public SSOrRestriction(SSRestriction[] res)
-            : base(res, 1u)
+            : base(res, (uint)Vision.Common.Enums.RESTRICTION.RES_OR)
         {
         }
     }
@@ -448,7 +447,7 @@ namespace Vision.MAPI.Wrap.Common
     public class SSNotRestriction : SSRestrictionCollBase
     {
         public SSNotRestriction(SSRestriction[] res)
-            : base(res, 2u)
+            : base(res, (uint)Vision.Common.Enums.RESTRICTION.RES_NOT)
         {
         }
     }
@@ -653,11 +652,9 @@ namespace Vision.MAPI.Wrap.Common
         {
             get
             {
-                byte[] b = null;
-
                 // Both arrays must be non-null here; an ID of four bytes or fewer leaves ab null
                 // and this line throws NullReferenceException.
-                b = new byte[ab.Length + abFlags.Length];
+                byte[] b = new byte[ab.Length + abFlags.Length];
                 Array.Copy(abFlags, b, abFlags.Length);
                 // The result is abFlags followed by ab, so a 20-byte input comes back as the same
                 // 20 bytes in the same order.
@@ -718,8 +715,7 @@ namespace Vision.MAPI.Wrap.Common
                     l = (uint)this.ab.Length;
 
                 // Two array lengths cannot realistically overflow uint, so the plain sum is kept.
-                uint q = b + l;
-                return q;
+                return b + l;
             }
         }
     }

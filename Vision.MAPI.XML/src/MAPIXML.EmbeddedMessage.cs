@@ -14,18 +14,18 @@ namespace Vision.MAPI.XML
         /// </summary>
         private SCODE CopyEmbeddedMessage(PropTag sourceTag, IIMAPIProp iProps, IIMAPIProp dest)
         {
-            SCODE error = (SCODE)iProps.OpenProperty(sourceTag, Identifiers.IID_IMessage, 0, MAPIDEF.None, out IIUnknown ret);
+            SCODE error = iProps.OpenProperty(sourceTag, Identifiers.IID_IMessage, 0, MAPIDEF.None, out IIUnknown ret);
             if (error == SCODE.Success)
             {
                 using (IIMessage source = (IIMessage)ret)
                 {
-                    error = (SCODE)dest.OpenProperty(sourceTag, Identifiers.IID_IMessage, 0, MAPIDEF.ModifyCreate, out IIUnknown destUnknown);
+                    error = dest.OpenProperty(sourceTag, Identifiers.IID_IMessage, 0, MAPIDEF.ModifyCreate, out IIUnknown destUnknown);
                     if (error == SCODE.Success)
                     {
                         using (IIMessage destMessage = (IIMessage)destUnknown)
                         {
                             this.Copy(source, destMessage, false);
-                            error = (SCODE)destMessage.SaveChanges(0);
+                            error = destMessage.SaveChanges(0);
                         }
                     }
                 }

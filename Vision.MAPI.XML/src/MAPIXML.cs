@@ -29,21 +29,19 @@ namespace Vision.MAPI.XML
         public void Copy(IIMessage source, IIMessage dest, bool noObjects)
         {
             SSPropValue[] row = null;
-            IIMAPIProp iProps = (IIMAPIProp)dest;
+            IIMAPIProp iProps = dest;
             SCODE error;
-            MAPIDEF flags = 0;
+            MAPIDEF flags;
             error = iProps.GetProps(new SSPropTagArray(new PropTag[] { PropTag.PR_ACCESS_LEVEL }), MAPIDEF.None, out row);
             if ((error == SCODE.Success) && (((int)row[0].TagValue & 1) == 0))
             {
                 error = SCODE.NoAccess;
                 throw new Exception(error.ToString());
             }
-            row = null;
-            iProps = (IIMAPIProp)dest;
             error = iProps.GetProps(new SSPropTagArray(new PropTag[] { PropTag.PR_STORE_SUPPORT_MASK }), 0, out row);
             // Bit 0x40000 of the store support mask is STORE_UNICODE_OK. When it is set, tables
             // and property lists are requested in Unicode.
-            if ((error == SCODE.Success) && (((int)row[0].TagValue & 0x40000) == 0x40000))
+            if ((error == SCODE.Success) && (((int)row[0].TagValue & (int)STORESUPPORT.STORE_UNICODE_OK) == (int)STORESUPPORT.STORE_UNICODE_OK))
                 flags = MAPIDEF.Unicode;
             else
                 flags = MAPIDEF.None;
@@ -89,7 +87,7 @@ namespace Vision.MAPI.XML
                         RTFSync(source.COMPointer, 1, out messageUpdated);
                     }
                 }
-                else if (((int)values[0].TagValue).IntToUint() == 0x8004010F)
+                else if (((int)values[0].TagValue).IntToUint() == (uint)SCODE.MAPI_E_NOT_FOUND)
                 {
                     RTFSync(source.COMPointer, 1, out messageUpdated);
                 }
@@ -103,24 +101,24 @@ namespace Vision.MAPI.XML
         /// </summary>
         public SCODE CopyRecipients(IIMessage source, IIMessage dest, MAPIDEF flags)
         {
-            SCODE error = (SCODE)source.GetRecipientTable((uint)flags, out IIMAPITable ret);
+            SCODE error = source.GetRecipientTable((uint)flags, out IIMAPITable ret);
             if (error == SCODE.Success)
             {
-                using (IIMAPITable tbl = (IIMAPITable)ret)
+                using (IIMAPITable tbl = ret)
                 {
-                    error = (SCODE)tbl.QueryColumns(1, out SSPropTagArray incColumns);
+                    error = tbl.QueryColumns((uint)TBL.TBL_ALL_COLUMNS, out SSPropTagArray incColumns);
                     if (error == SCODE.Success)
                     {
-                        error = (SCODE)tbl.SetColumns(incColumns, 0);
+                        error = tbl.SetColumns(incColumns, 0);
                         if (error == SCODE.Success)
                         {
                             uint rowCount = 0;
                             uint rowsRead = 0;
-                            error = (SCODE)tbl.GetRowCount(0, out rowCount);
+                            error = tbl.GetRowCount(0, out rowCount);
                             while ((rowsRead < rowCount) && (error == SCODE.Success))
                             {
                                 SSRowSet prows;
-                                error = (SCODE)tbl.QueryRows(50, 0, out prows);
+                                error = tbl.QueryRows(50, 0, out prows);
                                 if (error == SCODE.Success)
                                 {
                                     if (prows.cRows == 0)
@@ -133,7 +131,7 @@ namespace Vision.MAPI.XML
                                         modlist.aEntries[i] = new AADRENTRY();
                                         modlist.aEntries[i].rgPropVals = prows.aRow[i].lpProps;
                                     }
-                                    error = (SCODE)dest.ModifyRecipients((uint)ModRecipFlag.Add, modlist);
+                                    error = dest.ModifyRecipients((uint)ModRecipFlag.Add, modlist);
                                 }
                             }
                         }
@@ -166,17 +164,17 @@ namespace Vision.MAPI.XML
         /// </summary>
         private SCODE CopyAttachments(IIMessage source, IIMessage dest, MAPIDEF flags, bool noObjects)
         {
-            SCODE error = (SCODE)source.GetAttachmentTable((uint)flags, out IIMAPITable ret);
+            SCODE error = source.GetAttachmentTable((uint)flags, out IIMAPITable ret);
             if (error == SCODE.Success)
             {
-                using (IIMAPITable tbl = (IIMAPITable)ret)
+                using (IIMAPITable tbl = ret)
                 {
                     uint rowCount = 0;
                     uint attachNum = 0, rowsRead = 0;
-                    error = (SCODE)tbl.GetRowCount(0, out rowCount);
+                    error = tbl.GetRowCount(0, out rowCount);
                     while ((rowsRead < rowCount) && (error == SCODE.Success))
                     {
-                        error = (SCODE)tbl.QueryRows(50, 0, out SSRowSet prows);
+                        error = tbl.QueryRows(50, 0, out SSRowSet prows);
                         if (error == SCODE.Success)
                         {
                             if (prows.cRows == 0)
@@ -188,12 +186,12 @@ namespace Vision.MAPI.XML
                                 object attachMethod = this.GetValue(prows.aRow[i].lpProps, PropTag.PR_ATTACH_METHOD, 0);
                                 if (attachNumValue != null)
                                 {
-                                    error = (SCODE)source.OpenAttach(((int)attachNumValue).IntToUint(), Guid.Empty, 0, out IIAttach sourceAttach);
+                                    error = source.OpenAttach(((int)attachNumValue).IntToUint(), Guid.Empty, 0, out IIAttach sourceAttach);
                                     if (error == SCODE.Success)
                                     {
                                         using (sourceAttach)
                                         {
-                                            error = (SCODE)dest.CreateAttach(Guid.Empty, 0, out attachNum, out IIAttach destAttach);
+                                            error = dest.CreateAttach(Guid.Empty, 0, out attachNum, out IIAttach destAttach);
                                             if (error == SCODE.Success)
                                             {
                                                 using (destAttach)
@@ -204,7 +202,7 @@ namespace Vision.MAPI.XML
                                                         // 没有嵌入的消息对象
                                                         excludeTags = new PropTag[] { PropTag.PR_ATTACH_DATA_OBJ };
                                                     }
-                                                    error = (SCODE)this.CopyProperties(excludeTags, (IIMAPIProp)sourceAttach, (IIMAPIProp)destAttach, flags);
+                                                    error = this.CopyProperties(excludeTags, (IIMAPIProp)sourceAttach, (IIMAPIProp)destAttach, flags);
                                                     if (error == SCODE.Success)
                                                     {
                                                         destAttach.SaveChanges(0);
@@ -315,7 +313,7 @@ namespace Vision.MAPI.XML
 
         public SCODE CopyProperties(PropTag[] excludeTags, IIMAPIProp iProps, IIMAPIProp dest, MAPIDEF flags)
         {
-            SCODE error = (SCODE)iProps.GetPropList(flags, out SSPropTagArray propTags);
+            SCODE error = iProps.GetPropList(flags, out SSPropTagArray propTags);
             if (error == SCODE.Success)
             {
                 PropTag[] namedPropTags;
@@ -346,10 +344,10 @@ namespace Vision.MAPI.XML
             if (sourceNamedPropTags.Length > 0)
             {
                 SSPropTagArray sourceArray = new SSPropTagArray(sourceNamedPropTags);
-                success = (SCODE)iProps.GetNamesFromIDs(ref sourceArray, Guid.Empty, 0, out MMAPINAMEID[] nameID);
+                success = iProps.GetNamesFromIDs(ref sourceArray, Guid.Empty, 0, out MMAPINAMEID[] nameID);
                 if (success == SCODE.Success)
                 {
-                    success = (SCODE)dest.GetIDsFromNames(nameID, 2, out SSPropTagArray propTags);
+                    success = dest.GetIDsFromNames(nameID, (uint)MAPIDEF.MAPI_CREATE, out SSPropTagArray propTags);
                     // When the batch lookup reports TooBig, each name is resolved on its own. Any
                     // name that still fails leaves its slot as a zero tag rather than shifting
                     // later entries, which keeps the index alignment intact.
@@ -358,7 +356,7 @@ namespace Vision.MAPI.XML
                         propTags = new SSPropTagArray(new PropTag[sourceNamedPropTags.Length]);
                         for (int i = 0; i < sourceNamedPropTags.Length; i++)
                         {
-                            success = (SCODE)dest.GetIDsFromNames(new MMAPINAMEID[] { nameID[i] }, 2, out SSPropTagArray array);
+                            success = dest.GetIDsFromNames(new MMAPINAMEID[] { nameID[i] }, (uint)MAPIDEF.MAPI_CREATE, out SSPropTagArray array);
                             if (success == SCODE.Success)
                             {
                                 DataType dt = sourceNamedPropTags[i].IdentifyDataType();
@@ -396,10 +394,10 @@ namespace Vision.MAPI.XML
         /// </summary>
         private SCODE CopyStream(IIMAPIProp dest, SSPropValue prop)
         {
-            SCODE retval = (SCODE)dest.OpenProperty(prop.ulPropTag, Vision.Common.IID.Identifiers.IID_IStream, 0, MAPIDEF.ModifyCreate, out IIUnknown ret);
+            SCODE retval = dest.OpenProperty(prop.ulPropTag, Vision.Common.IID.Identifiers.IID_IStream, 0, MAPIDEF.ModifyCreate, out IIUnknown ret);
             if (retval == SCODE.Success)
             {
-                using (IIUnknown wrap = (IIUnknown)ret)
+                using (IIUnknown wrap = ret)
                 {
                     System.IO.Stream destStream = null;
                     if (ret.InterfaceType == Vision.Common.Product.InterfaceType.XML)
@@ -437,20 +435,20 @@ namespace Vision.MAPI.XML
 
         private SCODE CopyStream(PropTag sourceTag, PropTag destTag, IIMAPIProp iProps, IIMAPIProp dest)
         {
-            SCODE retval = (SCODE)iProps.OpenProperty(sourceTag, Vision.Common.IID.Identifiers.IID_IStream, 0, 0, out IIUnknown ret);
+            SCODE retval = iProps.OpenProperty(sourceTag, Vision.Common.IID.Identifiers.IID_IStream, 0, 0, out IIUnknown ret);
             if (retval == SCODE.Success)
             {
-                using (IIUnknown wrap = (IIUnknown)ret)
+                using (IIUnknown wrap = ret)
                 {
                     System.IO.Stream srcStream = null;
                     if (ret.InterfaceType == Vision.Common.Product.InterfaceType.XML)
                         srcStream = (System.IO.Stream)ret;
                     else
                         srcStream = (IStreamWrap)ret.COMPointer;
-                    retval = (SCODE)dest.OpenProperty(destTag, Vision.Common.IID.Identifiers.IID_IStream, 0, MAPIDEF.ModifyCreate, out IIUnknown destUnknown);
+                    retval = dest.OpenProperty(destTag, Vision.Common.IID.Identifiers.IID_IStream, 0, MAPIDEF.ModifyCreate, out IIUnknown destUnknown);
                     if (retval == SCODE.Success)
                     {
-                        using (IIUnknown destWrap = (IIUnknown)destUnknown)
+                        using (IIUnknown destWrap = destUnknown)
                         {
                             System.IO.Stream destStream = null;
                             if (destUnknown.InterfaceType == InterfaceType.XML)
@@ -500,10 +498,10 @@ namespace Vision.MAPI.XML
 
         private SCODE CopyOLEAttachment(PropTag sourceTag, PropTag destTag, Guid iid, IIMAPIProp iProps, IIMAPIProp dest)
         {
-            SCODE success = (SCODE)iProps.OpenProperty(sourceTag, iid, 0, MAPIDEF.None, out IIUnknown ret);
+            SCODE success = iProps.OpenProperty(sourceTag, iid, 0, MAPIDEF.None, out IIUnknown ret);
             if (success == SCODE.Success)
             {
-                using (IIUnknown source = (IIUnknown)ret)
+                using (IIUnknown source = ret)
                 {
                     IIUnknown destUnknown;
                     if (iid.Equals(Identifiers.IID_IStreamDocfile))
@@ -519,7 +517,7 @@ namespace Vision.MAPI.XML
                         }
                         using (src)
                         {
-                            success = (SCODE)dest.OpenProperty(destTag, iid, 0, MAPIDEF.ModifyCreate, out destUnknown);
+                            success = dest.OpenProperty(destTag, iid, 0, MAPIDEF.ModifyCreate, out destUnknown);
                             if (success == SCODE.Success)
                             {
                                 using (IIUnknown destination = destUnknown)
@@ -548,7 +546,7 @@ namespace Vision.MAPI.XML
                     }
                     else if (iid.Equals(Identifiers.IID_IStorage))//src:Vision.Common.StructuredStorage.StorageRoot
                     {
-                        success = (SCODE)dest.OpenProperty(destTag, Identifiers.IID_IStorage, 0, MAPIDEF.ModifyCreate, out destUnknown);
+                        success = dest.OpenProperty(destTag, Identifiers.IID_IStorage, 0, MAPIDEF.ModifyCreate, out destUnknown);
                         if (success == SCODE.Success)
                         {
                             // 这个是复制ole文件
@@ -596,7 +594,7 @@ namespace Vision.MAPI.XML
         private SCODE CopyObject(PropTag sourceTag, PropTag destTag, IIMAPIProp iProps, IIMAPIProp dest)
         {
             SSPropValue[] values = null;
-            SCODE error = (SCODE)iProps.GetProps(new SSPropTagArray(new PropTag[] { PropTag.PR_ATTACH_METHOD }), MAPIDEF.None, out values);
+            SCODE error = iProps.GetProps(new SSPropTagArray(new PropTag[] { PropTag.PR_ATTACH_METHOD }), MAPIDEF.None, out values);
             if (error == SCODE.Success)
             {
                 ATTACH method = (ATTACH)((int)values[0].TagValue).IntToUint();
@@ -631,7 +629,7 @@ namespace Vision.MAPI.XML
         private SCODE CopyValues(PropTag[] sourceTags, PropTag[] destTags, IIMAPIProp iPropsSource, IIMAPIProp iPropsDest, MAPIDEF flags)
         {
             SSPropValue[] values = null;
-            SCODE error = (SCODE)iPropsSource.GetProps(new SSPropTagArray(sourceTags), flags, out values);
+            SCODE error = iPropsSource.GetProps(new SSPropTagArray(sourceTags), flags, out values);
             if ((error == SCODE.Success) || (error == SCODE.PartialCompletion))
             {
                 error = this.CopyValues(sourceTags, destTags, iPropsSource, iPropsDest, values, flags);
@@ -687,7 +685,7 @@ namespace Vision.MAPI.XML
             {
                 SSPropValue[] realProps = (SSPropValue[])props.ToArray(typeof(SSPropValue));
                 SSPropProblemArray problems = new SSPropProblemArray();
-                success = (SCODE)dest.SetProps(realProps, ref problems);
+                success = dest.SetProps(realProps, ref problems);
                 // If the batch write is refused with NoAccess, each property is set on its own, so
                 // that read-only properties drop out without losing the writable ones.
                 if (success == SCODE.NoAccess)
@@ -695,7 +693,7 @@ namespace Vision.MAPI.XML
                     foreach (SSPropValue prop in realProps)
                     {
                         problems = new SSPropProblemArray();
-                        success = (SCODE)dest.SetProps(new SSPropValue[] { prop }, ref problems);
+                        success = dest.SetProps(new SSPropValue[] { prop }, ref problems);
                         if (success == SCODE.NoAccess)
                         {
                             success = SCODE.Success;

@@ -64,12 +64,12 @@ namespace	Vision.Text.RTF
 	#region public void ControlWord...
 	public void ControlWord(Vision.Text.RTF.Data controlWord)
 	{
-		ControlWord chars = (ControlWord)controlWord;
-		if( chars is EncodedChar )
-			_EncodedChars.Enqueue(chars);
-		else if( chars is UnicodeChar )
-			WriteChar(((UnicodeChar)chars).Char);
-		else switch( chars.CleanWord ) 
+		ControlWord word = (ControlWord)controlWord;
+		if( word is EncodedChar )
+			_EncodedChars.Enqueue(word);
+		else if( word is UnicodeChar )
+			WriteChar(((UnicodeChar)word).Char);
+		else switch( word.CleanWord ) 
 		{
 		case	@"\\":
 			WriteChar('\\');
@@ -101,7 +101,7 @@ namespace	Vision.Text.RTF
 	}
 	#endregion
 	#region public void ByteChar...
-	public void ByteChar(Vision.Text.RTF.Data controlWord)
+	public void ByteChar(Vision.Text.RTF.Data byteChar)
 	{
 		// Pending encoded characters must be flushed first so they keep their place ahead of this
 		// plain character.
@@ -109,8 +109,8 @@ namespace	Vision.Text.RTF
 
 		// Raw line breaks in the source are skipped; only the paragraph word produces output
 		// breaks.
-		if( controlWord.Value!="\r" && controlWord.Value!="\n" )
-			WriteChar(Convert.ToChar(controlWord.Value));
+		if( byteChar.Value!="\r" && byteChar.Value!="\n" )
+			WriteChar(Convert.ToChar(byteChar.Value));
 	}
 	#endregion
 

@@ -64,15 +64,15 @@ namespace Vision.MAPI.CSharp.Client.Collections
                             if ((attachNumber > -1) && (attachNumber == searchNumber))
                             {
                                 var rowDict = new Dictionary<PropTag, SSPropValue>();
-                                foreach (var tag in r.lpProps)
+                                foreach (var prop in r.lpProps)
                                 {
                                     // Properties that came back as errors are dropped. If a tag
                                     // repeats, only its first value is kept.
-                                    if (ToolBox.IdentifyDataType(tag.ulPropTag) != DataType.PT_ERROR)
+                                    if (ToolBox.IdentifyDataType(prop.ulPropTag) != DataType.PT_ERROR)
                                     {
-                                        if (!rowDict.ContainsKey(tag.ulPropTag))
+                                        if (!rowDict.ContainsKey(prop.ulPropTag))
                                         {
-                                            rowDict.Add(tag.ulPropTag, tag);
+                                            rowDict.Add(prop.ulPropTag, prop);
                                         }
                                     }
                                 }
@@ -104,11 +104,11 @@ namespace Vision.MAPI.CSharp.Client.Collections
         /// </summary>
         private object GetVal(SSRow row, PropTag tag, object defVal)
         {
-            foreach (var tags in row.lpProps)
+            foreach (var prop in row.lpProps)
             {
-                if (tags.ulPropTag == tag)
+                if (prop.ulPropTag == tag)
                 {
-                    return tags.TagValue;
+                    return prop.TagValue;
                 }
             }
             return defVal;
@@ -139,8 +139,7 @@ namespace Vision.MAPI.CSharp.Client.Collections
             var sCode = msg.CreateAttach(Vision.Common.IID.Identifiers.IID_IStream, 0, out num, out att);
             if (sCode == SCODE.SUCCESS)
             {
-                var newAtt = att;
-                item = new CSCAttachment(newAtt, this.Parent, this.Store, this.CSCSession);
+                item = new CSCAttachment(att, this.Parent, this.Store, this.CSCSession);
             }
             else
             {
@@ -153,12 +152,12 @@ namespace Vision.MAPI.CSharp.Client.Collections
         /// </summary>
         public override CSCUnknown FindFirst(Vision.MAPI.CSharp.Client.Filters.CSCFilter filter)
         {
-            SSRow set = null;
+            SSRow row = null;
             CSCAttachment item = null;
-            var sCode = this.FindFirstRow(filter, out set);
+            var sCode = this.FindFirstRow(filter, out row);
             if (sCode == SCODE.SUCCESS)
             {
-                item = new CSCAttachment(set, this.Parent, this.Store, this.CSCSession);
+                item = new CSCAttachment(row, this.Parent, this.Store, this.CSCSession);
             }
             return item;
         }
@@ -167,12 +166,12 @@ namespace Vision.MAPI.CSharp.Client.Collections
         /// </summary>
         public override CSCUnknown FindNext(Vision.MAPI.CSharp.Client.Filters.CSCFilter filter)
         {
-            SSRow set = null;
+            SSRow row = null;
             CSCAttachment item = null;
-            var sCode = this.FindRow(filter, BOOKMARK.BOOKMARK_CURRENT, out set);
+            var sCode = this.FindRow(filter, BOOKMARK.BOOKMARK_CURRENT, out row);
             if (sCode == SCODE.SUCCESS)
             {
-                item = new CSCAttachment(set, this.Parent, this.Store, this.CSCSession);
+                item = new CSCAttachment(row, this.Parent, this.Store, this.CSCSession);
             }
             return item;
         }

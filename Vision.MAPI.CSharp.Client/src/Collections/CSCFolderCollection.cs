@@ -100,16 +100,16 @@ namespace Vision.MAPI.CSharp.Client.Collections
     /// <returns>Found item</returns>
     public override CSCUnknown FindFirst(CSCFilter filter)
     {
-      CSCFolder excp = null;
+      CSCFolder folder = null;
       SSRow row;
       // Any result other than S_OK, including the position-changed warning or an empty match,
       // yields null rather than an exception.
       SCODE hr = this.FindFirstRow(filter, out row);
       if (hr == SCODE.S_OK)
       {
-        excp = new CSCFolder(row, this.Parent, this.Store, CSCSession);
+        folder = new CSCFolder(row, this.Parent, this.Store, CSCSession);
       }
-      return excp;
+      return folder;
     }
 
     /// <summary>

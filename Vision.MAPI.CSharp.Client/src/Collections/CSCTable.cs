@@ -189,7 +189,7 @@ namespace Vision.MAPI.CSharp.Client.Collections
       {
         hr = _Table.FindRow(filter.MAPIRestriction, bkOrigin, DIRECTION.DIR_FORWARD);
         // 0x00040481 : MAPI_W_POSITION_CHANGED
-        if ((hr == SCODE.S_OK) || ((int)hr == 0x00040481))
+        if ((hr == SCODE.S_OK) || (hr == SCODE.MAPI_W_POSITION_CHANGED))
         {
           SSRowSet RowSet = null;
           // QueryRows reads the matching row and moves the cursor past it, so FindNext with
@@ -320,7 +320,7 @@ namespace Vision.MAPI.CSharp.Client.Collections
         SSPropTagArray array =null;
         // The flag asks for every column the table can supply rather than only the current set,
         // and that full list is then applied through SetColumns.
-        SCODE hr = this._Table.QueryColumns((0x00000001), out array);
+        SCODE hr = this._Table.QueryColumns((uint)TBL.TBL_ALL_COLUMNS, out array);
         if (hr == SCODE.S_OK)
         { 
           this.SetColumns(array.aulPropTag);
@@ -346,7 +346,7 @@ namespace Vision.MAPI.CSharp.Client.Collections
     {
       // The table is its own enumerator, so only one iteration can be under way at a time, and
       // each new foreach continues from the current cursor rather than restarting.
-      return (IEnumerator)this;
+      return this;
     }
 
     #endregion

@@ -214,13 +214,13 @@ namespace Vision.MAPI.CSharp.Client.Items
 					for(int i=0; i<names_.Length;i++)
 					{
 						// Entries of any other kind are left null in the result.
-						if(((MMAPINAMEID)names_[i]).ulKind==0)//MNID_ID
+						if(names_[i].ulKind==(uint)MNID.MNID_ID)
 						{
-							names[i] = new CSCNamedID(((MMAPINAMEID)names_[i]).Kind.lID, ((MMAPINAMEID)names_[i]).lpguid);
+							names[i] = new CSCNamedID(names_[i].Kind.lID, names_[i].lpguid);
 						}
-						else if(((MMAPINAMEID)names_[i]).ulKind==1)//MNID_STRING
+						else if(names_[i].ulKind==(uint)MNID.MNID_STRING)
 						{
-							names[i] = new CSCNamedID(((MMAPINAMEID)names_[i]).Kind.lpwstrName, ((MMAPINAMEID)names_[i]).lpguid);
+							names[i] = new CSCNamedID(names_[i].Kind.lpwstrName, names_[i].lpguid);
 						}
 					}
 				}
@@ -325,7 +325,7 @@ namespace Vision.MAPI.CSharp.Client.Items
 						{
 							//We are .NET in origin, so obj already is the underling COM pointer.
 							//We need to convert it to and IStreamWrap before returning.
-							obj = StreamWrap.Initialize((Stream)(object)unk);
+							obj = StreamWrap.Initialize((Stream)unk);
 						}
 					}
 					else if(iid.Equals(Identifiers.IID_IStorage))
@@ -340,7 +340,7 @@ namespace Vision.MAPI.CSharp.Client.Items
 						else
 						{
 							//We are .NET in origin, so obj already is the underling COM pointer.
-							obj = (IStorageWrap)((object)unk);
+							obj = (IStorageWrap)unk;
 						}
 					}
 					else if(iid.Equals(Identifiers.IID_IMessage))
@@ -419,7 +419,7 @@ namespace Vision.MAPI.CSharp.Client.Items
 			{
 				SSPropTagArray proptags = new SSPropTagArray(tags);
 				SSPropValue[] values_ = null;
-				SCODE scode = _Properties.GetProps(proptags, (MAPIDEF)0, out values_);
+				SCODE scode = _Properties.GetProps(proptags, MAPIDEF.None, out values_);
 				// Partial completion still returns values; the failed tags come back as error
 				// values rather than throwing.
 				if(scode == SCODE.SUCCESS || scode == SCODE.PARTIAL_COMPLETION)
@@ -527,16 +527,16 @@ namespace Vision.MAPI.CSharp.Client.Items
 										switch(type)
 										{
 											case DataType.PT_STRING8:
-												StreamReader ansiReader = new StreamReader((Stream)stream, Encoding.Default);
+												StreamReader ansiReader = new StreamReader(stream, Encoding.Default);
 												value = ansiReader.ReadToEnd();
 												break;
 											case DataType.PT_UNICODE:
-												StreamReader unicodeReader = new StreamReader((Stream)stream, Encoding.Unicode);
+												StreamReader unicodeReader = new StreamReader(stream, Encoding.Unicode);
 												value = unicodeReader.ReadToEnd();
 												break;
 											case DataType.PT_BINARY:
-												byte[] data = new byte[((Stream)stream).Length];
-												((Stream)stream).Read(data, 0, Convert.ToInt32(((Stream)stream).Length));
+												byte[] data = new byte[stream.Length];
+												stream.Read(data, 0, Convert.ToInt32(stream.Length));
 												value = data;
 												break;
 										}
@@ -605,7 +605,7 @@ namespace Vision.MAPI.CSharp.Client.Items
 			MMAPIERROR info=null;
 			// 0x80000000 asks for Unicode text; stores that refuse it answer MAPI_E_BAD_CHARWIDTH
 			// and get a second, narrow call.
-			SCODE scode = _Properties.GetLastError((uint)error, 0x80000000, out info);
+			SCODE scode = _Properties.GetLastError((uint)error, Const.MAPI_UNICODE, out info);
 
 			//Retry without the Unicode flag if it is not supported
 			if(scode == SCODE.MAPI_E_BAD_CHARWIDTH)

@@ -72,7 +72,7 @@ namespace Vision.MAPI.CSharp.Client.Items
                 // match the result to the tag they asked for.
                 PropTag tag = ToolBox.ChangeType(tags[i], DataType.PT_ERROR);
                 SSPropValue propVal = new SSPropValue(tag,
-                    (object)SCODE.MAPIE_NOT_FOUND);
+                    SCODE.MAPIE_NOT_FOUND);
                 valueArray[i] = CSCValue.GetValueObject(propVal);
             }
 

@@ -47,8 +47,7 @@ namespace Vision.MAPI.CSharp.Client.Tools
             {
                 if (propertyHolder is CSCMsgStore)
                 {
-                    IIMsgStore store = null;
-                    store = (IIMsgStore)propertyHolder.COMObject;
+                    IIMsgStore store = (IIMsgStore)propertyHolder.COMObject;
                     sc = store.OpenEntry(eid, intrface, flags, out type, out wrapUnk);
                 }
                 else if (propertyHolder is CSCContainer)

@@ -28,9 +28,9 @@ namespace Vision.MAPI.CSharp.Client.Values
             _RowValues = new Hashtable(row.lpProps.Length);
 
             CSCValue val;
-            foreach (SSPropValue val2 in row.lpProps)
+            foreach (SSPropValue mapiValue in row.lpProps)
             {
-                val = CSCValue.GetValueObject(val2);
+                val = CSCValue.GetValueObject(mapiValue);
                 _RowValues.Add(val.Tag, val);
             }
         }

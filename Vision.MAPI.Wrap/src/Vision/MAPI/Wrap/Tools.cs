@@ -23,18 +23,18 @@ namespace Vision.MAPI.Wrap {
 			}
 			// The top bit 0x80000000 of flags selects UTF-16; otherwise ANSI in the current code
 			// page is used.
-			if ((((uint)(flags & 2147483648u))) == ((uint)(2147483648u))) {
-				IntPtr buffer = ((IntPtr) Marshal.StringToHGlobalUni(str));
+			if ((flags & Const.MAPI_UNICODE) == Const.MAPI_UNICODE) {
+				IntPtr buffer = Marshal.StringToHGlobalUni(str);
 				return buffer.ToPointer();
 			} else {
-				IntPtr buffer = ((IntPtr) Marshal.StringToHGlobalAnsi(str));
+				IntPtr buffer = Marshal.StringToHGlobalAnsi(str);
 				return buffer.ToPointer();
 			}
 		}
 		
 		public static unsafe void FreeUnmanagedString(void* str) {
 			if ((str != null)) {
-				IntPtr buffer = ((IntPtr) new IntPtr(str));
+				IntPtr buffer = new IntPtr(str);
 				Marshal.FreeHGlobal(buffer);
 			}
 		}
@@ -46,11 +46,11 @@ namespace Vision.MAPI.Wrap {
 			if ((str == null)) {
 				return null;
 			}
-			if ((((uint)(flags & 2147483648u))) == ((uint)(2147483648u))) {
-				IntPtr pointer = ((IntPtr) new IntPtr(str));
+			if ((flags & Const.MAPI_UNICODE) == Const.MAPI_UNICODE) {
+				IntPtr pointer = new IntPtr(str);
 				return Marshal.PtrToStringUni(pointer);
 			} else {
-				IntPtr pointer = ((IntPtr) new IntPtr(str));
+				IntPtr pointer = new IntPtr(str);
 				return Marshal.PtrToStringAnsi(pointer);
 			}
 		}

@@ -35,10 +35,7 @@ namespace Vision.MAPI.Wrap.Client
         {
             get
             {
-                System.IntPtr retval;
-                System.IntPtr pointer = new System.IntPtr(unknownPtr);
-                retval = pointer;
-                return retval;
+                return new System.IntPtr(unknownPtr);
             }
             set
             {
@@ -79,7 +76,6 @@ namespace Vision.MAPI.Wrap.Client
 
         internal static System.IntPtr QueryInterface(ref System.Guid iid, System.IntPtr unk)
         {
-            System.Exception error = null;
             System.IntPtr func;
             int res;
             System.IntPtr ppv = System.IntPtr.Zero;
@@ -89,7 +85,7 @@ namespace Vision.MAPI.Wrap.Client
                 // including a failure like E_NOINTERFACE, becomes InvalidCastException, so callers
                 // never see the raw HRESULT.
                 res = Mapi32.QueryInterface(unk, ref iid, out ppv);
-                if ((res == ((int)(0))))
+                if (res == 0)
                 {
                     func = ppv;
                 }
@@ -100,17 +96,14 @@ namespace Vision.MAPI.Wrap.Client
             }
             catch (System.Exception e)
             {
-                error = e;
-                throw error;
+                throw e;
             }
             return func;
         }
 
         internal static unsafe System.IntPtr QueryInterface(ref System.Guid iid, Common.IIUnknown unk)
         {
-            System.Exception error;
             CCUnknown ccUnk = null;
-            error = null;
             System.IntPtr func;
             int res;
             System.IntPtr ipUnk;
@@ -124,7 +117,7 @@ namespace Vision.MAPI.Wrap.Client
                 // through FakeDispose, the pointer is null and Marshal.QueryInterface throws.
                 ipUnk = new System.IntPtr(ccUnk.unknownPtr);
                 res = Mapi32.QueryInterface(ipUnk, ref iid, out ppv);
-                if ((res == ((int)(0))))
+                if (res == 0)
                 {
                     func = ppv;
                 }
@@ -135,8 +128,7 @@ namespace Vision.MAPI.Wrap.Client
             }
             catch (System.Exception e)
             {
-                error = e;
-                throw error;
+                throw e;
             }
             return func;
         }
@@ -469,8 +461,7 @@ namespace Vision.MAPI.Wrap.Client
         [System.Runtime.CompilerServices.SpecialName()]
         public static Common.IIExchExtCallback op_Explicit(Common.IIExchExtCallback pointer)
         {
-            Common.IIExchExtCallback retval = null;
-            return retval;
+            return null;
         }
 
         [System.Runtime.CompilerServices.SpecialName()]
@@ -489,45 +480,39 @@ namespace Vision.MAPI.Wrap.Client
         public virtual int GetVersion(out uint lpulVersion, [System.Runtime.InteropServices.InAttribute()] uint ulFlags)
         {
             lpulVersion = 0;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int GetWindow(out uint lphwnd)
         {
             lphwnd = 0;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int GetMenu(out IntPtr lphMenu)
         {
             lphMenu = IntPtr.Zero;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int GetToolbar(uint tbid, out uint lphwndTb)
         {
             lphwndTb = 0;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int GetSession(out IntPtr lppses, out IntPtr lppab)
         {
             lppses = IntPtr.Zero;
             lppab = IntPtr.Zero;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int GetObject(out IntPtr lppmdb, out IntPtr lppmp)
         {
             lppmdb = IntPtr.Zero;
             lppmp = IntPtr.Zero;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int GetMenuPos([System.Runtime.InteropServices.InAttribute()] uint cmdid, out uint lphmenu, out uint lpmposMin, out uint lpmposMax, [System.Runtime.InteropServices.InAttribute()] uint ulFlags)
@@ -535,28 +520,24 @@ namespace Vision.MAPI.Wrap.Client
             lphmenu = 0;
             lpmposMin = 0;
             lpmposMax = 0;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int GetSharedExtsDir([System.Runtime.InteropServices.OutAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPStr)] out string lpszDir, [System.Runtime.InteropServices.InAttribute()] uint cchDir, [System.Runtime.InteropServices.InAttribute()] uint ulFlags)
         {
             lpszDir = null;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual uint GetRecipients(out uint lppal)
         {
             lppal = 0;
-            uint retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int SetRecipients([System.Runtime.InteropServices.InAttribute()] IntPtr lpal)
         {
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int GetNewMessageSite([System.Runtime.InteropServices.InAttribute()] uint fComposeInFolder, [System.Runtime.InteropServices.InAttribute()] IntPtr pfldFocus, [System.Runtime.InteropServices.InAttribute()] IntPtr ppermsg, out uint ppmsg, out uint ppmms, out uint ppmvc, [System.Runtime.InteropServices.InAttribute()] uint ulFlags)
@@ -564,21 +545,18 @@ namespace Vision.MAPI.Wrap.Client
             ppmsg = 0;
             ppmms = 0;
             ppmvc = 0;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int RegisterModeless([System.Runtime.InteropServices.InAttribute()] IntPtr peem, out uint ppeemcb)
         {
             ppeemcb = 0;
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         public virtual int ChooseFolder([System.Runtime.InteropServices.InAttribute()] IntPtr peecf)
         {
-            int retval = 0;
-            return retval;
+            return 0;
         }
 
         /// <summary>
@@ -1049,15 +1027,13 @@ namespace Vision.MAPI.Wrap.Client
         /// </summary>
         public static void MMAPIUninitialize()
         {
-            System.Exception e = null;
             try
             {
                 MAPIUninitialize();
             }
             catch (System.Exception t)
             {
-                e = t;
-                throw e;
+                throw t;
             }
         }
     }
@@ -1069,8 +1045,7 @@ namespace Vision.MAPI.Wrap.Client
         /// </summary>
         public static int DeleteProfile(string lpszProfileName, uint ulFlags)
         {
-            int retval = DeleteProfile(lpszProfileName, ulFlags, true);
-            return retval;
+            return DeleteProfile(lpszProfileName, ulFlags, true);
         }
     }
     
@@ -1107,10 +1082,7 @@ namespace Vision.MAPI.Wrap.Client
         {
             get
             {
-                IntPtr retval;
-                IntPtr pointer = new IntPtr(collectorWrap);
-                retval = pointer;
-                return retval;
+                return new IntPtr(collectorWrap);
             }
         }
 
@@ -1145,10 +1117,7 @@ namespace Vision.MAPI.Wrap.Client
         {
             get
             {
-                IntPtr retval;
-                IntPtr pointer = new IntPtr(collectorWrap);
-                retval = pointer;
-                return retval;
+                return new IntPtr(collectorWrap);
             }
         }
 
