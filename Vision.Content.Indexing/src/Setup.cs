@@ -281,8 +281,7 @@ namespace Vision.Content.Indexing
 			get
 			{
 				DateTime last = this.LastIndexOptimizeDate;
-				DateTime ret = last.AddMinutes((double)this.LuceneOptimizeInterval);
-				return ret;
+				return last.AddMinutes((double)this.LuceneOptimizeInterval);
 			}
 		}
 

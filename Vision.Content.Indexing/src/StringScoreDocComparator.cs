@@ -35,10 +35,10 @@ namespace Vision.Content.Indexing
 					termDocs = enumerator.Docs(reader.LiveDocs, termDocs);
 					while (termDocs.NextDoc() != DocIdSetIterator.NO_MORE_DOCS)
 					{
-						int value = termDocs.DocID;
+						int docID = termDocs.DocID;
 						// If a document has several terms in the field, the last one wins.
 						// Documents without one keep null, which sorts first.
-						values[value] = text;
+						values[docID] = text;
 					}
 				}
 				while (enumerator.MoveNext());

@@ -268,7 +268,7 @@ namespace Vision.Content.Indexing.IndexTags
                     // end of this catch, so the thread ends normally. The load status goes through
                     // ToolBox.UIntToint to fit the int errorCode.
                     _Error = exx;
-                    SetIndexStatus((int) FileIndexStatusFlag.Error , (int) ToolBox.UIntToint( (uint) FileIndexLoadStatus.ProcessingAborted));
+                    SetIndexStatus((int) FileIndexStatusFlag.Error , ToolBox.UIntToint( (uint) FileIndexLoadStatus.ProcessingAborted));
                     Thread.ResetAbort();
                 }
                 catch (Exception ex)
@@ -282,7 +282,7 @@ namespace Vision.Content.Indexing.IndexTags
             catch (System.Threading.ThreadAbortException exx)
             {
                 _Error = exx;
-                SetIndexStatus((int) FileIndexStatusFlag.Error , (int) ToolBox.UIntToint((uint) FileIndexLoadStatus.ProcessingAborted));
+                SetIndexStatus((int) FileIndexStatusFlag.Error , ToolBox.UIntToint((uint) FileIndexLoadStatus.ProcessingAborted));
                 Thread.ResetAbort();
             }
             catch (Exception ex)

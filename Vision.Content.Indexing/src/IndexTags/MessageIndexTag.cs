@@ -68,9 +68,9 @@ namespace Vision.Content.Indexing.IndexTags
 					// IndexedAttachments.
 					_IndexedAttachments.Add (fileTags.IndexIndexStatus);
 				} catch (System.Runtime.InteropServices.COMException ex) {
-					fileTags.SetIndexStatus (2, ex.ErrorCode);
+					fileTags.SetIndexStatus ((int) FileIndexStatusFlag.Error, ex.ErrorCode);
 				} catch (Exception) {
-					fileTags.SetIndexStatus (2, ToolBox.UIntToint (2147483656));
+					fileTags.SetIndexStatus ((int) FileIndexStatusFlag.Error, ToolBox.UIntToint (2147483656));
 				}
 			}
 

@@ -110,15 +110,15 @@ namespace Vision.Content.Indexing.Keys
             if (_Terms.MoveNext())
             {
                 _Reset = false;
-                var text = ToolBox.ByteArrayFromByteString(_Terms.Term.Utf8ToString());
+                var termBytes = ToolBox.ByteArrayFromByteString(_Terms.Term.Utf8ToString());
                 ret = true;
-                var source = (IndexMainSource)Convert.ToSByte(text[0]);
+                var source = (IndexMainSource)Convert.ToSByte(termBytes[0]);
 
                 // The first two bytes are a header (the first one holds the source), so a
                 // 10-byte term yields an 8-byte key; a term shorter than two bytes makes the
                 // length negative.
-                var bytes = new byte[text.Length - 2];
-                Array.Copy(text, 2, bytes, 0, bytes.Length);
+                var bytes = new byte[termBytes.Length - 2];
+                Array.Copy(termBytes, 2, bytes, 0, bytes.Length);
 
                 // Any other source leaves Current null even though MoveNext returns true.
                 switch (source)

@@ -548,7 +548,6 @@ namespace Vision.Content.Indexing.Searches
 
 			SimpleIndexSearcher searcher = this.ActiveSearcher;
 			SearchResult[] retval = GetSearchResults( searcher, query, index, length, sorted, acsending, sortField, out hits, extraFields );
-			searcher = null;
 
 			return retval;
 		}

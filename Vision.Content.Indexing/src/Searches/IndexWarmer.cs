@@ -84,9 +84,9 @@ namespace Vision.Content.Indexing.Searches
 		{
 			// Up to ten warmed attempts, one second apart. The last fallback builds the searcher
 			// without warming, and if that throws, the error reaches Start.
-			int num = 10;
+			int attemptsLeft = 10;
 			SimpleIndexSearcher searcher = null;
-			while (num > 0)
+			while (attemptsLeft > 0)
 			{
 				try
 				{
@@ -94,8 +94,8 @@ namespace Vision.Content.Indexing.Searches
 				}
 				catch
 				{
-					num--;
-					if (num <= 0)
+					attemptsLeft--;
+					if (attemptsLeft <= 0)
 					{
 						searcher = this.InitSearcher(false);
 					}
@@ -148,19 +148,19 @@ namespace Vision.Content.Indexing.Searches
 			{
 				int hitCount;
 				SimpleIndexSearcherCollection.GetQueryParser(this._Setup.Config);
-				foreach (string str in this._QueryCache.Queries)
+				foreach (string query in this._QueryCache.Queries)
 				{
 					try
 					{
 						// Only the top 500 hits per query are requested, and the hit count is
 						// discarded.
-						search.Search(SimpleIndexSearcherCollection.GetQueryParser(this._Setup.Config).Parse(str), 0, 500, false, false, SortFieldEnum.None, out hitCount, new string[0]);
+						search.Search(SimpleIndexSearcherCollection.GetQueryParser(this._Setup.Config).Parse(query), 0, 500, false, false, SortFieldEnum.None, out hitCount, new string[0]);
 					}
 					catch (ParseException)
 					{
 						// A query that no longer parses is removed from the cache. Any other error
 						// ends warm-up silently.
-						this._QueryCache.Remove(str);
+						this._QueryCache.Remove(query);
 					}
 				}
 			}

@@ -44,17 +44,17 @@ namespace Vision.Content.Indexing.Searches
 				{
 					IndexMainSource source = (IndexMainSource) Convert.ToSByte(this._Key[0]);
 					// For example, a 10-byte key yields an 8-byte item key copied from offset 2.
-					byte[] array = new byte[this._Key.Length - 2];
-					Array.Copy(this._Key, 2, array, 0, array.Length);
+					byte[] itemKey = new byte[this._Key.Length - 2];
+					Array.Copy(this._Key, 2, itemKey, 0, itemKey.Length);
 					switch (source)
 					{
 						case IndexMainSource.Mail:
 						case IndexMainSource.MailExchange:
-							key = MessageKey.Initialize(array);
+							key = MessageKey.Initialize(itemKey);
 							break;
 
 						case IndexMainSource.Storedocument:
-							key = AttachmentKey.Initialize(array);
+							key = AttachmentKey.Initialize(itemKey);
 							break;
 					}
 				}
@@ -77,14 +77,14 @@ namespace Vision.Content.Indexing.Searches
 					Hashtable extraFields = new Hashtable();
 					if (loadFields != null)
 					{
-						foreach (string str in loadFields)
+						foreach (string fieldName in loadFields)
 						{
-							if (str != null)
+							if (fieldName != null)
 							{
-								Lucene.Net.Index.IIndexableField field2 = doc.GetField(str);
-								if (field2 != null)
+								Lucene.Net.Index.IIndexableField extraField = doc.GetField(fieldName);
+								if (extraField != null)
 								{
-									extraFields[str] = field2.GetStringValue();
+									extraFields[fieldName] = extraField.GetStringValue();
 								}
 							}
 						}

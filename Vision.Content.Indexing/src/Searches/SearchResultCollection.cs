@@ -117,15 +117,15 @@ namespace Vision.Content.Indexing.Searches
 			{
 				// Uses the service when reading or converting the tag throws. 0 selects local
 				// search, and any other integer selects the service.
-				bool flag = true;
+				bool useService = true;
 				try
 				{
-					flag = Convert.ToBoolean(Convert.ToInt32(this._Conf.GetTagValue(ConfigurationTags.SearchUseSearchService)));
+					useService = Convert.ToBoolean(Convert.ToInt32(this._Conf.GetTagValue(ConfigurationTags.SearchUseSearchService)));
 				}
 				catch
 				{
 				}
-				return flag;
+				return useService;
 			}
 		}
 
@@ -134,15 +134,15 @@ namespace Vision.Content.Indexing.Searches
 			get
 			{
 				// 8084 is used when the tag cannot be read or converted.
-				int num = 8084;
+				int port = 8084;
 				try
 				{
-					num = Convert.ToInt32(this._Conf.GetTagValue(ConfigurationTags.audev1_cfgtag_searchcontentindexing_remotingport));
+					port = Convert.ToInt32(this._Conf.GetTagValue(ConfigurationTags.audev1_cfgtag_searchcontentindexing_remotingport));
 				}
 				catch
 				{
 				}
-				return num;
+				return port;
 			}
 		}
 
@@ -168,15 +168,15 @@ namespace Vision.Content.Indexing.Searches
 			get
 			{
 				// Kept only if reading the tag throws.
-				string str = "ValvoLioSearchService";
+				string appName = "ValvoLioSearchService";
 				try
 				{
-					str = this._Conf.GetTagValue(ConfigurationTags.audev1_cfgtag_searchcontentindexing_remotingappname);
+					appName = this._Conf.GetTagValue(ConfigurationTags.audev1_cfgtag_searchcontentindexing_remotingappname);
 				}
 				catch
 				{
 				}
-				return str;
+				return appName;
 			}
 		}
 	}

@@ -66,7 +66,7 @@ namespace Vision.Tiers.Presentation.Addresses
 
 		public bool MoveNext()
 		{
-			bool moveNext = false;
+			bool moveNext;
 
 			// A null _Cache leads to FillBuffer, which leaves it null, so the following MoveNext
 			// call throws.

@@ -182,7 +182,7 @@ namespace Vision.Tiers.Presentation.Application
 			{
 				if (Row["SingleInstanceAttachmentData"] != System.DBNull.Value)
 				{
-					return (long)Convert.ToInt64(Row["SingleInstanceAttachmentData"]);
+					return Convert.ToInt64(Row["SingleInstanceAttachmentData"]);
 				}
 				else
 				{

@@ -59,9 +59,7 @@ namespace Vision.Tiers.Presentation.Application
 				using (BTApllication bt = new BTApllication(true))
 				{
 					DataRow row = bt.GetApplicationStatus();
-					PTAppStatus status = new PTAppStatus(row, _Cult);
-
-					return status;
+					return new PTAppStatus(row, _Cult);
 				}
 			}
 		}
@@ -96,8 +94,7 @@ namespace Vision.Tiers.Presentation.Application
 				{
 					DataTable table = bt.GetMailboxStatus();
 
-					PTMailBoxStatusCollection status = new PTMailBoxStatusCollection(table, _Cult);
-					return status;
+					return new PTMailBoxStatusCollection(table, _Cult);
 				}
 			}
 		}

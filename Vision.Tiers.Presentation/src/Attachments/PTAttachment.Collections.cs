@@ -175,9 +175,7 @@ namespace Vision.Tiers.Presentation.Attachments
 		{
 			// Cleared first so that Current gives null once the rows run out.
 			this._Current = null;
-			bool result = false;
-
-				result = _Cache.MoveNext();
+			bool result = _Cache.MoveNext();
 				if(result)
 				{
 					this._Current = (DataRow)_Cache.Current;

@@ -40,7 +40,7 @@ namespace Vision.Tiers.Presentation.Attachments
 						IIMAPITable table = null;
 						// The flag value is passed as it stands to GetAttachmentTable; any code
 						// other than S_OK leaves the collection empty.
-						Vision.Common.Enums.SCODE code = wrapper.GetAttachmentTable(0x80000000u, out table);				
+						Vision.Common.Enums.SCODE code = wrapper.GetAttachmentTable(Vision.Common.Const.MAPI_UNICODE, out table);				
 						if(code == Vision.Common.Enums.SCODE.S_OK)
 						{                   
 		

@@ -40,9 +40,9 @@ namespace Vision.Tiers.Presentation.Attachments
 		private PTMessage _Parent;					
 		public virtual AttachmentShortTermIdentifier EntryID
 		{
-			// The attachment number is narrowed to int and the message id to long, and the store
+			// The attachment number is narrowed to int, and the store
 			// is given by its Guid key rather than its numeric id.
-			get{return AttachmentShortTermIdentifier.Construct((int)Identifier.Identifier,(long)MessageIdentifier.Identifier,StoreKey);}
+			get{return AttachmentShortTermIdentifier.Construct((int)Identifier.Identifier,MessageIdentifier.Identifier,StoreKey);}
 		}
 
 		public virtual	AttachmentEntryID EntryID2

@@ -102,8 +102,7 @@ namespace Vision.Tiers.Presentation.Attachments
 			{
 				PTMAPIRow row = (PTMAPIRow)base.Current;
 				// A new attachment object is made on each read of Current.
-				PTExchangeAttachment result = new PTExchangeAttachment(this._Parent,row,_ValueCache);
-				return result;
+				return new PTExchangeAttachment(this._Parent,row,_ValueCache);
 			}
 		}
 	}

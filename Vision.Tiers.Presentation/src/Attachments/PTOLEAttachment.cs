@@ -90,7 +90,7 @@ namespace Vision.Tiers.Presentation.Attachments
 					finally
 					{
 
-						System.Runtime.InteropServices.Marshal.ReleaseComObject( (System.Object)iPersist);
+						System.Runtime.InteropServices.Marshal.ReleaseComObject(iPersist);
 						iPersist = null;
 
 					}
@@ -106,16 +106,16 @@ namespace Vision.Tiers.Presentation.Attachments
 			Bitmap bmpImage = null;
 			IStorage pOutStorage = null;
 
-			// Flag 0x10 is passed as the open mode; on any nonzero result no storage is released
-			// and null is returned.
-			int ReturnValue = StgOpenStorage(fileName,IntPtr.Zero,0x00000010,IntPtr.Zero,0,out pOutStorage);
+			// STGM_SHARE_EXCLUSIVE is passed as the open mode; on any nonzero result no storage is
+			// released and null is returned.
+			int ReturnValue = StgOpenStorage(fileName,IntPtr.Zero,(int)STGM.STGM_SHARE_EXCLUSIVE,IntPtr.Zero,0,out pOutStorage);
 
 			if(ReturnValue==0)
 			{
 				 bmpImage = ExtractEmbeddedImage(pOutStorage);
 				// The storage is released only after the image is extracted, since the loaded
 				// object reads from it.
-				System.Runtime.InteropServices.Marshal.ReleaseComObject((System.Object)pOutStorage);
+				System.Runtime.InteropServices.Marshal.ReleaseComObject(pOutStorage);
 			}
 
 			pOutStorage=null;
@@ -189,7 +189,7 @@ namespace Vision.Tiers.Presentation.Attachments
 					// converts to pixels.
 					_IOleObject.GetExtent(DVASPECT_CONTENT,out imageSize);
 
-					System.Runtime.InteropServices.Marshal.ReleaseComObject((System.Object)_IOleObject);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(_IOleObject);
 					System.Runtime.InteropServices.Marshal.Release(pUnk);
 					System.Runtime.InteropServices.Marshal.Release(ppi);
 
@@ -209,11 +209,11 @@ namespace Vision.Tiers.Presentation.Attachments
 					IViewObject _IViewObject = (IViewObject) System.Runtime.InteropServices.Marshal.GetTypedObjectForIUnknown(
 						ppi , typeof( IViewObject ) );
         
-					// Aspect 1 with index -1 requests the color set for the content view of the
-					// whole object; 0 means none was returned.
-					_IViewObject.GetColorSet(1,-1,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,out m_Palette);
+					// DVASPECT_CONTENT with index -1 requests the color set for the content view of
+					// the whole object; 0 means none was returned.
+					_IViewObject.GetColorSet(DVASPECT_CONTENT,-1,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,out m_Palette);
 
-					System.Runtime.InteropServices.Marshal.ReleaseComObject((System.Object)_IViewObject);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(_IViewObject);
 					System.Runtime.InteropServices.Marshal.Release(pUnk);
 					System.Runtime.InteropServices.Marshal.Release(ppi);
 					_IViewObject = null;
@@ -229,8 +229,8 @@ namespace Vision.Tiers.Presentation.Attachments
 
 					// This 1x1 bitmap only provides a screen-compatible device context for reading
 					// the DPI.
-					Bitmap		 Img1 = new Bitmap(1, 1);
-					Graphics	 dc      = Graphics.FromImage(Img1);
+					Bitmap		 dcBitmap = new Bitmap(1, 1);
+					Graphics	 dc      = Graphics.FromImage(dcBitmap);
 					IntPtr pUnk = System.Runtime.InteropServices.Marshal.GetIUnknownForObject(iPersist);
 
 					IntPtr    hdc = dc.GetHdc();
@@ -247,18 +247,18 @@ namespace Vision.Tiers.Presentation.Attachments
 					Rectangle rect = new Rectangle( 0, 0, imageSize.cx, imageSize.cy );
 					Bitmap bitmap = new Bitmap(imageSize.cx, imageSize.cy);
 
-					Graphics Img2 = Graphics.FromImage(bitmap);
+					Graphics bitmapGraphics = Graphics.FromImage(bitmap);
 					System.Drawing.SolidBrush	bBrush = new System.Drawing.SolidBrush(System.Drawing.Color.White);
 					
 					// The background is filled white first so areas the object leaves undrawn are
 					// not transparent.
-					Img2.FillRectangle(bBrush,0,0,imageSize.cx,imageSize.cy);
+					bitmapGraphics.FillRectangle(bBrush,0,0,imageSize.cx,imageSize.cy);
 
 
-					hdc = Img2.GetHdc();
+					hdc = bitmapGraphics.GetHdc();
 
 					int retValue=OleDraw(pUnk, DVASPECT_CONTENT, hdc, ref rect);
-					Img2.ReleaseHdc(hdc);
+					bitmapGraphics.ReleaseHdc(hdc);
 
 
 					System.Runtime.InteropServices.Marshal.Release(pUnk);

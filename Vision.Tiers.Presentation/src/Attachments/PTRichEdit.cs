@@ -48,13 +48,13 @@ namespace Vision.Tiers.Presentation.Attachments
 						iUnknown = Marshal.ReadIntPtr(pUnk);
                         // Get an RCW for IRichEditOle
 						// this uses Interface not COM guid
-						Guid IIUNknown = new Guid("00020D00-0000-0000-c000-000000000046");
-						IntPtr pUnk2 = IntPtr.Zero;
+						Guid iidIRichEditOle = new Guid("00020D00-0000-0000-c000-000000000046");
+						IntPtr pRichEditOle = IntPtr.Zero;
 
                         // The pointer written by the control is queried for IRichEditOle before
                         // wrapping, so the original reference can be released in the finally.
-                        Marshal.QueryInterface(iUnknown, ref IIUNknown, out pUnk2);
-                        richEditOle = (IRichEditOle)Marshal.GetTypedObjectForIUnknown( pUnk2 , typeof(IRichEditOle) );
+                        Marshal.QueryInterface(iUnknown, ref iidIRichEditOle, out pRichEditOle);
+                        richEditOle = (IRichEditOle)Marshal.GetTypedObjectForIUnknown( pRichEditOle , typeof(IRichEditOle) );
 						if (richEditOle == null)
 						{
 							throw new Exception("Failed to get the object wrapper for the interface.");

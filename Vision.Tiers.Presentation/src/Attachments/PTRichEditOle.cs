@@ -58,10 +58,10 @@ namespace Vision.Tiers.Presentation.Attachments {
     }
 
     public Int32 GetObjectCount() {
-      return (Int32)this._ComInterface.GetObjectCount();
+      return this._ComInterface.GetObjectCount();
     }
     public Int32 GetLinkCount() {
-      return (Int32)this._ComInterface.GetLinkCount();
+      return this._ComInterface.GetLinkCount();
     }
     public void GetObject(Int32 iob, ref REOBJECT lpreobject, GetObjectOptions 
       flags) {

@@ -49,7 +49,7 @@ namespace Vision.Tiers.Presentation.Folders {
       return this;
     }
     public bool MoveNext() {
-      bool _result = false;
+      bool _result;
       // The buffer is filled lazily on the first call or after Reset. FillBuffer must assign
       // Cache, or the next line throws.
       if (_Cache == null) 

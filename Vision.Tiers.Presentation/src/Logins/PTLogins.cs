@@ -59,7 +59,7 @@ namespace Vision.Tiers.Presentation.Logins
 		/// </summary>
 		public bool MoveNext()
 		{
-			bool result = false;
+			bool result;
 
 			if (_Cache == null)
 			{
@@ -133,7 +133,6 @@ namespace Vision.Tiers.Presentation.Logins
 
 		public static ProcessUser New()
 		{
-			ProcessUser result = null;
 			IntPtr ptr = IntPtr.Zero;
 			bool success;
 
@@ -142,13 +141,10 @@ namespace Vision.Tiers.Presentation.Logins
 			// A failed open throws with the Win32 error code, so New never returns null.
 			if (!success)
 			{
-				ptr = IntPtr.Zero;
 				throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
 			}
 
-			result = new ProcessUser(ptr);
-
-			return result;
+			return new ProcessUser(ptr);
 		}
 
 		protected override void Dispose(bool disposing)

@@ -260,7 +260,6 @@ namespace Vision.Tiers.Presentation.Logins
 
                     if(!isOwnerOfStore)
                     {
-                        attachment = null;
                         throw new Exception("No access.");
                     }
                 }
@@ -309,7 +308,6 @@ namespace Vision.Tiers.Presentation.Logins
 
                     if (!isOwnerOfStore)
                     {
-                        attachment = null;
                         throw new Exception("No access.");
                     }
                 }
@@ -362,7 +360,6 @@ namespace Vision.Tiers.Presentation.Logins
                             // A denied status keeps the subject; a not-found status has an empty
                             // subject.
                             PTMessageOpenStatus status1 = new PTMessageOpenStatus(id, new Exception("No access."), message.Subject);
-                            message = null;
                             oscol.Add(status1);
                             continue;
                         }
@@ -427,7 +424,6 @@ namespace Vision.Tiers.Presentation.Logins
 
                     if(!isOwnerOfStore)
                     {
-                        message = null;
                         throw new Exception("No access.");
                     }
                 }
@@ -483,7 +479,6 @@ namespace Vision.Tiers.Presentation.Logins
 
                     if(!isOwnerOfStore)
                     {
-                        message = null;
                         throw new Exception("No access.");
                     }
                 }
@@ -500,10 +495,8 @@ namespace Vision.Tiers.Presentation.Logins
         /// </summary>
         public static PTSession Login(WindowsIdentity windowsID)
         {
-            PTSession session = null;
             PTWindowsIdentifier wid = new PTWindowsIdentifier(windowsID);
-            session = new PTWindowsSession(null, wid);
-            return session;
+            return new PTWindowsSession(null, wid);
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace Vision.Tiers.Presentation.Logins
 
                             if (l.Succes)
                             {
-                                store = (PTStore)base.OpenStore(storeKey, l.Data, false);
+                                store = base.OpenStore(storeKey, l.Data, false);
 
                                 if (store == null)
                                 {

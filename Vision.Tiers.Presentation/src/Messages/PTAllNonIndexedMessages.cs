@@ -52,8 +52,7 @@ namespace Vision.Tiers.Presentation.Messages
             get
             {
                 // A new PTMessage is built on every read of Current.
-                PTMessage m = PTMessage.Initialize(CurrentRow);
-                return m;
+                return PTMessage.Initialize(CurrentRow);
             }
         }
     }

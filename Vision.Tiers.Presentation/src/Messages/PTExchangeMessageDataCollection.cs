@@ -138,9 +138,9 @@ namespace Vision.Tiers.Presentation.Messages
                             // 100-byte buffer leaves the final 92 bytes.
                             if (buffer.Length > 2)
                             {
-                                short num = BitConverter.ToInt16(buffer, 0);
-                                byte[] destinationArray = new byte[buffer.Length - num];
-                                Array.Copy(buffer, (int)num, destinationArray, 0, destinationArray.Length);
+                                short headerLength = BitConverter.ToInt16(buffer, 0);
+                                byte[] destinationArray = new byte[buffer.Length - headerLength];
+                                Array.Copy(buffer, (int)headerLength, destinationArray, 0, destinationArray.Length);
                                 descriptorRow["SecurityDescriptor"] = destinationArray;
                             }
                         }

@@ -215,15 +215,15 @@ namespace Vision.Tiers.Presentation.Messages
         {
             EDITORFORMAT cf = EDITORFORMAT.cfRTF;
             // The small 256-byte buffer matches the size of the single read below.
-            Stream data = GetStreamedProperty(269025538u, 0x100);
+            Stream data = GetStreamedProperty((uint)PropTag.RtfCompressed, 0x100);
             if (data != null)
             {
                 try
                 {
                     StreamReader reader = new StreamReader(new RTFComressedReader(data));
                     char[] buffer = new char[0x100];
-                    int num = reader.Read(buffer, 0, buffer.Length);
-                    string input = new string(buffer, 0, num);
+                    int charsRead = reader.Read(buffer, 0, buffer.Length);
+                    string input = new string(buffer, 0, charsRead);
                     // The HTML check runs before the plain-text check, so a header containing both
                     // markers is treated as HTML.
                     if (input.Contains(@"\fromhtml1"))
@@ -259,7 +259,7 @@ namespace Vision.Tiers.Presentation.Messages
         {
             EDITORFORMAT editorFormat = EditorFormat;
             PTMAPIAttachmentHTMLMarkerCollection markers = new PTMAPIAttachmentHTMLMarkerCollection(this);
-            Stream data = GetStreamedProperty(269025538u);
+            Stream data = GetStreamedProperty((uint)PropTag.RtfCompressed);
             TextReader input = null;
             if (data != null)
             {
@@ -514,16 +514,16 @@ namespace Vision.Tiers.Presentation.Messages
         /// </summary>
         public override string RenderingImage(Stream dest, AttachmentShortTermIdentifier id)
         {
-            string str = "image/jpeg";
+            string mimeType = "image/jpeg";
             PTMessagePart rawMessagePart = MAPIMessageComponents.GetRawMessagePart(MessagePart.AttachmentMetaData);
             if (rawMessagePart != null)
             {
                 using (XMLMessage message = AssempleXMLMAPIParts(rawMessagePart))
                 {
                     IIMAPITable ppTable = null;
-                    // 0x80000000 is passed as the attachment-table flags exactly as the call site
+                    // MAPI_UNICODE is passed as the attachment-table flags exactly as the call site
                     // expects.
-                    if (message.GetAttachmentTable(0x80000000u, out ppTable) == SCODE.S_OK)
+                    if (message.GetAttachmentTable(Vision.Common.Const.MAPI_UNICODE, out ppTable) == SCODE.S_OK)
                     {
                         PropTag[] tags = new PropTag[] { PropTag.AttachNumber, PropTag.AttachDataBin, PropTag.DisplayNameW, PropTag.AttachMethod };
                         ppTable.SetColumns(new SSPropTagArray(tags), 0u);
@@ -535,24 +535,24 @@ namespace Vision.Tiers.Presentation.Messages
                                 SSRow current = (SSRow)enumerator.Current;
                                 // The column order set above fixes the indexes: 0 is the number, 1
                                 // the binary data, 2 the name and 3 the method.
-                                int num = (int)current.lpProps[0].TagValue;
-                                if (id.AttachmentID.Identifier.Equals(num))
+                                int attachNumber = (int)current.lpProps[0].TagValue;
+                                if (id.AttachmentID.Identifier.Equals(attachNumber))
                                 {
-                                    byte[] val;
+                                    byte[] imageBytes;
                                     string fileName = (string)GetVal(current.lpProps[2], "");
-                                    ATTACH lval = (ATTACH)(int)GetVal(current.lpProps[3], 0);
-                                    val = (byte[])GetVal(current.lpProps[1], new byte[0]);
+                                    ATTACH attachMethod = (ATTACH)(int)GetVal(current.lpProps[3], 0);
+                                    imageBytes = (byte[])GetVal(current.lpProps[1], new byte[0]);
                                     // By-value attachments without stored bytes fall back to the
                                     // extension icon.
-                                    if ((lval == ATTACH.afByValue) && (val.Length == 0))
+                                    if ((attachMethod == ATTACH.afByValue) && (imageBytes.Length == 0))
                                     {
-                                        val = GetExtenstionGIF(fileName);
+                                        imageBytes = GetExtenstionGIF(fileName);
                                     }
-                                    if ((val != null) && (val.Length > 0))
+                                    if ((imageBytes != null) && (imageBytes.Length > 0))
                                     {
                                         try
                                         {
-                                            using (MemoryStream imageStream = new MemoryStream(val))
+                                            using (MemoryStream imageStream = new MemoryStream(imageBytes))
                                             {
                                                 using (MemoryStream pngStream = new MemoryStream())
                                                 {
@@ -578,7 +578,7 @@ namespace Vision.Tiers.Presentation.Messages
                                                                 format.Alignment = StringAlignment.Center;
                                                                 graphics.DrawString(fileName, font, Brushes.Black, rectangle, format);
                                                             }
-                                                            str = "image/png";
+                                                            mimeType = "image/png";
                                                             bitmap.Save(pngStream, ImageFormat.Png);
                                                             pngStream.Position = 0L;
                                                             ToolBox.CopyStream(pngStream, dest, 0x400);
@@ -627,7 +627,7 @@ namespace Vision.Tiers.Presentation.Messages
                     }
                 }
             }
-            return str;
+            return mimeType;
         }
 
         /// <summary>

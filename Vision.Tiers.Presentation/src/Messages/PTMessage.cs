@@ -81,8 +81,7 @@ namespace Vision.Tiers.Presentation.Messages
 
         public virtual Stream GetStreamedProperty(uint tag)
         {
-            Stream retval = null;
-            return retval;
+            return null;
         }
 
 		public MessageShortTermIdentifier EntryID
@@ -129,8 +128,7 @@ namespace Vision.Tiers.Presentation.Messages
 		{
 			get
 			{
-				string retval = String.Empty;
-				return retval;
+				return String.Empty;
 			}
 		}
 

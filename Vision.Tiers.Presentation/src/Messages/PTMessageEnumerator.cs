@@ -239,9 +239,7 @@ namespace Vision.Tiers.Presentation.Messages
         {
             // Cleared first so Current returns null once the end is reached.
             _Current = null;
-            bool next = false;
-
-            next = _Cache.MoveNext();
+            bool next = _Cache.MoveNext();
             
             if (next)
             {

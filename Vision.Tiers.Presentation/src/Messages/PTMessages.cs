@@ -155,9 +155,8 @@ namespace Vision.Tiers.Presentation.Messages
             {
                 _PageNumber++;
             }
-            EntryID[] retItems = this.CurrentPage();
             
-			return retItems;
+			return this.CurrentPage();
 		}
 
 		/// <summary>
@@ -169,8 +168,7 @@ namespace Vision.Tiers.Presentation.Messages
             {
                 _PageNumber--;
             }
-            EntryID[] retItems = this.CurrentPage();
-			return retItems;
+			return this.CurrentPage();
 		}
 
 		#endregion
@@ -218,8 +216,7 @@ namespace Vision.Tiers.Presentation.Messages
 			}
 			// Every element is a MessageEntryID, so the typed array conversion succeeds. An empty
 			// page gives an empty array.
-			EntryID[] retItems = (EntryID[])items.ToArray(typeof(MessageEntryID));
-			return retItems;
+			return (EntryID[])items.ToArray(typeof(MessageEntryID));
 		}		
 
 		internal override ulong GetMessageCount()

@@ -68,7 +68,7 @@ namespace Vision.Tiers.Presentation.Messages
 					}
 					// The next chunk starts one past the current identifier. ret is only set for
 					// MailExchange, so any other store source dereferences null here.
-					this._LastID = new MessageEntryID(new ItemPrimaryKey2(((ItemPrimaryKey2)ret.Identifier).Identifier + 1), this._StoreID);
+					this._LastID = new MessageEntryID(new ItemPrimaryKey2(ret.Identifier.Identifier + 1), this._StoreID);
 				}
 				return ret;
 			}

@@ -69,8 +69,7 @@ namespace Vision.Tiers.Presentation.Stores
 				// the enum.
 				if(this.Row["IndexFlags"] != System.DBNull.Value)
 				{
-					StoreIndexFlags f = (StoreIndexFlags)(int)this.Row["IndexFlags"];
-					return f;
+					return (StoreIndexFlags)(int)this.Row["IndexFlags"];
 				}
 				return StoreIndexFlags.Unknown;
 			}

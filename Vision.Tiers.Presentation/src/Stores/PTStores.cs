@@ -156,7 +156,7 @@ namespace Vision.Tiers.Presentation.Stores
 
 		public bool MoveNext()
 		{
-			bool ret = false;
+			bool ret;
 
 			// The store list loads lazily on the first MoveNext and again after Reset, which
 			// clears the cache.
@@ -184,7 +184,7 @@ namespace Vision.Tiers.Presentation.Stores
 				// Builds a new PTStore on each read. It can be null for store sources Initialize
 				// does not handle.
 				if(_Current != null)
-					return PTStore.Initialize((PTSession)_Login, (DataRow)_Current);
+					return PTStore.Initialize(_Login, _Current);
 				else
 					return null;
 			}
