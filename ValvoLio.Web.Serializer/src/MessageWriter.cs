@@ -122,8 +122,6 @@ namespace ValvoLio.Web.Serializer
 
 			internal void AddAttachments(PTMessage message, string newPath, string externalContainer)
 			{
-				new Serializer();
-				
 				// The attachment writer shares this writer, so attachment rows interleave with the
 				// message rows in one document.
 				AttachmentWriter awriter = new AttachmentWriter(_Writer);

@@ -121,7 +121,6 @@ namespace ValvoLio.Web.Serializer
 
 		internal void AddAttachments(PTMessage message, string newPath, string externalContainer)
 		{
-			Serializer aSerializer = new Serializer();
 			AttachmentWriter aWriter = new AttachmentWriter(_Writer);
 			foreach (PTAttachment aAttachment in message.Attachments)
 			{
@@ -153,7 +152,6 @@ namespace ValvoLio.Web.Serializer
 
 		internal void AddParts(PTMessage message)
 		{
-			Serializer aSerializer = new Serializer();
 			foreach (PTMessagePart aPart in message.MessageParts)
 			{
 				AddPart(aPart,message);

@@ -35,7 +35,7 @@ namespace ValvoLio.Web.Serializer
 		internal void FillData(XmlTextWriter writer, string element, string data)
 		{
 			writer.WriteStartElement(element);
-			// BUG #5414 Sometimes there are messages with weird headers that make invalid characters
+			// Sometimes there are messages with weird headers that make invalid characters
 			try
 			{ 
 				// WriteString throws on characters that are not allowed in XML, which lands in the

@@ -752,8 +752,6 @@ namespace ValvoLio.WebApplication
 
                 DataPage page = new DataPage();
 
-                Serializer encoder = new Serializer();
-
                 using (GZipCompressedWriter compWriter = new GZipCompressedWriter())
                 {
                     // An empty extra-node array is passed, so no extra nodes are added to the full

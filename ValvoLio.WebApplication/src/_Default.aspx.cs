@@ -206,13 +206,13 @@ namespace ValvoLio.WebApplication
             }
             int i = ddSearchIn.SelectedIndex;
             List<PTStore> s = new List<PTStore>();
-            foreach ( PTStore ss1 in UserSession.Stores)
+            foreach ( PTStore store in UserSession.Stores)
             {
-               s.Add(ss1);
+               s.Add(store);
             }
-            foreach ( PTStore ss2 in (PTStores)UserSession.ExternalAssociatedStores)
+            foreach ( PTStore store in UserSession.ExternalAssociatedStores)
             {
-                s.Add(ss2);
+                s.Add(store);
             }
             ddSearchIn.DataSource = s;
             ddSearchIn.DataBind();

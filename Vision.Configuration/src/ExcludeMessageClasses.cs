@@ -35,8 +35,8 @@ namespace Vision.Configuration
             {
                 // With sorting on, Add returns the index where the item landed, so this selects
                 // the new entry.
-                int num = this.lstExchangeMessageClassExlude.Items.Add(this.txtExchangeMessageClass.Text);
-                this.lstExchangeMessageClassExlude.SelectedIndex = num;
+                int index = this.lstExchangeMessageClassExlude.Items.Add(this.txtExchangeMessageClass.Text);
+                this.lstExchangeMessageClassExlude.SelectedIndex = index;
                 this.txtExchangeMessageClass.Text = "";
             }
         }

@@ -37,8 +37,8 @@ namespace Vision.Configuration
                 {
                     // Tag is set to true only when the list actually changes.
                     this.lstIndexingAlternativeExtensions.Tag = true;
-                    int num = this.lstIndexingAlternativeExtensions.Items.Add(item);
-                    this.lstIndexingAlternativeExtensions.SelectedIndex = num;
+                    int index = this.lstIndexingAlternativeExtensions.Items.Add(item);
+                    this.lstIndexingAlternativeExtensions.SelectedIndex = index;
                 }
                 this.txtIndexingExtensionOriginal.Text = "";
                 this.txtIndexingExtensionAlternative.Text = "";

@@ -496,7 +496,6 @@ namespace Vision.Configuration
 			txtItemCountIndexed.Text = "";
 			_StoreHelper = null;
 			
-			_StoreHelper = null;
 			ptSecurityList1.List = new List<System.Security.Principal.SecurityIdentifier>();
 		}
 		

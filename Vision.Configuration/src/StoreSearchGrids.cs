@@ -1278,7 +1278,6 @@ namespace Vision.Configuration
 		{
 			
 			this.Cursor=Cursors.WaitCursor;
-			MessageListDataSet ds = new MessageListDataSet();
 			PTMessage.Initialize(entryID);
 			this.Cursor=Cursors.Default;
 			

@@ -134,11 +134,8 @@ namespace Vision.Exchange.Archiving
 
 			if(source.InterfaceType == InterfaceType.MAPI)
 			{
-				IIMAPIProp source2 = null;
-
 				SSPropValue[] props;
-				source2 = source;
-				source2.GetProps(new SSPropTagArray(new PropTag[]{PropTag.PR_RTF_IN_SYNC}), 0, out props);
+				source.GetProps(new SSPropTagArray(new PropTag[]{PropTag.PR_RTF_IN_SYNC}), 0, out props);
 				// When PR_RTF_IN_SYNC is missing, GetProps returns a PT_ERROR value; 0x8004010F is
 				// MAPI_E_NOT_FOUND, and in that case sync is also requested. Other errors leave
 				// the message untouched.
@@ -147,7 +144,7 @@ namespace Vision.Exchange.Archiving
 					if(!(bool)props[0].TagValue)
 						RTFSync(source.COMPointer, 1, out updated);
 				}
-				else if(ToolBox.IntToUint((int)props[0].TagValue)==0x8004010F)
+				else if(ToolBox.IntToUint((int)props[0].TagValue)==(uint)SCODE.MAPI_E_NOT_FOUND)
 					RTFSync(source.COMPointer, 1, out updated);
 			}
 
@@ -266,16 +263,16 @@ namespace Vision.Exchange.Archiving
 				}
 			}
 
-			ArrayList arA = new ArrayList();			
+			ArrayList identifiers = new ArrayList();			
 			foreach(MessageEntryID embeddedMessage in arMessages)
-				arA.Add(embeddedMessage.MesssageID.Identifier);
+				identifiers.Add(embeddedMessage.MesssageID.Identifier);
 			
 			// Sort works here because every boxed identifier is the same type; mixing types would
 			// make ArrayList.Sort throw.
-			arA.Sort();
+			identifiers.Sort();
 			using(BTMessage btMessage = new BTMessage())
 			{
-				foreach(object messageID in arA)
+				foreach(object messageID in identifiers)
 				{
 					MessageEntryID mID = new MessageEntryID(new ItemPrimaryKey2(Convert.ToInt64(messageID)), _StoreID);
 					btMessage.Remove(mID);
@@ -629,7 +626,7 @@ namespace Vision.Exchange.Archiving
 							if(applyChecksumToDest)
 							{								
 								IIUnknown objDestination = null;
-								SCODE hr = _MAPIDestination.OpenProperty(tag, Identifiers.IID_IStream, (uint)0, MAPIDEF.MAPI_CREATE | MAPIDEF.MAPI_MODIFY, out objDestination);		
+								SCODE hr = _MAPIDestination.OpenProperty(tag, Identifiers.IID_IStream, 0, MAPIDEF.MAPI_CREATE | MAPIDEF.MAPI_MODIFY, out objDestination);		
 
 								if(hr==SCODE.S_OK)
 								{
@@ -637,7 +634,6 @@ namespace Vision.Exchange.Archiving
 
 									using(IIUnknown unk = objDestination)
 									{
-										destStream = null;
 										if(objDestination.InterfaceType==InterfaceType.STREAM)
 											destStream = (Stream)objDestination;
 										else

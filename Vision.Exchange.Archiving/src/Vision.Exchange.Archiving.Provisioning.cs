@@ -135,11 +135,6 @@ namespace Vision.Exchange.Archiving
                 string name = key.Attributes[0].Name;
                 string val = key.Attributes[0].Value;
 
-                PropTag tag = TagFromKey(name);
-
-
-                byte[] oba;
-
                 switch (name)
                 {
                     // These tags are never written.
@@ -151,8 +146,7 @@ namespace Vision.Exchange.Archiving
                     case "p01020fff":
                         // The entry ID is built from the server and user DNs and written as
                         // binary, not from the template value.
-                        oba = CreateMailboxStoreEntryID(_ServerDN, _UserDN, 13);
-                        WriteValue(name, oba, section);
+                        WriteValue(name, CreateMailboxStoreEntryID(_ServerDN, _UserDN, 13), section);
                         break;
                     case "p001e6750":
                         WriteValue(name, Name, section);

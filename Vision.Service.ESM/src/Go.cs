@@ -159,14 +159,14 @@ namespace Vision.Service.ESM
 			{
 				if( !MBXJob.IsRunning )
 				{
-					DateTime bla = DateTime.Now;
+					DateTime started = DateTime.Now;
 
 					MBXJob.Start();
 
 					// Elapsed time from ticks; Hours wraps at 24, so a run of 25 hours prints as
 					// 01:00:00.
 					TimeSpan ts = new TimeSpan( DateTime.Now.Ticks );
-					ts = ts.Subtract( new TimeSpan( bla.Ticks ) );
+					ts = ts.Subtract( new TimeSpan( started.Ticks ) );
 
 					Console.WriteLine( string.Format( "{0}:{1}:{2}", ts.Hours.ToString("00"), ts.Minutes.ToString("00"), ts.Seconds.ToString("00") ) );
 				}
@@ -191,12 +191,12 @@ namespace Vision.Service.ESM
 			{
 				if( !JournalAccountsJob.IsRunning )
 				{
-					DateTime bla = DateTime.Now;
+					DateTime started = DateTime.Now;
 
 					JournalAccountsJob.Start();
 
 					TimeSpan ts = new TimeSpan( DateTime.Now.Ticks );
-					ts = ts.Subtract( new TimeSpan( bla.Ticks ) );
+					ts = ts.Subtract( new TimeSpan( started.Ticks ) );
 
 					Console.WriteLine( string.Format( "{0}:{1}:{2}", ts.Hours.ToString("00"), ts.Minutes.ToString("00"), ts.Seconds.ToString("00") ) );
 				}

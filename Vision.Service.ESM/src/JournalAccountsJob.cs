@@ -53,8 +53,8 @@ namespace Vision.Service.ESM
 				_JournalAccountThreads.MaxThreads = setup.SyncThreadsJournalAccounts;
 				// get all accounts from AD
 				Vision.Tiers.Business.Management.BTMBXManagement btmbx = new Vision.Tiers.Business.Management.BTMBXManagement();
-                DataTable dtates = btmbx.NLGetADJournalingObjects();
-                foreach (DataRow dr in dtates.Rows)
+                DataTable journalingObjects = btmbx.NLGetADJournalingObjects();
+                foreach (DataRow dr in journalingObjects.Rows)
                 {
                     _JournalAccountThreads.Add(new MBXManagement(dr, true));
                 }

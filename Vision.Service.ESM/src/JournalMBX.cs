@@ -106,7 +106,7 @@ namespace Vision.Service.ESM
 		/// </summary>
 		public override void Start()
 		{
-			ItemPrimaryKey2 errorID = null;
+			ItemPrimaryKey2 storeID = null;
 			try
 			{
 				if (_Setup.IsEnabled)
@@ -142,12 +142,12 @@ namespace Vision.Service.ESM
 								//
 								// Samples
 								CSCValue displayName = exchangestore[PropTag.PR_DISPLAY_NAME];
-								CSCValue storeAssId = exchangestore[PropTag.PR_STORE_RECORD_KEY];
-								CSCValue storeMailboxGUID = exchangestore[PropTag.PR_MAILBOX_OWNER_ENTRYID];
+								CSCValue storeRecordKey = exchangestore[PropTag.PR_STORE_RECORD_KEY];
+								CSCValue mailboxOwnerEntryID = exchangestore[PropTag.PR_MAILBOX_OWNER_ENTRYID];
 								// Create the store institution reference in the database
 								MultiPurpose mtp = MultiPurpose.Instance();
-								mtp.AddStore(ADUser.ObjectSid, LoginOrigin.ActiveDirectory, ADUser.SAMAccountName, ADUser.DisplayName, ADUser.ExchangeMailboxGUID, (byte[])storeAssId.TagValue, (byte[])storeMailboxGUID.TagValue, out errorID);
-								DateTime lastProcessed = ProcessJournaledStore(exchangestore, errorID);
+								mtp.AddStore(ADUser.ObjectSid, LoginOrigin.ActiveDirectory, ADUser.SAMAccountName, ADUser.DisplayName, ADUser.ExchangeMailboxGUID, (byte[])storeRecordKey.TagValue, (byte[])mailboxOwnerEntryID.TagValue, out storeID);
+								DateTime lastProcessed = ProcessJournaledStore(exchangestore, storeID);
 								BTMBXManagement mbxmgn = new BTMBXManagement();
 								// The process date is stored only after the whole store has been
 								// handled; any exception skips it.
@@ -170,10 +170,10 @@ namespace Vision.Service.ESM
 				else
 				{
 					// is this an error is related to a message
-					if (errorID != null)
+					if (storeID != null)
 					{
 						// log the message error
-						LogStoreImportError(this.ObjectGuid, errorID, mapiEx);
+						LogStoreImportError(this.ObjectGuid, storeID, mapiEx);
 					}
 					else
 					{
@@ -185,10 +185,10 @@ namespace Vision.Service.ESM
 			catch (Exception ex)
 			{
 				// is this an error is related to a message
-				if (errorID != null)
+				if (storeID != null)
 				{
 					// log the message error
-					LogStoreImportError(this.ObjectGuid, errorID, ex);
+					LogStoreImportError(this.ObjectGuid, storeID, ex);
 				}
 				else
 				{
@@ -393,8 +393,8 @@ namespace Vision.Service.ESM
 					using (CSCFolder inbox = cscMailBox.Inbox)
 					{
 						inbox.Open();
-						CSCValue owner = inbox[PropTags.PR_SOURCE_KEY];
-						byte[] mailboxownerEntryID = (byte[])owner.TagValue;
+						CSCValue inboxSourceKeyValue = inbox[PropTags.PR_SOURCE_KEY];
+						byte[] inboxSourceKey = (byte[])inboxSourceKeyValue.TagValue;
 						string displayName = inbox.GetTagValue(PropTags.PR_DISPLAY_NAME_X, PropTags.PR_DISPLAY_NAME, String.Empty).ToString();
 						// add the inbox
 						ItemPrimaryKey2 inboxFolderID = FolderProcess.AddFolder(inbox, mailboxFolderID, storeID, FolderFlags.Default);
@@ -460,12 +460,12 @@ namespace Vision.Service.ESM
 										}
 										MessageEntryID meid = null;
 										// test if the source key and change key exists
-										using (BTMessage message2 = new BTMessage(true))
+										using (BTMessage btMessage = new BTMessage(true))
 										{
 											//I have to test here to se if there is a message in the exchange database with this source key
 											// the rest would be for the scope of this store import 
 											// but I need to know if it is safe or not to join the backup to this store
-											bool messageExists = message2.PingExchangeMessage(storeID, skey, ckey);
+											bool messageExists = btMessage.PingExchangeMessage(storeID, skey, ckey);
 											// A message already stored under this source key and
 											// change key is not imported again; its existing
 											// identifiers are reused so subscriptions are still
@@ -482,7 +482,7 @@ namespace Vision.Service.ESM
 											}
 											else
 											{
-												DataRow internalMessageRow = message2.GetExchangeMessage(storeID, skey, ckey);
+												DataRow internalMessageRow = btMessage.GetExchangeMessage(storeID, skey, ckey);
 												meid = new MessageEntryID(Convert.ToInt64(internalMessageRow["Identifier"]), Convert.ToInt32(internalMessageRow["StoreID"]));
 											}
 											bool isEnvelopeJournaled = IsEnvelopeJournaled(message);
@@ -520,7 +520,7 @@ namespace Vision.Service.ESM
 										{
 											moves.Add(id);
 											// log an import error
-											LogImportError(storeID, skey, mailboxownerEntryID, displayName, mapped, subject);
+											LogImportError(storeID, skey, inboxSourceKey, displayName, mapped, subject);
 										}
 									}
 								}
@@ -531,14 +531,14 @@ namespace Vision.Service.ESM
 									// severe SQL errors are logged.
 									if (BTApllication.IsSQLExeptionSevere(sqlEx))
 									{
-										LogImportError(storeID, skey, mailboxownerEntryID, displayName, sqlEx, subject);
+										LogImportError(storeID, skey, inboxSourceKey, displayName, sqlEx, subject);
 									}
 									// Is a severe exeption
 									storeSevereException = true;
 								}
 								catch (IOException ioEx)
 								{
-									LogImportError(storeID, skey, mailboxownerEntryID, displayName, ioEx, subject);
+									LogImportError(storeID, skey, inboxSourceKey, displayName, ioEx, subject);
 									// Is a severe exeption
 									storeSevereException = true;
 								}
@@ -546,7 +546,7 @@ namespace Vision.Service.ESM
 								{
 									moves.Add(id);
 									// log an import error
-									LogImportError(storeID, skey, mailboxownerEntryID, displayName, ex, subject);
+									LogImportError(storeID, skey, inboxSourceKey, displayName, ex, subject);
 								}
 							}
 						}

@@ -84,10 +84,10 @@ namespace Vision.Service.ESM
 
 							using(CSCMsgStore exchangestore = session.OpenMessageStore(exchangeStoreEntryID, 177u))
 							{
-								CSCValue resourceMask = exchangestore[PropTag.DISPLAY_NAME];
+								CSCValue displayName = exchangestore[PropTag.DISPLAY_NAME];
                             
-								CSCValue valueStoreGUID = exchangestore[PropTag.RECORD_KEY];
-								CSCValue valueServerWebURL = exchangestore[PropTag.MAILBOX_OWNER_ENTRYID];
+								CSCValue recordKey = exchangestore[PropTag.RECORD_KEY];
+								CSCValue ownerEntryID = exchangestore[PropTag.MAILBOX_OWNER_ENTRYID];
 
 								string accountName = "";
 								// The UPN is preferred and the SAM account name is the fallback.
@@ -98,7 +98,7 @@ namespace Vision.Service.ESM
 									accountName = _ADUser.SAMAccountName;
 
 								MultiPurpose mp = MultiPurpose.Instance();
-								mp.AddStore(_ADUser.ObjectSid, LoginOrigin.Exchange, accountName, _ADUser.DisplayName, _ADUser.ExchangeMailboxGUID, (byte[])valueStoreGUID.TagValue, (byte[])valueServerWebURL.TagValue, out storeID);
+								mp.AddStore(_ADUser.ObjectSid, LoginOrigin.Exchange, accountName, _ADUser.DisplayName, _ADUser.ExchangeMailboxGUID, (byte[])recordKey.TagValue, (byte[])ownerEntryID.TagValue, out storeID);
 								// The external login is added when an associated account exists
 								// and removed otherwise, so the archive follows the directory on
 								// every run.
@@ -231,7 +231,7 @@ namespace Vision.Service.ESM
 										try
 										{
 											bool duplicated = false;
-											byte[] modTime = (byte[])exchangeMessage[PropTag.CHANGE_KEY].TagValue;
+											byte[] changeKey = (byte[])exchangeMessage[PropTag.CHANGE_KEY].TagValue;
 											
 											using(BTMessage msgTech = new BTMessage(true))
 											{
@@ -240,9 +240,9 @@ namespace Vision.Service.ESM
 													// The duplicate check is retried once after one
 													// second. A second failure falls through to the
 													// outer catch and is logged as an import error.
-													duplicated = msgTech.PingExchangeMessage(storeID, sourceKey, modTime);
+													duplicated = msgTech.PingExchangeMessage(storeID, sourceKey, changeKey);
 												}
-												catch{System.Threading.Thread.Sleep(1000);duplicated = msgTech.PingExchangeMessage(storeID, sourceKey, modTime);}
+												catch{System.Threading.Thread.Sleep(1000);duplicated = msgTech.PingExchangeMessage(storeID, sourceKey, changeKey);}
 
 												if(!duplicated)
 												{
@@ -302,15 +302,15 @@ namespace Vision.Service.ESM
 					{
 						mblFolderID = FolderProcess.AddFolder(mailbox, topFolderID, storeID, FolderFlags.Master);
             
-						Hashtable sfid = new Hashtable();
+						Hashtable folderSourceKeysToIgnore = new Hashtable();
 						try
 						{
-							CSCFolder fldRules = mailbox.Inbox;
-							using(fldRules)
+							CSCFolder inbox = mailbox.Inbox;
+							using(inbox)
 							{
-                                System.Collections.Generic.IList<Vision.MAPI.CSharp.Client.Values.CSCValue> values = fldRules.GetProps(new PropTag[] { PropTag.ADDITIONAL_REN_ENTRYIDS });
+                                System.Collections.Generic.IList<Vision.MAPI.CSharp.Client.Values.CSCValue> values = inbox.GetProps(new PropTag[] { PropTag.ADDITIONAL_REN_ENTRYIDS });
                                 // The Inbox's ADDITIONAL_REN_ENTRYIDS lists folders that
-                                // ProcessFolder must skip. If reading them fails, sfid stays empty
+                                // ProcessFolder must skip. If reading them fails, folderSourceKeysToIgnore stays empty
                                 // and every generic folder is imported.
                                 if (values != null && values[0].TagValue is System.Array)
                                 {
@@ -318,19 +318,19 @@ namespace Vision.Service.ESM
                                     {
                                         try
                                         {
-                                            CSCFolder reids = exchangestore.OpenFolder(feid);
-                                            using (reids)
+                                            CSCFolder ignoredFolder = exchangestore.OpenFolder(feid);
+                                            using (ignoredFolder)
                                             {
-                                                System.Collections.Generic.IList<Vision.MAPI.CSharp.Client.Values.CSCValue> cvalues = reids.GetProps(new PropTag[] { PropTag.SOURCE_KEY });
-                                                // Only values of type 258, the binary form cast
+                                                System.Collections.Generic.IList<Vision.MAPI.CSharp.Client.Values.CSCValue> cvalues = ignoredFolder.GetProps(new PropTag[] { PropTag.SOURCE_KEY });
+                                                // Only PT_BINARY values, the binary form cast
                                                 // below, are hashed. The key is the checksum of the
                                                 // source key, matching the lookup in ProcessFolder.
-                                                if (cvalues.Count > 0 && (long)cvalues[0].Type == 258)
+                                                if (cvalues.Count > 0 && cvalues[0].Type == DataType.PT_BINARY)
                                                 {
-                                                    Guid hs = ToolBox.GetChecksum((byte[])cvalues[0].TagValue);
+                                                    Guid keyChecksum = ToolBox.GetChecksum((byte[])cvalues[0].TagValue);
                                                     // Hashtable.Add throws on a duplicate checksum. The
                                                     // empty catch then drops only that entry.
-                                                    sfid.Add(hs, cvalues[0]);
+                                                    folderSourceKeysToIgnore.Add(keyChecksum, cvalues[0]);
                                                 }
                                             }
 
@@ -346,7 +346,7 @@ namespace Vision.Service.ESM
 		
 						// Folder paths start from this label. The Inbox, for example, becomes
 						// \<Root>\Inbox.
-						ProcessSubFolders(mailbox, exchangestore, storeID, mblFolderID, sfid, "\\<Root>");
+						ProcessSubFolders(mailbox, exchangestore, storeID, mblFolderID, folderSourceKeysToIgnore, "\\<Root>");
 					}
 				}
 			}
@@ -354,10 +354,10 @@ namespace Vision.Service.ESM
 		
 		private ItemPrimaryKey2 ProcessFolder(CSCFolder exchangeFolder, CSCMsgStore exchangestore, ItemPrimaryKey2 storeID, ItemPrimaryKey2 parentFolderID, Hashtable folderSourceKeysToIgnore, string parentPath)
 		{
-			string pr = (string)exchangeFolder.GetTagValue(PropTag.DISPLAY_NAME_W, PropTag.DISPLAY_NAME, String.Empty);
-			// For parentPath \<Root> and the name Inbox, p is \<Root>\Inbox. The Unicode display
+			string folderName = (string)exchangeFolder.GetTagValue(PropTag.DISPLAY_NAME_W, PropTag.DISPLAY_NAME, String.Empty);
+			// For parentPath \<Root> and the name Inbox, folderPath is \<Root>\Inbox. The Unicode display
 			// name is preferred, and an empty string is used when neither name is present.
-			string p = String.Format("{0}\\{1}", parentPath, pr);
+			string folderPath = String.Format("{0}\\{1}", parentPath, folderName);
 			
 			byte[] fSourceKey = (byte[])exchangeFolder.GetTagValue(PropTag.SOURCE_KEY, null);
 			ItemPrimaryKey2 folderID = null;
@@ -376,7 +376,7 @@ namespace Vision.Service.ESM
 						folderID = FolderProcess.AddFolder(exchangeFolder, parentFolderID, storeID, FolderFlags.None);
 							
 						Vision.Service.ESM.ICS.MessagesImporter messagesImporter = new Vision.Service.ESM.ICS.MessagesImporter();
-						messagesImporter.Process(exchangeFolder, folderID, storeID, exchangestore, p);
+						messagesImporter.Process(exchangeFolder, folderID, storeID, exchangestore, folderPath);
 					}
 				}
 			}
@@ -389,11 +389,11 @@ namespace Vision.Service.ESM
 				else if(scodeEx == SCODE.MAPI_E_NETWORK_ERROR)
 					ControllingThread.Stop();
 				else
-					LogFolderImportError(storeID, fSourceKey, p, mx);
+					LogFolderImportError(storeID, fSourceKey, folderPath, mx);
 			}
 			catch(Exception x)
 			{
-				LogFolderImportError(storeID, fSourceKey, p, x);
+				LogFolderImportError(storeID, fSourceKey, folderPath, x);
 			}
 			return folderID;
 		}
@@ -404,9 +404,8 @@ namespace Vision.Service.ESM
 			try
 			{
 				// Folder entry IDs are gathered first, and each folder is opened only after the
-				// hierarchy table has been disposed. Despite its name, arrSourceKeys holds ENTRYID
-				// values, which OpenFolder takes.
-				ArrayList arrSourceKeys = new ArrayList();
+				// hierarchy table has been disposed.
+				ArrayList entryIDs = new ArrayList();
 				using(CSCFolderCollection folders = folder.Folders(HIERARCHYTABLE.MAPI_UNICODE))
 				{
 					foreach(CSCFolder item in folders)
@@ -417,14 +416,14 @@ namespace Vision.Service.ESM
 						if(Go.StopRequested)
 							break;
 
-						byte[] sourceKey = (byte[])item.GetTagValue(PropTag.ENTRYID, null);
-						arrSourceKeys.Add(sourceKey);
+						byte[] entryID = (byte[])item.GetTagValue(PropTag.ENTRYID, null);
+						entryIDs.Add(entryID);
 					}
 				}
 
 				if(Server.Enabled&&!Go.StopRequested)
 				{
-					foreach(byte[] sk in arrSourceKeys)
+					foreach(byte[] entryID in entryIDs)
 					{
 						if(!Server.Enabled)
 							break;
@@ -433,18 +432,18 @@ namespace Vision.Service.ESM
 							break;
 					
 		
-						CSCFolder subfolder = exchangestore.OpenFolder(sk);
+						CSCFolder subfolder = exchangestore.OpenFolder(entryID);
 						using(subfolder)
 						{
 							fSourceKey = (byte[])subfolder.GetTagValue(PropTag.SOURCE_KEY, null);
 							ItemPrimaryKey2 topFolderID = ProcessFolder(subfolder, exchangestore, storeID, parentFolderID, folderSourceKeysToIgnore, parentPath);
 							if(topFolderID != null)
 							{
-								string pr = (string)subfolder.GetTagValue(PropTag.DISPLAY_NAME_W, PropTag.DISPLAY_NAME, String.Empty);
+								string folderName = (string)subfolder.GetTagValue(PropTag.DISPLAY_NAME_W, PropTag.DISPLAY_NAME, String.Empty);
 								// The path is rebuilt the same way as in ProcessFolder so children
 								// are logged under their parent's full path.
-								string p = String.Format("{0}\\{1}", parentPath, pr);
-								ProcessSubFolders(subfolder, exchangestore, storeID, topFolderID, folderSourceKeysToIgnore, p);
+								string folderPath = String.Format("{0}\\{1}", parentPath, folderName);
+								ProcessSubFolders(subfolder, exchangestore, storeID, topFolderID, folderSourceKeysToIgnore, folderPath);
 							}
 						}
 					}

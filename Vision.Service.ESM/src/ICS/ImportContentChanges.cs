@@ -111,9 +111,9 @@ namespace Vision.Service.ESM.ICS
 							// Progress field is always 0 here.
 							if (tracker.Rows.Count % 100 == 0)
 							{
-								string message2 = string.Format("Mailbox: {0}\r\n\tFolder: {1}\r\n\t\tSteps: {2}, Progress: {3}",
+								string progress = string.Format("Mailbox: {0}\r\n\tFolder: {1}\r\n\t\tSteps: {2}, Progress: {3}",
 									_UserName, _FolderPath, tracker.Rows.Count, 0);
-								Console.WriteLine(message2);
+								Console.WriteLine(progress);
 							}
 						}
 						else
@@ -240,7 +240,7 @@ namespace Vision.Service.ESM.ICS
 				store.EntryIDFromSourceKey(pbSourceKeySrcFolder, sourceKey, out entryID);
 				// The opened message is only used as an existence check; ProcessMessage reopens it
 				// by entry ID from this folder.
-				CSCMessage msg = (CSCMessage)_MAPIStore.OpenMessage(entryID.ID);
+				CSCMessage msg = _MAPIStore.OpenMessage(entryID.ID);
 				if (msg != null)
 					using (msg)
 						ProcessMessage(entryID.ID, sourceKey, changeKey, folderID, ref subject);
@@ -285,11 +285,11 @@ namespace Vision.Service.ESM.ICS
 
 			if (!updatingMessage)
 			{
-				using (CSCMessage msg = (CSCMessage)_MAPIFolder.OpenMessage(entryID))
+				using (CSCMessage msg = _MAPIFolder.OpenMessage(entryID))
 				{
 					subject = (string)msg.GetTagValue(PropTag.PR_SUBJECT_W, PropTag.PR_SUBJECT_A, "");
 
-					// CSC-25 - based on flag settings this message will be excluded for further processing
+					// Based on flag settings this message will be excluded from further processing
 					if (IsMessageClassPermitted(msg) && !IsDraft(msg))
 					{
 						using (MessageProcess messageProcessor = new MessageProcess(_StoreID, folderID, msg, false))
@@ -344,8 +344,8 @@ namespace Vision.Service.ESM.ICS
 			{
 				using (BTConfiguration bt = new BTConfiguration(true))
 				{
-					string[] excludedValues2 = (string[])bt.GetTagValues(ConfigurationTags.ExcludedMessageClasses);
-					_MessageClasses = new Vision.Common.ObjectCache(excludedValues2, new TimeSpan(0, 0, 15));
+					string[] excludedValues = (string[])bt.GetTagValues(ConfigurationTags.ExcludedMessageClasses);
+					_MessageClasses = new Vision.Common.ObjectCache(excludedValues, new TimeSpan(0, 0, 15));
 				}
 			}
 
@@ -457,7 +457,7 @@ namespace Vision.Service.ESM.ICS
 			{
 				//Lets try get this folder...
 				store.EntryIDFromSourceKey(pbSourceKeySrcFolder, null, out entryID);
-				using (CSCFolder folder = (CSCFolder)_MAPIStore.OpenFolder(entryID.ID))
+				using (CSCFolder folder = _MAPIStore.OpenFolder(entryID.ID))
 				{
 					folderID = FolderProcess.AddFolder(folder, null, _StoreID, FolderFlags.None);
 				}

@@ -79,7 +79,7 @@ namespace Vision.Service.ESM.ICS
 				// Load configuration
 				CSCValue folderSourceKey = _Folder[PropTag.PR_SOURCE_KEY];
 				pStream = FolderProcess.LoadHierachyConfigState((byte[])folderSourceKey.TagValue, _StoreID);
-				SCODE sc = _ChangesExport.Config(pStream, SYNC_NORMAL, (IIExchangeImportHierarchyChanges)this, null, null, null, 0);
+				SCODE sc = _ChangesExport.Config(pStream, SYNC_NORMAL, this, null, null, null, 0);
 				if (sc == SCODE.Ok)
 				{
 					do

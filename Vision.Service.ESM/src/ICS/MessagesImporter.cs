@@ -20,7 +20,7 @@ namespace Vision.Service.ESM.ICS
         /// </summary>
         private DataTable GetTracker(Vision.MAPI.CSharp.Client.Items.CSCFolder folder, string folderPath, string userName, Vision.Common.ItemPrimaryKey2 storeID)
         {
-            byte[] syncProcessTracker = (byte[])folder.GetTagValue(Vision.Common.Enums.PropTag.IPM_ATTACHMENT_E_2, null);
+            byte[] folderSourceKey = (byte[])folder.GetTagValue(Vision.Common.Enums.PropTag.PR_SOURCE_KEY, null);
             DataTable dataTable = new DataTable();
             dataTable.Columns.Add(new DataColumn("PR_LAST_MODIFICATION_TIME", typeof(DateTime)));
             dataTable.Columns.Add(new DataColumn("Index", typeof(int)));
@@ -28,8 +28,8 @@ namespace Vision.Service.ESM.ICS
             dataTable.Columns.Add(new DataColumn("PR_SOURCE_KEY", typeof(byte[])));
             dataTable.Columns.Add(new DataColumn("PR_CHANGE_KEY", typeof(byte[])));
 
-            // The sync point is read from the folder's tracker value for this store.
-            DateTime syncState = Vision.Exchange.Archiving.FolderProcess.GetDateTimeSyncState(syncProcessTracker, storeID);
+            // The sync point is looked up by the folder's source key for this store.
+            DateTime syncState = Vision.Exchange.Archiving.FolderProcess.GetDateTimeSyncState(folderSourceKey, storeID);
             // One second is taken off so messages stamped in the same second as the last saved
             // point are read again rather than missed; any already stored are caught by the ping
             // in ProcessMessage.
@@ -40,8 +40,8 @@ namespace Vision.Service.ESM.ICS
                 Vision.Common.Enums.PropTag[] columns = new Vision.Common.Enums.PropTag[] {
                     Vision.Common.Enums.PropTag.PR_LAST_MODIFICATION_TIME,
                     Vision.Common.Enums.PropTag.PR_ENTRYID,
-                    Vision.Common.Enums.PropTag.IPM_ATTACHMENT_E_2,
-                    Vision.Common.Enums.PropTag.IPM_ATTACHMENT_E_3
+                    Vision.Common.Enums.PropTag.PR_SOURCE_KEY,
+                    Vision.Common.Enums.PropTag.PR_CHANGE_KEY
                 };
                 messages.SetColumns(columns);
                 // The sort is descending, so the loop can break at the first message that is not
@@ -59,8 +59,8 @@ namespace Vision.Service.ESM.ICS
                         if (lastModificationTime > syncState)
                         {
                             byte[] entryID = (byte[])message.GetTagValue(Vision.Common.Enums.PropTag.PR_ENTRYID, null);
-                            byte[] sourceKey = (byte[])message.GetTagValue(Vision.Common.Enums.PropTag.IPM_ATTACHMENT_E_2, null);
-                            byte[] changeKey = (byte[])message.GetTagValue(Vision.Common.Enums.PropTag.IPM_ATTACHMENT_E_3, null);
+                            byte[] sourceKey = (byte[])message.GetTagValue(Vision.Common.Enums.PropTag.PR_SOURCE_KEY, null);
+                            byte[] changeKey = (byte[])message.GetTagValue(Vision.Common.Enums.PropTag.PR_CHANGE_KEY, null);
 
                             // Index records the order in which rows were read, which is newest
                             // first.
@@ -89,7 +89,7 @@ namespace Vision.Service.ESM.ICS
         /// </summary>
         internal void Process(MAPI.CSharp.Client.Items.CSCFolder folder, Vision.Common.ItemPrimaryKey2 folderID, Vision.Common.ItemPrimaryKey2 storeID, MAPI.CSharp.Client.Items.CSCMsgStore store, string folderPath)
         {
-            byte[] syncProcessTracker = (byte[])folder.GetTagValue(Vision.Common.Enums.PropTag.IPM_ATTACHMENT_E_2, null);
+            byte[] folderSourceKey = (byte[])folder.GetTagValue(Vision.Common.Enums.PropTag.PR_SOURCE_KEY, null);
             
             string userName = (string)store.GetTagValue(Vision.Common.Enums.PropTag.PR_USER_NAME_W, Vision.Common.Enums.PropTag.PR_USER_NAME, "");
 
@@ -129,7 +129,7 @@ namespace Vision.Service.ESM.ICS
                     // that many messages; index starts at 1, so the first save comes after 249
                     // processed rows.
                     if ((index%250) == 0)
-                        Vision.Exchange.Archiving.FolderProcess.SetDateTimeSyncState(syncProcessTracker, storeID, lastModificationTime);
+                        Vision.Exchange.Archiving.FolderProcess.SetDateTimeSyncState(folderSourceKey, storeID, lastModificationTime);
                 }
                 catch (Vision.Common.Exceptions.MAPIException ex)
                 {
@@ -145,7 +145,7 @@ namespace Vision.Service.ESM.ICS
                         if (scode == Vision.Common.Enums.SCODE.MAPI_E_NETWORK_ERROR)
                             throw ex;
                         else
-                            MBX.LogImportError(storeID, sourceKey, syncProcessTracker, folderPath, ex, subject);
+                            MBX.LogImportError(storeID, sourceKey, folderSourceKey, folderPath, ex, subject);
                     }
                 }
                 catch (SqlException ex)
@@ -153,7 +153,7 @@ namespace Vision.Service.ESM.ICS
                     // Only SQL errors that BTApllication counts as severe are logged; the rest are
                     // dropped quietly.
                     if (Vision.Tiers.Business.BTApllication.IsSQLExeptionSevere(ex))
-                        MBX.LogImportError(storeID, sourceKey, syncProcessTracker, folderPath, ex, subject);
+                        MBX.LogImportError(storeID, sourceKey, folderSourceKey, folderPath, ex, subject);
                 }
                 catch (IOException)
                 {
@@ -167,13 +167,13 @@ namespace Vision.Service.ESM.ICS
                 }
                 catch (Exception ex)
                 {
-                    MBX.LogImportError(storeID, sourceKey, syncProcessTracker, folderPath, ex, subject);
+                    MBX.LogImportError(storeID, sourceKey, folderSourceKey, folderPath, ex, subject);
                 }
             }
 
             // Set the last modification date in the folder     
             if (lastModificationTime != DateTime.MinValue)
-                Vision.Exchange.Archiving.FolderProcess.SetDateTimeSyncState(syncProcessTracker, storeID, lastModificationTime);
+                Vision.Exchange.Archiving.FolderProcess.SetDateTimeSyncState(folderSourceKey, storeID, lastModificationTime);
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace Vision.Service.ESM.ICS
                 else if (lowercaseMessageClass.Equals(lowercaseMessageClassAux))
                 {
                     // add message class to the excluded list
-                    byte[] sourceKey = (byte[])message.GetTagValue(Vision.Common.Enums.PropTag.IPM_ATTACHMENT_E_2, new byte[0]);
+                    byte[] sourceKey = (byte[])message.GetTagValue(Vision.Common.Enums.PropTag.PR_SOURCE_KEY, new byte[0]);
                     DateTime creationDate = (DateTime)message.GetTagValue(Vision.Common.Enums.PropTag.PR_CREATION_TIME, DateTime.MaxValue);
                     using (Vision.Tiers.Business.BTMessage btMessage = new Vision.Tiers.Business.BTMessage(true))
                         btMessage.ExchangeMessageAddToExcludedList(storeID, sourceKey, messageClass, creationDate);

@@ -55,8 +55,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                string _retVal = (string)GetValue(PropTag.MessageClass, "");
-                return _retVal;
+                return (string)GetValue(PropTag.MessageClass, "");
             }
         }                
 
@@ -64,8 +63,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                string _retVal = (string)GetValue(PropTag.Subject_Display, "");
-                return _retVal;
+                return (string)GetValue(PropTag.Subject_Display, "");
             }
         }
 
@@ -73,8 +71,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                string _retVal = (string)GetValue(PropTag.SenderEmailAddress, "");
-                return _retVal;
+                return (string)GetValue(PropTag.SenderEmailAddress, "");
             }
         }
 
@@ -82,8 +79,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                string _retVal = (string)GetValue(PropTag.DisplayTo, "");
-                return _retVal;
+                return (string)GetValue(PropTag.DisplayTo, "");
             }
         }
 
@@ -91,8 +87,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                string _retVal = (string)GetValue(PropTag.DisplayCc, "");
-                return _retVal;
+                return (string)GetValue(PropTag.DisplayCc, "");
             }
         }
 
@@ -100,8 +95,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                string _retVal = (string)GetValue(PropTag.DisplayBcc, "");
-                return _retVal;
+                return (string)GetValue(PropTag.DisplayBcc, "");
             }
         }
 
@@ -109,8 +103,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                DateTime _retVal = (DateTime)GetValue(PropTag.ClientSubmitTime, DateTime.MinValue);
-                return _retVal;
+                return (DateTime)GetValue(PropTag.ClientSubmitTime, DateTime.MinValue);
             }
         }
 
@@ -118,8 +111,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                DateTime _retVal = (DateTime)GetValue(PropTag.MessageDelivery, DateTime.MinValue);
-                return _retVal;
+                return (DateTime)GetValue(PropTag.MessageDelivery, DateTime.MinValue);
             }
         }
 
@@ -146,10 +138,10 @@ namespace ValvoLio.OL.Addin
                     properties.Add(PropTag.ClientSubmitTime);
                     properties.Add(PropTag.MessageDelivery);
 
-                    int hresult = _CallBack.MapiSession.OpenEntry(_EntryID, Guid.Empty, 0x80000000u, out messageFlags, out comPointer);
+                    int hresult = _CallBack.MapiSession.OpenEntry(_EntryID, Guid.Empty, Const.MAPI_UNICODE, out messageFlags, out comPointer);
 
-                    if (ToolBox.IntToUint(hresult) == 0x80040103 ||
-                        ToolBox.IntToUint(hresult) == 0x80040106)
+                    if (ToolBox.IntToUint(hresult) == (uint)SCODE.MAPI_E_BAD_CHARWIDTH ||
+                        ToolBox.IntToUint(hresult) == (uint)SCODE.MAPI_E_UNKNOWN_FLAGS)
                     {
                         hresult = _CallBack.MapiSession.OpenEntry(_EntryID, Guid.Empty, 0, out messageFlags, out comPointer);
 
@@ -215,9 +207,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                Guid _retVal = _ParentCheckSum;
-
-                return _retVal;
+                return _ParentCheckSum;
             }
         }
 
@@ -225,9 +215,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                Exception _retVal = _Error;
-
-                return _retVal;
+                return _Error;
             }
         }
 
@@ -235,9 +223,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                byte[] _retVal = _ParentEntryID;
-
-                return _retVal;
+                return _ParentEntryID;
             }
         }        
 
@@ -245,8 +231,7 @@ namespace ValvoLio.OL.Addin
         {
             get
             {
-                bool _retVal = _Ignore;
-                return _retVal;
+                return _Ignore;
             }
             set
             {
@@ -256,8 +241,7 @@ namespace ValvoLio.OL.Addin
 
         public override int GetHashCode()
         {
-            int _retVal = _Index.GetHashCode();
-            return _retVal;
+            return _Index.GetHashCode();
         }
 
         #region Resolve

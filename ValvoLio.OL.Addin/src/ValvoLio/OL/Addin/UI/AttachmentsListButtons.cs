@@ -108,7 +108,7 @@ namespace ValvoLio.OL.Addin.UI
                 }
 
                 //Open the selected attachment
-                openToolStripMenuOpen_Click((AttachmentTextPair)_ClickTimer.Tag, (EventArgs)e);
+                openToolStripMenuOpen_Click((AttachmentTextPair)_ClickTimer.Tag, e);
             }
             else
             {
@@ -124,7 +124,7 @@ namespace ValvoLio.OL.Addin.UI
                 //Notify to preview the attachment
                 if (null != AttachmentClicked)
                 {
-                    AttachmentClicked(_LastClicked, (EventArgs)e);
+                    AttachmentClicked(_LastClicked, e);
                 }
             }
         }
@@ -140,7 +140,7 @@ namespace ValvoLio.OL.Addin.UI
                 _ClickTimer.Enabled = false;
                 _DoubleClick = true;
                 _ClickTimer.Tag = sender;
-                ClickTimer_Tick(sender, (EventArgs)e);
+                ClickTimer_Tick(sender, e);
             }
         }
 
@@ -160,7 +160,7 @@ namespace ValvoLio.OL.Addin.UI
                 //Notify to select the attachment
                 if (null != Selecting)
                 {
-                    Selecting(sender, (EventArgs)e);
+                    Selecting(sender, e);
                 }
 
                 //Flip the focus color
@@ -278,13 +278,13 @@ namespace ValvoLio.OL.Addin.UI
 
                 if (attach.Type == ATTACH.ATTACH_BYVALUE)
                 {
-                    AttachmentList.DownLoadAndShowAttachment((int)attach.Source.AttachmentID.Identifier, (long)((MessageShortTermIdentifier)attach.Source).MessageID.Identifier, ((ShortTermIdentifier)attach.Source).StoreKey, 
+                    AttachmentList.DownLoadAndShowAttachment((int)attach.Source.AttachmentID.Identifier, attach.Source.MessageID.Identifier, attach.Source.StoreKey, 
                         AppSettings.TemporaryFiles.New(attach.Extension), true, attach.DataSize, attach.WebService, this);
                 }
                 else if (attach.Type == ATTACH.ATTACH_EMBEDDED_MSG)
                 {
                     //Open the Embedded Message DataSet
-                    using (MessageDataSet ds = attach.WebService.OpenMessageDataSet((long)((MessageShortTermIdentifier)attach.Source).MessageID.Identifier, ((ShortTermIdentifier)attach.Source).StoreKey))
+                    using (MessageDataSet ds = attach.WebService.OpenMessageDataSet(attach.Source.MessageID.Identifier, attach.Source.StoreKey))
                     {
                         //Create the search filter, making sure that we only want the row for the current attachment
                         string filter = String.Format(Common.o("SQBkAGUAbgB0AGkAZgBpAGUAcgAgAD0AIAAnAHsAMAB9ACcAIABBAE4ARAAgAE0AZQBzAHMAYQBnAGUASQBEACAAPQAgACcAewAxAH0AJwAgAEEATgBEACAAUwB0AG8AcgBlAEsAZQB5ACAAPQAgACcAewAyAH0AJwA="), (int)attach.Source.AttachmentID.Identifier,
@@ -352,7 +352,7 @@ namespace ValvoLio.OL.Addin.UI
             //Notify to preview the attachment
             if (null != Selecting)
             {
-                Selecting(sender, (EventArgs)e);
+                Selecting(sender, e);
             }
 
             //Get the CEC Control object
@@ -387,7 +387,7 @@ namespace ValvoLio.OL.Addin.UI
                 AttachmentTextPair attach = (AttachmentTextPair)contextMenuStrip.Tag;
 
                 //Download and save the attachment
-                AttachmentList.DownLoadAndSaveAttachment((int)attach.Source.AttachmentID.Identifier, (long)((MessageShortTermIdentifier)attach.Source).MessageID.Identifier, ((ShortTermIdentifier)attach.Source).StoreKey,
+                AttachmentList.DownLoadAndSaveAttachment((int)attach.Source.AttachmentID.Identifier, attach.Source.MessageID.Identifier, attach.Source.StoreKey,
                     attach.DataSize, attach.DisplayName, this, attach.WebService);
             }
             catch (Exception ex)
