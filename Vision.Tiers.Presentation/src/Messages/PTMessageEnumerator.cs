@@ -25,10 +25,8 @@ namespace Vision.Tiers.Presentation.Messages
         internal PTTableEnumurator Cache
         {
             get { return _Cache; }
-            set { _Cache = value; _Table = null; }
+            set { _Cache = value; }
         }
-
-        private DataTable _Table;
 
         private string _SortColumn = "";
 
@@ -86,7 +84,6 @@ namespace Vision.Tiers.Presentation.Messages
             // The row cursor is replaced even when the table is empty, so an empty source still
             // enumerates as zero items.
             _Cache = new PTTableEnumurator(table);
-            _Table = table;
 
             System.Collections.ArrayList al = new ArrayList();
             if (table.Rows.Count > 0)
@@ -207,11 +204,11 @@ namespace Vision.Tiers.Presentation.Messages
 
         public void Reset()
         {
-            // Reset rebuilds the row cursor over the last filled table so enumeration restarts.
+            // Reset moves the row cursor back to the first row so enumeration restarts.
             _Current = null;
-            if (_Table != null)
+            if (_Cache != null)
             {
-                _Cache = new PTTableEnumurator(_Table);
+                _Cache.Reset();
             }
         }
 

@@ -84,7 +84,7 @@ namespace Vision.Tiers.Presentation.Stores
 		public virtual IEnumerator GetEnumerator()
 		{
 			if(_Cache != null)
-				_Cache = new PTTableEnumurator(_Cache.Table);
+				_Cache.Reset();
 			_Current = null;
 			return this;
 		}
