@@ -88,11 +88,9 @@ namespace Vision.Tiers.Presentation.Messages
 				PTMessagePart ret = null;
 				lock (this)
 				{
-				System.Data.DataRow row = this._Table.Rows.Find(identifier.Identifier);
-				// The lookup, the server fetch and the add all run under the lock.
-				if (row == null)
-				{
-					lock (this)
+					System.Data.DataRow row = this._Table.Rows.Find(identifier.Identifier);
+					// The lookup, the server fetch and the add all run under the lock.
+					if (row == null)
 					{
 						using (BTMessage message = new BTMessage(true))
 						{
@@ -109,11 +107,10 @@ namespace Vision.Tiers.Presentation.Messages
 							}
 						}
 					}
-				}
-				else
-				{
-					ret = new PTMessagePart(row);
-				}
+					else
+					{
+						ret = new PTMessagePart(row);
+					}
 				}
 				return ret;
 			}

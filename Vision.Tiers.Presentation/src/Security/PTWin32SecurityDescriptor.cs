@@ -369,25 +369,23 @@ namespace Vision.Tiers.Presentation.Security
 								foreach(AceAccess ace in cSD.SecurityDescriptorObject.Dacl)
 								{
 									// No-propagate ACEs still apply to immediate children such as this message.
+									// Only object-inherit ACEs apply to messages;
+									// container-only ACEs are skipped.
+									if((ace.Flags & AceFlags.OBJECT_INHERIT_ACE) == AceFlags.OBJECT_INHERIT_ACE)
 									{
-										// Only object-inherit ACEs apply to messages;
-										// container-only ACEs are skipped.
-										if((ace.Flags & AceFlags.OBJECT_INHERIT_ACE) == AceFlags.OBJECT_INHERIT_ACE)
+										// Mark ACE as inherited and apply.
+										if(ace.IsAllowed)
 										{
-											// Mark ACE as inherited and apply.
-											if(ace.IsAllowed)
-											{
-												// The copied ACE carries only INHERITED_ACE, so the
-												// folder's inheritance flags are not passed on
-												// further.
-												AceAccessAllowed newAce = new AceAccessAllowed(ace.Sid, ace.AccessType, AceFlags.INHERITED_ACE);
-												dacl.AddAce(newAce);
-											}
-											else
-											{
-												AceAccessDenied newAce = new AceAccessDenied(ace.Sid, ace.AccessType, AceFlags.INHERITED_ACE);
-												dacl.AddAce(newAce);
-											}
+											// The copied ACE carries only INHERITED_ACE, so the
+											// folder's inheritance flags are not passed on
+											// further.
+											AceAccessAllowed newAce = new AceAccessAllowed(ace.Sid, ace.AccessType, AceFlags.INHERITED_ACE);
+											dacl.AddAce(newAce);
+										}
+										else
+										{
+											AceAccessDenied newAce = new AceAccessDenied(ace.Sid, ace.AccessType, AceFlags.INHERITED_ACE);
+											dacl.AddAce(newAce);
 										}
 									}
 								}
