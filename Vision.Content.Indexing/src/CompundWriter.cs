@@ -125,12 +125,13 @@ namespace Vision.Content.Indexing
             if (subidx.Count > 0)
             {
                 _Writer.AddIndexes(subidx.ToArray());
-                // Sub-index folders are deleted only after the merge call returns.
+                // Sub-index folders are released and deleted only after the merge call returns; a
+                // folder that can't be deleted raises its error, as a later merge would add its
+                // documents again.
+                foreach (FSDirectory luceneIdx in subidx)
+                    luceneIdx.Dispose();
                 foreach (string dir in toDelete)
-                {
-                    try { System.IO.Directory.Delete(dir, true); }
-                    catch { }
-                }
+                    System.IO.Directory.Delete(dir, true);
             }
         }
 

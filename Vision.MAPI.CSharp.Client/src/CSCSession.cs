@@ -25,6 +25,8 @@ namespace Vision.MAPI.CSharp.Client
 		}
 
 		private IIMAPISession _MAPISession;
+		// Only a session that initialized MAPI uninitializes it.
+		private bool _Initialized;
 
 		[DllImport("mapi32.dll", EntryPoint="MAPIInitialize", CharSet=CharSet.Ansi)]
 		private static extern int privMAPIInitialize([MarshalAs(UnmanagedType.Struct)]ref MapiInit MapiInit);
@@ -132,6 +134,7 @@ namespace Vision.MAPI.CSharp.Client
 				// Initialization happens once per session object and is undone in Dispose.
 				ThrowException("Initalizing MAPI Session", hr);
 			}
+			_Initialized = true;
 		}
 
 		/// <summary>
@@ -141,7 +144,7 @@ namespace Vision.MAPI.CSharp.Client
 		internal CSCSession(IIMAPISession session):
 			base(null, null)
 		{
-			// Wrapping an existing session skips initialization, yet Dispose still uninitializes.
+			// Wrapping an existing session skips initialization, and so does Dispose.
 			_MAPISession = session;
 		}
 
@@ -272,7 +275,8 @@ namespace Vision.MAPI.CSharp.Client
 			}
 			base.Dispose ();
 			// Uninitialize runs last, after every pointer this object holds has been released.
-			Initialization.MMAPIUninitialize();
+			if(_Initialized)
+				Initialization.MMAPIUninitialize();
 		}
 	}
 }

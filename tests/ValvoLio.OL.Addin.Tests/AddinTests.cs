@@ -71,6 +71,11 @@ namespace ValvoLio.OL.Addin.Tests
 					DataGridView messages = (DataGridView)Program.Find(search, "gridMessages").Controls[0];
 					AttachmentTextPair attachment = OutlookHost.Wait(() => Program.All(search).OfType<AttachmentTextPair>().FirstOrDefault());
 					Assert.Empty(_Host.MessageBoxes);
+					// Its menu opened from the keyboard (WM_CONTEXTMENU at -1, -1), the mouse elsewhere, acts on it.
+					typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(attachment, new object[] { Message.Create(attachment.Handle, 0x7B, attachment.Handle, new System.IntPtr(-1)) });
+					Assert.Same(attachment, attachment.ContextMenuStrip.Tag);
+					attachment.ContextMenuStrip.Close();
 					typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
 						.Invoke(attachment, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0) });
 					return messages.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[2].Value).Concat(new[] { attachment.DisplayName }).ToArray();

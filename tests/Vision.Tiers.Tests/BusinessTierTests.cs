@@ -207,6 +207,12 @@ namespace Vision.Tiers.Tests
 				batch.Commit();
 			}
 			Assert.Empty(new BTRevisionRequestCollection(chain));
+			// The log deletes a whole chain at once.
+			BTRevisionRequest.Add(chain, storeID, new ItemPrimaryKey2(7L), null, "why");
+			BTRevisionRequest.Add(chain, storeID, null, null, "why");
+			using (BTRevisionLog log = new BTRevisionLog())
+				log.DeleteRequests(chain);
+			Assert.Empty(new BTRevisionRequestCollection(chain));
 		}
 
 		[Fact]

@@ -31,6 +31,7 @@ namespace Vision.Common.IID
 		public static readonly Guid IID_IExchangeManageStore = new Guid("559D10B0-A772-11CD-9BC8-00AA002FC45A");
 		public static readonly Guid IID_IExchangeModifyTable = new Guid("2D734CB0-53FD-101B-B19D-08002B3056E3");
 		public static readonly Guid IID_IExchangeExportChanges = new Guid("A3EA9CC0-D1B2-11CD-80FC-00AA004BBA0B");
+		public static readonly Guid IID_IExchExtCallback = new Guid("00020D10-0000-0000-C000-000000000046");
 
 		/// <summary>
 		/// The named-property set that the archiver writes on mailbox items.

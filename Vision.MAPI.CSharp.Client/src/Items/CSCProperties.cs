@@ -345,8 +345,6 @@ namespace Vision.MAPI.CSharp.Client.Items
 					}
 					else if(iid.Equals(Identifiers.IID_IMessage))
 					{
-						// A .NET-origin message falls through with obj left null, so callers get
-						// null despite a successful open.
 						if(unk.InterfaceType==InterfaceType.COM)
 						{
 							using(unk)
@@ -354,6 +352,11 @@ namespace Vision.MAPI.CSharp.Client.Items
 								CCMessage message = (CCMessage)unk.COMPointer;
 								obj = new CSCMessage(message, null, this.Store, this.CSCSession);
 							}
+						}
+						else
+						{
+							//We are .NET in origin, so obj already is the underling message.
+							obj = new CSCMessage((IIMessage)unk, null, this.Store, this.CSCSession);
 						}
 					}
 					else

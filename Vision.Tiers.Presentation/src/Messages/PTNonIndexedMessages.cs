@@ -66,9 +66,9 @@ namespace Vision.Tiers.Presentation.Messages
 					{
 						ret = new PTExchangeMessage(base.CurrentRow, this._ExchangeMessageData, this._MAPIData, this._ValuesCache);
 					}
-					// The next chunk starts one past the current identifier. ret is only set for
-					// MailExchange, so any other store source dereferences null here.
-					this._LastID = new MessageEntryID(new ItemPrimaryKey2(ret.Identifier.Identifier + 1), this._StoreID);
+					// The next chunk starts one past the current row's identifier; other store
+					// sources give no message.
+					this._LastID = new MessageEntryID(new ItemPrimaryKey2(Convert.ToInt64(base.CurrentRow["Identifier"]) + 1), this._StoreID);
 				}
 				return ret;
 			}

@@ -276,7 +276,13 @@ namespace Vision.Tiers.Business.Logs.Revision
 
         public void DeleteRequests(Guid chain)
         {
-            DeleteRequests(chain);
+            using (DTTransaction tran = new DTTransaction(ConnectionString))
+            {
+                DTRevision rev = new DTRevision(tran, base.ConnectionString);
+                foreach (DataRow row in GetRequests(chain).Rows)
+                    rev.DeleteRequest((Guid)row["Identifier"]);
+                tran.Commit();
+            }
         }
         #endregion
         #region destructor

@@ -47,7 +47,7 @@ namespace ValvoLio.OL.Addin
             {
                 retVal = _ComPtr.Equals((IntPtr)obj);
             }
-            else if (Marshal.IsComObject(obj))
+            else if (obj != null && Marshal.IsComObject(obj))
             {
                 IntPtr comPtr = Marshal.GetIUnknownForObject(obj);
 

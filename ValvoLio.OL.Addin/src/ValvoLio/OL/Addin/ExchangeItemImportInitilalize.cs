@@ -291,9 +291,12 @@ namespace ValvoLio.OL.Addin
             {
                 MMAPIERROR error = null;
 
-                _CallBack.MapiSession.GetLastError((uint)hresult, 0, out error);
+                int sc0 = _CallBack.MapiSession.GetLastError((uint)hresult, 0, out error);
 
-                _Error = new Exception(error.Error);
+                if(sc0 == 0 && error != null)
+                    _Error = new Exception(error.Error);
+                else
+                    _Error = new System.ComponentModel.Win32Exception(hresult);
             }
 
             return _Error;

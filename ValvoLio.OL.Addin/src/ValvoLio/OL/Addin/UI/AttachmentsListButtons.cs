@@ -355,8 +355,9 @@ namespace ValvoLio.OL.Addin.UI
                 Selecting(sender, e);
             }
 
-            //Get the CEC Control object
-            AttachmentTextPair acc = (AttachmentTextPair)_LastMouseControlEntered;
+            //Get the CEC Control object: the one under the mouse, else the one the menu was opened on from the keyboard
+            Control entered = _LastMouseControlEntered ?? contextMenuStrip.SourceControl;
+            AttachmentTextPair acc = (AttachmentTextPair)entered;
 
             //Enable or disabled the Preview button item if it is already the preview item
             this.previewToolStripPreview.Enabled = (acc.Preview != true);
@@ -369,10 +370,10 @@ namespace ValvoLio.OL.Addin.UI
                 this.previewToolStripPreview.Visible = false;
 
             //Flip the colors
-            FlipFocusColor(_LastMouseControlEntered);
+            FlipFocusColor(entered);
 
             //Set the control Tag to the CEC
-            this.contextMenuStrip.Tag = _LastMouseControlEntered;
+            this.contextMenuStrip.Tag = entered;
         }
 
         #endregion

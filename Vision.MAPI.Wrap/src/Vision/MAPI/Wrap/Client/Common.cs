@@ -449,11 +449,7 @@ namespace Vision.MAPI.Wrap.Client
     public class CCExchExtCallback : CCUnknown, Common.IIExchExtCallback
     {
         
-        /// <summary>
-        /// IID is never assigned here, so the IntPtr conversion below queries for whatever value
-        /// this field holds at the time of the call.
-        /// </summary>
-        public static System.Guid IID;
+        public static System.Guid IID = Vision.Common.IID.Identifiers.IID_IExchExtCallback;
 
         /// <summary>
         /// This always returns null, whatever argument is passed.
